@@ -481,3 +481,62 @@ public enum GlitchType
 	TapToDismiss,
 	TimeWarping
 }
+/// <summary>
+/// Lanes of the guitar hero event, Green 0 to Orange 4.
+/// </summary>
+public enum GuitarHeroNoteColor
+{
+	Green,
+	Red,
+	Yellow,
+	Blue,
+	Orange
+}
+/// <summary>
+/// The seven supported languages, EN first; the settings cycle through them in this order.
+/// </summary>
+public enum LanguageID
+{
+	EN,
+	FR,
+	DE,
+	ES,
+	IT,
+	PT,
+	RU
+}
+public enum MedalType
+{
+	Bronze,
+	Silver,
+	Gold
+}
+/// <summary>
+/// The value indexes MessageBox's COLORS.
+/// </summary>
+public enum MessageBoxType
+{
+	Notification,
+	Message,
+	Alert,
+	Warning,
+	Error
+}
+public enum MissionEngagement
+{
+	ShortTerm,
+	MidTerm,
+	LongTerm
+}
+/// <summary>
+/// Saved as a number in mission strings, so the order must stay.
+/// </summary>
+public enum MissionType
+{
+	Collect,
+	Destroy,
+	Multiplier,
+	Score,
+	Survive,
+	Pause
+}

@@ -33,7 +33,7 @@ public class AchievementTracker : MonoBehaviour {
 		GPGManager.IncrementAchievement("YOUR_ACHIEVEMENT_ID_PROGRAMS_5", GameManager.Instance.Metrics.ProgramsDestroyed);
 
 		// Only Arcade rounds whose RoundTime exceeds 120 qualify.
-		if(GameManager.Instance.CurrentRound.GameMode == GameMode.Arcade && GameManager.Instance.Metrics.RoundTime > 120)
+		if(GameManager.Instance.CurrentRound.GameMode == GameMode.Infinite && GameManager.Instance.Metrics.RoundTime > 120)
 			GPGManager.UnlockAchievement("YOUR_ACHIEVEMENT_ID_TIME_1_2");
 
 		// This checks the saved lifetime total, so it can unlock on a later round once the total

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Text;
-using MiniJSON;
 
 [RequireComponent(typeof(UILabel))]
 [RequireComponent(typeof(UITextList))]

@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Brains;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

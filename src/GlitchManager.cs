@@ -133,9 +133,9 @@ public class GlitchManager : MonoBehaviour {
         hasEventSpawned = false;
         canSpawnTapToDismiss = true;
 
-        // An event is planned only in story mode, once the saved round countdown reaches zero and
+        // An event is planned only in Infinite mode, once the saved round countdown hits zero and
         // something is unlocked.
-        if (unlockedEvents.Count > 0 && RoundsUntilGlitchEvent == 0 && GameManager.Instance.CurrentRound.GameMode == GameMode.story) {
+        if (unlockedEvents.Count > 0 && RoundsUntilGlitchEvent == 0 && GameManager.Instance.CurrentRound.GameMode == GameMode.Infinite) {
             willEventSpawn = true;
         } else {
             willEventSpawn = false;
@@ -268,10 +268,10 @@ public class GlitchManager : MonoBehaviour {
     /// </summary>
     private IEnumerator CR_TriggerGlitch(Glitch glitch) {
         if (glitch.Type == GlitchType.DivideByZero) {
-            BackgroundManager.Instance.AnimateBackground(BackgroundAnimation.DivideByZero, swap: true, relaxed: true);
+            BackgroundManager.Instance.AnimateBackground(BackgroundAnimation.DivideByZero, true, true);
         }
         if (glitch.Type == GlitchType.GridDestruction) {
-            BackgroundManager.Instance.AnimateBackground(BackgroundAnimation.GridDestruction, swap: true, relaxed: true);
+            BackgroundManager.Instance.AnimateBackground(BackgroundAnimation.GridDestruction, true, true);
         }
 
         if (glitch.Type == GlitchType.TapToDismiss) {

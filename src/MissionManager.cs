@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using RaldeLio.Runtime;
 
 /// <summary>
 /// Singleton that owns the active missions and the record of past ones, and sends game events to

@@ -44,7 +44,7 @@ public class PlayerSafetyNet : MonoBehaviour
             if (enemy.State == EnemyState.Active)
             {
                 // Thwomp enemies are ignored while a ThwompEvent is active.
-                if (!ThwompEvent.IsActive || enemy.Type != EnemyType.Thwomp)
+                if (!ThwompEvent.IsActive || enemy.Type != EnemyType.Block)
                 {
                     objectsInRange.Add(other.transform);
 

@@ -46,7 +46,7 @@ public class SpawnCurve
 		}
 	}
 
-	public float EvaluateMidpoint (float time)
+	public float EvaluateMidpoint (float time = 0.5f)
 	{
 		if (!HasValue) {
 			return 0f;

@@ -14,6 +14,12 @@ public class UIManager : MonoBehaviour {
     /// needed.
     /// </summary>
     public Color[] UI_COLORS = new Color[6];
+    /// <summary>
+    /// Named indices into UI_COLORS.
+    /// </summary>
+    public static class UIColor {
+        public const int RED = 3;
+    }
 
     private static UIManager instance = null;
     public static UIManager Instance {
@@ -158,7 +164,8 @@ public class UIManager : MonoBehaviour {
 
     public void ForceRefreshValues() {
         OnRefreshValues();
-        BroadcastMessage("ForceRefreshValues", SendMessageOptions.DontRequireReceiver);
+        // Sent to the children only: a broadcast from this object would reach this method again.
+        foreach (Transform child in transform) child.BroadcastMessage("ForceRefreshValues", SendMessageOptions.DontRequireReceiver);
     }
 
     public void ToAchievements() {

@@ -405,7 +405,7 @@ public class WorldManager : MonoBehaviour
         for ( int i = 0; i < EnemyManager.Instance.ActiveEnemies.Count; ++i )
         {
             Enemy enemy = EnemyManager.Instance.ActiveEnemies[i];
-            if ( enemy.Type == EnemyType.Single )
+            if ( enemy.Type == EnemyType.Block )
             {
                 world.MarkPosition(new Pathfinding.Point3D(enemy.GridPosition.x, enemy.GridPosition.y, 0), true);
             }

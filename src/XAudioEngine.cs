@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using SoundType = Common.Audio.IAudioEngine.SoundType;
 
 /// <summary>
 /// Game-facing audio engine with its own singleton and FMOD handles; it reacts to game, ad and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using I2.Loc;
 
 /// <summary>
 /// Shows the lives count as two digits, animates changes one step at a time with a colour and scale

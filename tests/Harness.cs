@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game for a test as a fresh process would: the game's static state back to its
+/// starting values, PlayerPrefs in a folder of its own, then the scene loaded as the start program loads it.
+/// </summary>
+public static class Harness {
+	/// <summary>The PlayerPrefs folder of the last start.</summary>
+	public static string PrefsFolder;
+
+	/// <summary>Starts a fresh game; pass the folder of an earlier start to read its save back.</summary>
+	public static void Start(string prefsFolder = null) {
+		ResetStatics();
+		PrefsFolder = prefsFolder ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+		Engine.Reset(PrefsFolder);
+		Scene.Load();
+		Engine.Step();
+	}
+
+	/// <summary>Every static field of the game's assembly back to default, then its type initializer run again.</summary>
+	static void ResetStatics() {
+		foreach (Type type in typeof(Core).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (!field.IsLiteral && !field.IsInitOnly) {
+					field.SetValue(null, null);
+				}
+			}
+			type.TypeInitializer?.Invoke(null, null);
+		}
+	}
+
+	/// <summary>Runs frames for that many seconds.</summary>
+	public static void Wait(float seconds) {
+		Engine.Run(seconds);
+	}
+
+	/// <summary>Taps the named object, as the start program's click command does.</summary>
+	public static void Click(string name) {
+		GameObject go = Engine.Find(name);
+		Assert.True(go != null, "no object named " + name);
+		UICamera.Notify(go, "OnClick", null);
+		Engine.Step();
+	}
+
+	/// <summary>Presses a key for one frame.</summary>
+	public static void Key(KeyCode key) {
+		Input.PressKey(key);
+		Engine.Step();
+	}
+
+	/// <summary>The named scene object's component.</summary>
+	public static T Get<T>(string name) where T : Component {
+		GameObject go = Engine.Find(name);
+		Assert.True(go != null, "no object named " + name);
+		return go.GetComponent<T>();
+	}
+}
