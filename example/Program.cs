@@ -42,7 +42,7 @@ public static class Program {
 				Console.WriteLine("no object named " + arg);
 				return true;
 			}
-			UICamera.Notify(go, "OnClick", null);
+			UICamera.Tap(go);
 			Engine.Step();
 			return true;
 		case "show":

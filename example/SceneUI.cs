@@ -14,14 +14,13 @@ public static partial class Scene {
 	static GameObject homeScreen, gameModesScreen, settingsScreen, aboutScreen;
 	static GameModeSelector gameModeSelector;
 	static GameOverController gameOver;
+	static GameModeNode restartNode;
 	static SectorModule sector;
 	static UILabel popupAccept, popupDecline;
+	static TutorialController tutorial;
 
-	/// <summary>UIManager, the parent of every UI object (so its OnLocalize and ForceRefreshValues broadcasts reach them), at the UI's 0.01 world scale.</summary>
+	/// <summary>UIManager, the parent of every UI object (so its OnLocalize and ForceRefreshValues broadcasts reach them).</summary>
 	static void BuildUIManager() {
-		// UIManager.UI_TO_WORLD_SCALE: one reference pixel is 0.01 world units, so the 1920-high UI is 19.2 units and the UI camera's half height 9.6.
-		uiRoot.transform.localScale = Vector3.one * UIManager.UI_TO_WORLD_SCALE;
-		uiCamera.orthographicSize = 1920f * UIManager.UI_TO_WORLD_SCALE / 2f;
 		GameObject go = Node("UIManager", uiRoot.transform);
 		ui = go.transform;
 		uiManager = go.AddComponent<UIManager>();
@@ -48,8 +47,12 @@ public static partial class Scene {
 		Set(uiManager, "background", background);
 	}
 
-	/// <summary>UI wiring that needs gameplay objects: the tap-to-dismiss popup's buttons end its glitch (no code does).</summary>
+	/// <summary>The UI root's scale; UI wiring that needs gameplay objects: the tap-to-dismiss popup's buttons end its glitch (no code does).</summary>
 	static void WireUI() {
+		// The UI root's scale, UIManager.UI_TO_WORLD_SCALE: a reference pixel is 0.01 world units, so the 1920-high UI spans 19.2 and
+		// the UI camera's half height is 9.6. Set last, so whatever was parented under the root keeps its local values.
+		uiRoot.transform.localScale = Vector3.one * UIManager.UI_TO_WORLD_SCALE;
+		uiCamera.orthographicSize = 1920f * UIManager.UI_TO_WORLD_SCALE / 2f;
 		OnClick(popupAccept.gameObject, () => tapToDismissGlitch.End());
 		OnClick(popupDecline.gameObject, () => tapToDismissGlitch.End());
 	}
@@ -64,7 +67,7 @@ public static partial class Scene {
 		scrollManager = sm.AddComponent<ScrollManager>();
 
 		GameObject menu = Node("Menu", ui);
-		menu.AddComponent<UIPanel>();
+		Clip(menu.AddComponent<UIPanel>());
 		menuView = menu.AddComponent<UIXScrollView>();
 		menuView.customMovement = new Vector2(1f, 1f);
 		menu.AddComponent<UICenterOnChild>();
@@ -93,7 +96,7 @@ public static partial class Scene {
 	static void BuildHome() {
 		Transform t = homeScreen.transform;
 		HomeController home = homeScreen.AddComponent<HomeController>();
-		Lbl("HomeTitle", t, "GLTCH", 0f, 600f);
+		Lbl("HomeTitle", t, "", 0f, 600f);
 		XBtn("GameModesButton", t, "PLAY", 0f, 0f, true, () => scrollManager.ScrollToExit());
 		XBtn("SettingsButton", t, "SETTINGS", -300f, -300f, true, () => scrollManager.RecenterOn(settingsScreen));
 		XBtn("AboutButton", t, "ABOUT", 300f, -300f, true, () => scrollManager.RecenterOn(aboutScreen));
@@ -121,10 +124,10 @@ public static partial class Scene {
 		GMInfinite gmi = inf.AddComponent<GMInfinite>();
 		gmi.parent = gmc;
 		Set(gmi, "highscoreText", Lbl("InfiniteHighscore", inf.transform, "0", 0f, -300f));
-		string[] spans = { "AllTime", "ThisWeek", "Today" };
+		string[] spans = { "allTime", "thisWeek", "today" };
 		for (int i = 0; i < 3; i++) {
-			Set(gmi, char.ToLower(spans[i][0]) + spans[i].Substring(1) + "Score", Lbl("Infinite" + spans[i] + "Score", inf.transform, "-", -200f, -420f - 80f * i));
-			Set(gmi, char.ToLower(spans[i][0]) + spans[i].Substring(1) + "Rank", Lbl("Infinite" + spans[i] + "Rank", inf.transform, "?", 200f, -420f - 80f * i));
+			Set(gmi, spans[i] + "Score", Lbl("Infinite" + spans[i] + "Score", inf.transform, "-", -200f, -420f - 80f * i));
+			Set(gmi, spans[i] + "Rank", Lbl("Infinite" + spans[i] + "Rank", inf.transform, "?", 200f, -420f - 80f * i));
 		}
 		Btn("InfiniteLeaderboardsButton", inf.transform, "RANKS", 0f, -700f, () => gmi.ShowInfiniteLeaderboards());
 
@@ -201,10 +204,14 @@ public static partial class Scene {
 
 	// ---- In game -----------------------------------------------------------------------------
 
-	/// <summary>The in-game scroll view: the HUD, the game-over and pause panels on top of each other, and below them the exit page dragging reaches.</summary>
+	/// <summary>
+	/// The in-game scroll view: the HUD, the game-over and pause panels on top of each other, and below them the exit page dragging
+	/// reaches. The game-over panel is made first, so it wakes (and hears Everyplay's thumbnails from its Awake) before InGameController hides it.
+	/// </summary>
 	static void BuildInGame() {
+		BuildGameOver(ui);
 		GameObject go = Node("InGame", ui);
-		go.AddComponent<UIPanel>();
+		Clip(go.AddComponent<UIPanel>());
 		UIScrollView sv = go.AddComponent<UIScrollView>();
 		sv.movement = UIScrollView.Movement.Vertical;
 		go.AddComponent<UICenterOnChild>();
@@ -216,7 +223,9 @@ public static partial class Scene {
 		Wdg(hud, 1080, 1920);
 		inGame.inGameObject = hud;
 		BuildHud(hud.transform);
-		inGame.gameOverController = BuildGameOver(go.transform);
+		gameOver.transform.SetParent(go.transform, false);
+		restartNode.GetComponent<UIDragScrollView>().scrollView = sv;
+		inGame.gameOverController = gameOver;
 		inGame.pauseController = BuildPause(go.transform);
 		Wdg(Node("InGameExit", go.transform), 1080, 1920).transform.localPosition = new Vector3(0f, -1920f, 0f);
 	}
@@ -284,7 +293,7 @@ public static partial class Scene {
 	}
 
 	/// <summary>Game over: the sector bar, the Infinite and Iteration result modules (whose slide-out tween finishes the screen), restart, sharing, replay and the event countdown.</summary>
-	static GameOverController BuildGameOver(Transform parent) {
+	static void BuildGameOver(Transform parent) {
 		GameObject go = Node("GameOver", parent);
 		go.AddComponent<UIPanel>();
 		gameOver = go.AddComponent<GameOverController>();
@@ -336,11 +345,11 @@ public static partial class Scene {
 		lm.GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(() => gameOver.OnModuleFinished()));
 		Set(gameOver, "progressionModule", lm);
 
-		GameModeNode restart = ModeNode("RestartButton", t, GameMode.Infinite, "RESTART", 0f);
-		restart.transform.localPosition = new Vector3(0f, -200f, 0f);
-		restart.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => gameOver.RestartGame()));
-		Set(gameOver, "restartNode", restart);
-		Set(gameOver, "spawnText", Lbl("SpawnText", restart.transform, "RESTART", 0f, -150f));
+		restartNode = ModeNode("RestartButton", t, GameMode.Infinite, "RESTART", 0f);
+		restartNode.transform.localPosition = new Vector3(0f, -200f, 0f);
+		restartNode.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => gameOver.RestartGame()));
+		Set(gameOver, "restartNode", restartNode);
+		Set(gameOver, "spawnText", Lbl("SpawnText", restartNode.transform, "RESTART", 0f, -150f));
 
 		gameOver.leaderboardsButton = XBtn("GameOverLeaderboardsButton", t, "LEADERBOARD", -300f, -500f, false, () => gameOver.ShowLeaderboard());
 		gameOver.storeButton = XBtn("GameOverStoreButton", t, "STORE", 300f, -500f, false, () => uiManager.ShowStore(StoreModal.Intent.Experience));
@@ -361,7 +370,6 @@ public static partial class Scene {
 		thumb.AddComponent<EveryplayThumbnail>();
 
 		Lbl("EventCountdown", t, "", 0f, 500f).gameObject.AddComponent<EventCountdown>();
-		return gameOver;
 	}
 
 	/// <summary>Pause: the mission list (or the level module in Iteration), resume and exit.</summary>
@@ -427,7 +435,10 @@ public static partial class Scene {
 		GameObject grid = Node("StoreGrid", box);
 		grid.AddComponent<UIPanel>();
 		grid.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
-		Set(store, "grid", grid.AddComponent<UIGrid>());
+		UIGrid items = grid.AddComponent<UIGrid>();
+		items.arrangement = UIGrid.Arrangement.Vertical;
+		items.cellHeight = 180f;
+		Set(store, "grid", items);
 		GameObject sub = Engine.CreatePrefab("StoreSubheading");
 		Wdg(sub, 900, 80);
 		Lbl("SubheadingText", sub.transform, "");
@@ -540,7 +551,6 @@ public static partial class Scene {
 			new ChatLog.ChatLogType { TextType = ChatLog.TextType.Error, Color = new Color32(250, 46, 74, 255) }
 		};
 	}
-	static TutorialController tutorial;
 
 	// ---- Parts -------------------------------------------------------------------------------
 
@@ -554,6 +564,12 @@ public static partial class Scene {
 	/// <summary>A UI object with one component.</summary>
 	static T Node<T>(string name, Transform parent) where T : Component {
 		return Node(name, parent).AddComponent<T>();
+	}
+
+	/// <summary>A scroll view's panel, clipped to the screen.</summary>
+	static void Clip(UIPanel p) {
+		p.clipping = UIDrawCall.Clipping.SoftClip;
+		p.baseClipRegion = new Vector4(0f, 0f, 1080f, 1920f);
 	}
 
 	/// <summary>Places an object in its parent.</summary>
@@ -766,6 +782,8 @@ public static partial class Scene {
 		Pos(go, 0f, y);
 		BugListModule module = go.AddComponent<BugListModule>();
 		UIGrid grid = Node<UIGrid>(name + "Grid", go.transform);
+		grid.arrangement = UIGrid.Arrangement.Vertical;
+		grid.cellHeight = 150f;
 		List<BugListNode> nodes = new List<BugListNode>();
 		for (int i = 0; i < 3; i++) {
 			GameObject n = Node(name + "Mission" + i, grid.transform);

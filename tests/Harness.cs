@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -32,7 +33,14 @@ public static class Harness {
 					field.SetValue(null, null);
 				}
 			}
-			type.TypeInitializer?.Invoke(null, null);
+			if (type.TypeInitializer != null) {
+				// Invoking the initializer through reflection does not run it again; a call from emitted code does.
+				DynamicMethod rerun = new DynamicMethod("rerun", null, Type.EmptyTypes, type.Module, true);
+				ILGenerator il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, type.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				rerun.Invoke(null, null);
+			}
 		}
 	}
 
@@ -45,7 +53,7 @@ public static class Harness {
 	public static void Click(string name) {
 		GameObject go = Engine.Find(name);
 		Assert.True(go != null, "no object named " + name);
-		UICamera.Notify(go, "OnClick", null);
+		UICamera.Tap(go);
 		Engine.Step();
 	}
 

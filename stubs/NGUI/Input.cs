@@ -170,6 +170,14 @@ public class UICamera : MonoBehaviour
 	/// current touch: a press starts a gesture at currentTouch.pos, setting lastWorldPosition to the point under it
 	/// on the object's plane; a drag moves pos and adds to totalDelta.
 	/// </summary>
+	/// A tap on an object, as a touch gives it: press, release, click.
+	public static void Tap(GameObject go)
+	{
+		Notify(go, "OnPress", true);
+		Notify(go, "OnPress", false);
+		Notify(go, "OnClick", null);
+	}
+
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return;
