@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>The start program: does the engine's part, loading the scene and running frames on commands read from standard input.</summary>
 public static class Program {
-	const string Usage = "commands: wait SECONDS | key KEYNAME | click OBJECTNAME | show | quit";
+	const string Usage = "commands: wait SECONDS | key KEYNAME | click OBJECTNAME | touch [FINGERS] | show | quit";
 
 	/// <summary>Loads the scene, runs its first frame, then follows the commands until quit or end of input.</summary>
 	public static void Main() {
@@ -43,6 +43,12 @@ public static class Program {
 				return true;
 			}
 			UICamera.Tap(go);
+			Engine.Step();
+			return true;
+		case "touch":
+			int fingers;
+			if (!int.TryParse(arg.Length == 0 ? "1" : arg, out fingers) || fingers < 1) break;
+			Input.SetTouches(new Touch[fingers]);
 			Engine.Step();
 			return true;
 		case "show":

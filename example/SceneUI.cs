@@ -402,7 +402,7 @@ public static partial class Scene {
 		// Level up: the dialog box is the content-unlock card; the sector bar is borrowed from the game-over screen.
 		ProgressBarModal lu = Modal<ProgressBarModal>("LevelUp", "LEVEL UP", "", false, out box);
 		Animation cardAnim = box.gameObject.AddComponent<Animation>();
-		foreach (string clip in new[] { "ui_content-unlock_glitch", "ui_content-unlock_event", "ui_content-unlock_level" }) cardAnim.AddClip(new AnimationClip(), clip);
+		foreach (string clip in new[] { "ui_content-unlock_glitch", "ui_content-unlock_event", "ui_content-unlock_level" }) cardAnim.AddClip(new AnimationClip { length = 0.3f }, clip);	// a card plays before the next tap shows the next
 		ContentUnlockWidget card = box.gameObject.AddComponent<ContentUnlockWidget>();
 		Set(card, "unlockType", Lbl("UnlockType", box, "", 0f, 200f));
 		Set(card, "unlockName", Lbl("UnlockName", box, "", 0f, -200f));

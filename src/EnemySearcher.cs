@@ -257,7 +257,7 @@ public class EnemySearcher : Enemy
 		}
 
 		// Choose direction
-		int index = UnityEngine.Random.Range(0, directions.Count - 1);
+		int index = UnityEngine.Random.Range(0, directions.Count);
 		// Range with integer arguments excludes the upper bound, so the distance is 1 to 3.
 		int distance = UnityEngine.Random.Range(MIN_MOVE_DISTANCE, MAX_MOVE_DISTANCE);
 		Vector2 target2 = directions[index] * distance;

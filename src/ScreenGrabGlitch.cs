@@ -14,6 +14,9 @@ public class ScreenGrabGlitch : Glitch {
 
     protected override void Awake() {
         Type = GlitchType.ScreenGrab;
+        // Grab buffer covers full width and a fifth of screen height, matching the strip copied
+        // below.
+        screenGrab = new Texture2D(Screen.width, Screen.height / 5, TextureFormat.RGB24, false);
         base.Awake();
     }
 
@@ -21,9 +24,6 @@ public class ScreenGrabGlitch : Glitch {
         // Width is stretched once by the screen's aspect ratio, so repeated Start calls would
         // widen it again.
         uiTexture.width = (int)(uiTexture.width * UIManager.Instance.RelativeAspect.x);
-        // Grab buffer covers full width and a fifth of screen height, matching the strip copied
-        // below.
-        screenGrab = new Texture2D(Screen.width, Screen.height / 5, TextureFormat.RGB24, false);
     }
 
     void Update() {

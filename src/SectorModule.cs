@@ -224,6 +224,9 @@ public class SectorModule : MonoBehaviour
         {
             isNewLevel = true;
             LevelUp();
+
+            expForCurrentLevel = ExpManager.Instance.GetExpForLevel(currentLevel);
+            expForNextLevel = ExpManager.Instance.GetExpForLevel(currentLevel + 1);
         }
 
         float newProgress = ((float)currentExp - expForCurrentLevel) / (expForNextLevel - expForCurrentLevel);

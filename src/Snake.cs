@@ -260,9 +260,8 @@ public class Snake : MonoBehaviour
     public void Kill()
     {
         StopAllCoroutines();
-        // Each Despawn raises OnBodyDespawned, which removes the segment from body while ForEach
-        // is running over the same list.
-        body.ForEach(x => x.Despawn(true));
+        for (int i = 0; i < body.Count; i++)
+            body[i].Despawn(true);
         GameManager.Instance.AddScore(ScoreValue, GridPosition);
         GameManager.Instance.Player.SafetyNet.RemoveTransform(_transform);
         GPGManager.UnlockAchievement("ACHIEVEMENT_ID_SNAKE");

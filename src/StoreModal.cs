@@ -36,6 +36,7 @@ public class StoreModal : ModalDialog
         base.Awake();
         scrollView = grid.GetComponent<UIScrollView>();
         StoreManager.OnConsumptionFailed += OnConsumptionFailed;
+        StoreManager.OnPurchaseFailed += OnConsumptionFailed;
     }
 
     protected override void OnEnable()

@@ -143,6 +143,7 @@ public class ThePlayer : MonoBehaviour {
 		Fragment.OnCollect += OnCollect;
 		PlayerInput.OnNewInput += OnInput;
 		GuitarHeroEvent.OnStarPower += OnStarPower;
+		FrameRateGlitch.OnPulse += OnLagGlitchPulse;
 		GameManager.OnBeginGame += OnBeginGame;
 		GameManager.OnGameExit += OnGameExit;
 		GameManager.OnPause += OnPause;

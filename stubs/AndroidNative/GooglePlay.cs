@@ -1,4 +1,4 @@
-// Stand-in for the Android Native plugin's Google Play games services (GooglePlayConnection, GooglePlayManager, GooglePlayEvents, GooglePlayQuests, GooglePlaySavedGamesManager and their result types): a sign-in that connects when asked, with scores, achievements and saved games kept in memory and every answer raised at once.
+// Stand-in for the Android Native plugin's Google Play games services (GooglePlayConnection, GooglePlayManager, GooglePlayEvents, GooglePlayQuests, GooglePlaySavedGamesManager and their result types): a sign-in that connects when asked, with scores, achievements and saved games kept in memory; every answer is raised at once but the player-centred scores, which come on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,10 +117,23 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public void LoadLeaderBoards() { ActionLeaderboardsLoaded(Answer("Leaderboards loaded")); }
 
+	/// <summary>The scores come back from the service on the next frame.</summary>
 	public void LoadPlayerCenteredScores(string id, GPBoardTimeSpan timeSpan, GPCollectionType collection, int maxResults)
 	{
 		GetLeaderBoard(id);
-		ActionScoreRequestReceived(Answer("Scores loaded: " + id));
+		new GameObject("Google Play scores").AddComponent<Reply>().answer = () => ActionScoreRequestReceived(Answer("Scores loaded: " + id));
+	}
+
+	/// <summary>A service answer that arrives on its first frame.</summary>
+	class Reply : MonoBehaviour
+	{
+		public Action answer;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			answer();
+		}
 	}
 
 	/// <summary>Keeps the best score submitted to each board.</summary>

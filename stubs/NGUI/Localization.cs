@@ -9,8 +9,19 @@ public static class Localization
 	static string[] mLanguages = null;
 	static Dictionary<string, string[]> mTexts = null;
 
-	/// <summary>The current language's name; a language without a column reads English.</summary>
-	public static string language { get { return mLanguage; } set { mLanguage = value; } }
+	/// <summary>The current language's name; a language without a column reads English. A change made once the scene runs is told to every root object and its children (OnLocalize), as NGUI tells its UI roots.</summary>
+	public static string language
+	{
+		get { return mLanguage; }
+		set
+		{
+			if (mLanguage == value) return;
+			mLanguage = value;
+			if (Time.frameCount > 0)
+				foreach (GameObject go in Engine.SceneObjects)
+					if (go.transform.parent == null) go.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+		}
+	}
 
 	/// <summary>The key's text in the current language, else in English, else the key itself.</summary>
 	public static string Get(string key)

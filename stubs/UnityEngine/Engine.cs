@@ -75,6 +75,8 @@ namespace UnityEngine
 					mb.started = true;
 					Send(mb, "Start", null, false);
 				}
+			// Physics steps before Update, as Unity's fixed update does, so objects made last frame have had their Start.
+			Physics.Tick();
 			foreach (var mb in live)
 				if (mb.enabledState && mb.started)
 					Send(mb, "Update", null, false);
@@ -82,7 +84,6 @@ namespace UnityEngine
 			foreach (var mb in live)
 				if (mb.enabledState && mb.started)
 					Send(mb, "LateUpdate", null, false);
-			Physics.Tick();
 			RunEndOfFrame();
 			DestroyPending();
 			Input.EndFrame();

@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+/// <summary>J13: each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar); with no video the no-ads dialog shows.</summary>
+public class AdTests {
+	[Fact]
+	public void LivesRefillAdFromOutOfLivesDialogAddsLivesAndNoVideoShowsNoAdsDialog() {
+		Harness.Start();
+		Harness.Wait(1f);
+		Harness.Click("ForceNoLivesButton");
+		Harness.Click("GameModesButton");
+		Harness.Wait(1f);
+		Harness.Click("PlayButton");
+		Harness.Wait(1f);
+		Assert.True(UIManager.Instance.OutOfLivesModal.IsActive);
+		Harness.Click("WatchVideoButton");
+		Harness.Wait(0.5f);
+		Assert.Equal(new string[] { "livesRefill" }, Advertisement.Shown);
+		Assert.Equal(10, LifeManager.Instance.Lives);
+		Assert.Equal(0u, ExpManager.Instance.Experience);
+		Assert.False(UIManager.Instance.OutOfLivesModal.IsActive);
+
+		Harness.Click("ForceNoLivesButton");
+		Harness.Click("PlayButton");
+		Harness.Wait(1f);
+		Advertisement.SetTestVideosAvailable(false);
+		AdColony.SetTestVideosAvailable(false);
+		Harness.Click("WatchVideoButton");
+		Harness.Wait(0.5f);
+		Assert.True(UIManager.Instance.NoAdsModal.IsActive);
+		Assert.Equal(0, LifeManager.Instance.Lives);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ExpBoostAdFromSectorBarRegrantsLastRoundXp() {
+		Harness.Start();
+		Harness.Wait(1f);
+		// Level 5, 150 XP short of level 6: a 100 XP round leaves the level, and its replay would cross it, so the bar offers the ad.
+		Core.Instance.SaveManager.Experience = ExpManager.Instance.GetExpForLevel(6) - 150;
+		Harness.Click("GameModesButton");
+		Harness.Wait(1f);
+		Harness.Click("PlayButton");
+		Harness.Wait(1f);
+		Harness.Key(KeyCode.LeftArrow);
+		GameManager.Instance.Metrics.Experience = 100;
+		GameManager.Instance.GameOver();
+		Harness.Wait(4f);
+		uint before = ExpManager.Instance.Experience;
+		int lives = LifeManager.Instance.Lives;
+		Harness.Click("MoreXpButton");
+		Harness.Wait(0.5f);
+		Assert.Equal(new string[] { "expBoost" }, Advertisement.Shown);
+		Assert.Equal(before + 100, ExpManager.Instance.Experience);
+		Assert.Equal(6, ExpManager.Instance.Level);
+		Assert.Equal(lives, LifeManager.Instance.Lives);
+		Assert.Empty(Engine.Exceptions);
+	}
+}

@@ -1,0 +1,45 @@
+using FMOD.Studio;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J20: music and effects play on the audio stand-in; corruption drives the distortion, pause the low-pass, collecting the pitch; mute silences the buses.</summary>
+public class AudioTests {
+	static Bus BusAt(string path) { return FMOD_StudioSystem.instance.System.Buses[path]; }
+
+	[Fact]
+	public void MusicEffectsAndFadersFollowTheGame() {
+		Harness.Start();
+		EventInstance music = FMOD_StudioSystem.instance.EventsAt("event:/mus/music")[0];
+		Assert.Equal(PLAYBACK_STATE.PLAYING, music.state);
+		Harness.Click("SettingsButton");
+		Harness.Wait(1f);
+		Harness.Click("SoundToggle");
+		Assert.True(BusAt("bus:/Global").muted);
+		Harness.Click("SoundToggle");
+		Assert.False(BusAt("bus:/Global").muted);
+		Harness.Click("SettingsBackButton");
+		Harness.Wait(1f);
+		Harness.Click("GameModesButton");
+		Harness.Wait(1f);
+		Harness.Click("PlayButton");
+		Harness.Wait(1f);
+		Harness.Key(KeyCode.LeftArrow);
+		for (int i = 0; i < 1800 && GameManager.Instance.Metrics.FragmentsCollected == 0; i++) Engine.Step();
+		Assert.Equal(0.03f, music.ParameterValue("Pitch").Value, 4);
+		for (int i = 0; i < 1800 && GameManager.Instance.Corruption == 0f; i++) Engine.Step();
+		Harness.Click("PauseButton");
+		float c = GameManager.Instance.Corruption;
+		Assert.True(c > 0f);
+		Assert.Equal(Mathf.Sqrt(Mathf.Min(1f, c * 1.3f)), BusAt("bus:/Distortion").faderLevel, 4);
+		Assert.Equal(Mathf.Sqrt(0.9f), BusAt("bus:/LowPass").faderLevel, 4);
+		Assert.Equal(Mathf.Sqrt(0.1f), BusAt("bus:/Global").faderLevel, 4);
+		Harness.Click("ResumeButton");
+		Assert.Equal(0f, BusAt("bus:/LowPass").faderLevel);
+		Assert.Equal(1f, BusAt("bus:/Global").faderLevel);
+		Harness.Key(KeyCode.RightArrow);
+		ExtrasRound.Finish();
+		Assert.Contains("event:/sfx/ui/ui_beginGame_infinite", FMOD_StudioSystem.instance.OneShots);
+		Assert.Contains("event:/sfx/player/player_death", FMOD_StudioSystem.instance.OneShots);
+		Assert.Empty(Engine.Exceptions);
+	}
+}

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J6: glitches, brought on by GlitchManager.TriggerGlitch in an Infinite round, and the dead-pixels overlay.</summary>
+public class GlitchTests {
+	/// <summary>A fresh game at that player level (its glitches and events unlocked), in a still Infinite round.</summary>
+	internal static void Round(int level) {
+		Harness.Start();
+		ExpManager.Instance.GainExperience(ExpManager.Instance.GetExpForLevel(level));
+		Harness.Click("GameModesButton");
+		Harness.Wait(1f);
+		Harness.Click("PlayButton");
+		Harness.Wait(3f);
+	}
+
+	internal static GameObject Child(Component c, string name) {
+		return c.transform.Cast<Transform>().First(t => t.name == name).gameObject;
+	}
+
+	static bool On(string name) {
+		return Engine.Find(name).activeSelf;
+	}
+
+	[Fact]
+	public void WeightedPickBeginsAnUnlockedGlitchThatEnds() {
+		Round(0);
+		Vector2 noise = Harness.Get<SpriteRenderer>("DeadPixels").material.GetTextureOffset("_NoiseTexture");
+		GlitchManager.Instance.TriggerGlitch();
+		Harness.Wait(1.1f);
+		Transform dbz = Engine.Find("DivideByZero").transform;
+		Assert.True(dbz.gameObject.activeSelf);
+		Assert.Equal(dbz.localPosition, WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(dbz.localPosition)));
+		Assert.NotEqual(noise, Harness.Get<SpriteRenderer>("DeadPixels").material.GetTextureOffset("_NoiseTexture"));
+		Harness.Wait(8f);
+		Assert.False(dbz.gameObject.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PickIsAmongUnlockedTypesOnly() {
+		Round(1);
+		HashSet<string> seen = new HashSet<string>();
+		for (int i = 0; i < 10; i++) {
+			GlitchManager.Instance.TriggerGlitch();
+			Harness.Wait(1.1f);
+			seen.UnionWith(Engine.Find("Glitches").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+			GlitchManager.Instance.StopActiveGlitches();
+		}
+		Assert.Equal(new[] { "DivideByZero", "PlayerRGB" }, seen.OrderBy(s => s));
+	}
+
+	[Theory]
+	[InlineData(GlitchType.BlankScreen, 3f)]
+	[InlineData(GlitchType.EnemyChips, 6f)]
+	[InlineData(GlitchType.EnemyRGB, 6f)]
+	[InlineData(GlitchType.GridDestruction, 5f)]
+	[InlineData(GlitchType.PlayerChips, 6f)]
+	[InlineData(GlitchType.PlayerRGB, 6f)]
+	[InlineData(GlitchType.PlayerTrail, 6f)]
+	[InlineData(GlitchType.ScreenGrab, 5f)]
+	[InlineData(GlitchType.TimeWarping, 2f)]
+	public void GlitchDoesItsEffectForItsDuration(GlitchType type, float duration) {
+		Round(20);
+		EnemyManager.Instance.Spawn(EnemyType.Block);
+		Harness.Wait(1f);
+		GlitchManager.Instance.TriggerGlitch(type);
+		Harness.Wait(1.5f);
+		Assert.True(Effect(type));
+		Harness.Wait(duration);
+		Assert.False(Effect(type));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static bool Effect(GlitchType type) {
+		ThePlayer p = GameManager.Instance.Player;
+		Enemy e = EnemyManager.Instance.ActiveEnemies.FirstOrDefault();
+		switch (type) {
+		case GlitchType.BlankScreen: return Camera.main.farClipPlane < 1f;
+		case GlitchType.EnemyChips: return e != null && Child(e, "ChippyGlitch").activeSelf;
+		case GlitchType.EnemyRGB: return e != null && Child(e, "RGBGlitch").activeSelf;
+		case GlitchType.GridDestruction: return Engine.SceneObjects.Any(g => g.name.StartsWith("BrokenConnection") && g.activeSelf);
+		case GlitchType.PlayerChips: return Child(p, "ChippyGlitch").activeSelf;
+		case GlitchType.PlayerRGB: return Child(p, "RGBGlitch").activeSelf;
+		case GlitchType.PlayerTrail: return p.GetComponent<Animator>().GetBool("isGlitchTrail");
+		case GlitchType.ScreenGrab: return On("ScreenGrabTexture") && Harness.Get<UITexture>("ScreenGrabTexture").mainTexture != null;
+		default: return GameManager.Instance.IsPaused && On("RedRing");
+		}
+	}
+
+	[Fact]
+	public void DivideByZeroFormsTakeTheirPlacesAndSlowTimeNearThePlayer() {
+		Round(20);
+		for (int i = 0; i < 6; i++)
+			GlitchManager.Instance.TriggerGlitch(GlitchType.DivideByZero);
+		Harness.Wait(1.1f);
+		Transform single = Engine.Find("DivideByZero").transform, set = Engine.Find("DivideByZeroCollection").transform, hole = Engine.Find("BlackHole").transform;
+		Assert.True(single.gameObject.activeSelf && set.gameObject.activeSelf && hole.gameObject.activeSelf);
+		Assert.Equal(single.localPosition, WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(single.localPosition)));
+		Assert.Equal(WorldManager.Instance.CenterNode.Position, set.localPosition);
+		Assert.Contains(set.Cast<Transform>(), t => t.gameObject.activeSelf);
+		Assert.Equal(30f, hole.localPosition.z);
+		Assert.True(Time.timeScale < 0.5f);
+		GlitchManager.Instance.StopActiveGlitches();
+		Assert.False(single.gameObject.activeSelf || set.gameObject.activeSelf || hole.gameObject.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void FrameRatePulsesPutThePlayerBack() {
+		Round(20);
+		List<Vector3> at = new List<Vector3>();
+		FrameRateGlitch.OnPulse += i => at.Add(GameManager.Instance.Player.Position);
+		Harness.Key(KeyCode.LeftArrow);
+		Harness.Wait(0.5f);
+		GlitchManager.Instance.TriggerGlitch(GlitchType.FrameRate);
+		Harness.Wait(4.5f);
+		Assert.Equal(7, at.Count);
+		Assert.All(at, v => Assert.Equal(at[0], v));
+		Assert.False(On("FrameRate"));
+		Assert.NotEqual(at[0], GameManager.Instance.Player.Position);
+	}
+
+	[Theory]
+	[InlineData("PopupAcceptButton")]
+	[InlineData("PopupDeclineButton")]
+	public void TapToDismissStaysUntilAPopupButtonIsTapped(string button) {
+		Round(20);
+		GlitchManager.Instance.TriggerGlitch(GlitchType.TapToDismiss);
+		Harness.Wait(10f);
+		Assert.True(On("TapToDismissPopup"));
+		Assert.Contains(Harness.Get<UILabel>("PopupTitle").text, new[] { "Update available", "Sticky keys", "License agreement" });
+		Harness.Click(button);
+		Harness.Wait(1f);
+		Assert.False(On("TapToDismissPopup"));
+		Assert.False(On("TapToDismiss"));
+	}
+
+	[Fact]
+	public void DeadPixelsFollowCorruptionAndClearAtGameOver() {
+		Round(0);
+		Material m = Harness.Get<SpriteRenderer>("DeadPixels").material;
+		GameManager.Instance.EditCorruption(0.3f);
+		Assert.Equal(0.3f, m.GetFloat("_Corruption"));
+		GameManager.Instance.GameOver(true);
+		Harness.Wait(3f);
+		Assert.True(m.GetFloat("_Corruption") < 0.01f);
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J10: a round uses a life; at four or fewer a refill is timed, counted down and given; with no lives Play shows the out-of-lives dialog.</summary>
+public class LifeTests {
+	static void WaitUntil(Func<bool> done, float max) {
+		for (float t = 0f; t < max && !done(); t += 0.1f) Harness.Wait(0.1f);
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void RoundUsesALifeLowLivesRefillAndNoLivesShowsTheDialog() {
+		Harness.Start();
+		Harness.Click("ForceNoLivesButton");
+		Harness.Click("GameModesButton");
+		Harness.Wait(1);
+		Harness.Click("PlayButton");
+		Assert.True(UIManager.Instance.OutOfLivesModal.IsActive);
+		Assert.False(UIManager.Instance.IsInGame);
+
+		for (int i = 0; i < 5; i++) Harness.Click("ForceLivesUpButton");
+		Assert.Null(LifeManager.LivesRefillTime);	// above four: no refill
+		Harness.Click("PlayButton");
+		Harness.Wait(1);
+		Harness.Key(KeyCode.LeftArrow);
+		WaitUntil(() => GameManager.Instance.Player.IsDead, 90f);
+		Assert.Equal(4, LifeManager.Instance.Lives);
+		Assert.InRange((LifeManager.LivesRefillTime.Value - DateTime.Now).TotalMinutes, 9.9, 14);
+		Harness.Wait(3);
+		Harness.Click("MissionLogButton");
+		Harness.Wait(1.5f);
+		Assert.Matches("^10 MORE IN (09|1[0-4]):[0-5][0-9]$", Harness.Get<UILabel>("LivesMoreIn").text);
+
+		LifeManager.LivesRefillTime = DateTime.Now.AddSeconds(-1);	// the wait has passed
+		Harness.Wait(1.5f);
+		Assert.Equal(14, LifeManager.Instance.Lives);
+		Assert.Null(LifeManager.LivesRefillTime);
+		Assert.Equal("14", Harness.Get<UILabel>("LivesText").text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(-1, 13)]	// passed while the game was closed: refilled on start
+	[InlineData(5, 3)]	// still to come: kept
+	public void SavedRefillTimeRefillsOnceItPasses(int minutes, int lives) {
+		Harness.Start();
+		LifeManager.Instance.Lives = 3;
+		Core.Instance.SaveManager.TimeOfLivesRefill = DateTime.Now.AddMinutes(minutes);
+		Engine.Quit();
+		Harness.Start(Harness.PrefsFolder);
+		Harness.Wait(1.5f);
+		Assert.Equal(lives, LifeManager.Instance.Lives);
+		Assert.Equal(lives == 3, LifeManager.LivesRefillTime.HasValue);
+	}
+}

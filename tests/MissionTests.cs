@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J9: three active missions gain progress from play; a completed one gives its lives, shows in the bug list and is replaced; all are saved.</summary>
+public class MissionTests {
+	static void WaitUntil(Func<bool> done, float max) {
+		for (float t = 0f; t < max && !done(); t += 0.05f) Harness.Wait(0.05f);
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void CompletedMissionGivesLivesIsReplacedAndMissionsAreSaved() {
+		Harness.Start();
+		List<Mission> missions = MissionManager.Instance.ActiveMissions;
+		Assert.Equal(3, missions.Count);
+		Mission pause = missions[0];
+		Assert.Equal(MissionType.Pause, pause.Type);
+		Harness.Click("GameModesButton");
+		Harness.Wait(1);
+		Harness.Click("PlayButton");
+		Harness.Wait(1);
+		Harness.Key(KeyCode.LeftArrow);
+		Harness.Wait(1);
+		Harness.Click("PauseButton");
+		Assert.True(pause.IsComplete);
+		Assert.Equal(24 + 1, LifeManager.Instance.Lives);
+		Harness.Click("ResumeButton");
+		WaitUntil(() => UIManager.Instance.BugListModal.IsActive, 90f);	// the round ends with the player's death
+		Assert.Equal(pause.GetDescription(), Harness.Get<UILabel>("BugListModuleMission0Description").text);
+		Assert.Equal(1f, Harness.Get<UIProgressBar>("BugListModuleMission0Progress").value);
+		Harness.Wait(2);
+
+		Assert.DoesNotContain(pause, missions);
+		Assert.Equal(3, missions.Count);
+		Assert.Equal(1, Core.Instance.SaveManager.TotalMissionsCompleted);
+		Assert.Equal(24, LifeManager.Instance.Lives);
+		Assert.Equal("24", Harness.Get<UILabel>("LivesText").text);
+		Assert.All(missions.Take(2), m => Assert.Equal(1, m.RoundsActive));
+		Assert.Empty(Engine.Exceptions);
+
+		string[] saved = missions.Select(m => m.GetSaveData()).ToArray();
+		Engine.Quit();
+		Harness.Start(Harness.PrefsFolder);
+		Assert.Equal(saved, MissionManager.Instance.ActiveMissions.Select(m => m.GetSaveData()));
+	}
+
+	[Theory]
+	[InlineData("m:0:1:2:0:10:4:0:-1:-1.00:False", 0.4f, 0.5f)]	// collect 10 fragments: one more
+	[InlineData("m:1:1:2:0:10:4:0:-1", 0.4f, 0.5f)]	// destroy 10 programs: one more
+	[InlineData("m:2:2:3:0:8:3:-1:10:False", 0.3f, 0.4f)]	// reach x8 ten times: once more
+	[InlineData("m:3:1:2:0:100000:40000:0:False:0", 0.4f, 0.5f)]	// 100,000 over rounds: a round of 10,000
+	[InlineData("m:4:2:3:0:100.00:40.00:0.00:-1.00:False", 0.4f, 0.5f)]	// survive 100 s: 10 s more
+	[InlineData("m:5:0:1:0", 0f, 1f)]	// pause once
+	public void EachTypeGainsProgressAndReadsBackFromItsSaveString(string save, float before, float after) {
+		Harness.Start();
+		Mission m = Mission.LoadFromString(save);
+		Assert.Equal(save, m.GetSaveData());
+		Assert.Equal(before, m.GetProgress(), 4);
+		switch (m.Type) {
+		case MissionType.Collect: m.UpdateProgress((Fragment)null); break;	// any fragment counts: it is not read
+		case MissionType.Destroy: m.UpdateProgress((Enemy)null); break;
+		case MissionType.Multiplier: m.UpdateProgress(8); break;
+		case MissionType.Score: GameManager.Instance.Metrics.Score = 10000; m.OnGameOver(); break;
+		case MissionType.Survive: m.UpdateProgress(10f); break;
+		case MissionType.Pause: m.UpdateProgress(); break;
+		}
+		Assert.Equal(after, m.GetProgress(), 4);
+		// the pause mission keeps no progress in its string
+		Assert.Equal(m.Type == MissionType.Pause ? 0f : after, Mission.LoadFromString(m.GetSaveData()).GetProgress(), 4);
+	}
+}

@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>Starts an Infinite round from the home screen as the player does; the round waits for the first key.</summary>
+static class Round {
+	public static GameManager Begin() {
+		Harness.Start();
+		Harness.Click("GameModesButton");
+		Harness.Wait(1f);
+		Harness.Click("PlayButton");
+		Harness.Wait(1f);
+		return GameManager.Instance;
+	}
+}
+
+/// <summary>J3: an Infinite round plays to game over and saves; the multiplier's decay and the corruption warnings it rests on.</summary>
+public class RoundTests {
+	[Fact]
+	public void InfiniteRoundPlaysToGameOverSavesAndExits() {
+		GameManager gm = Round.Begin();
+		int lives = LifeManager.Instance.Lives;
+		Assert.Equal(45, WorldManager.Instance.GetComponentsInChildren<TweenScale>().Length);
+		Assert.Equal(WorldManager.Instance.CenterNode.Position, gm.Player.Position);
+		Harness.Key(KeyCode.LeftArrow);
+		Harness.Wait(0.2f);
+		Assert.True(gm.Player.Position.x < 0f);
+		for (int i = 0; i < 120 && !gm.Player.IsDead; i++) Harness.Wait(1f);
+		MetricsContainer m = gm.Metrics;
+		int score = m.Score, frags = m.FragmentsCollected, programs = m.ProgramsDestroyed;
+		// The program the player touched counts as destroyed; a fragment gives 10 XP, a program 20.
+		Assert.True(gm.Player.IsDead && frags > 0 && programs > 0 && m.KilledBy != "" && gm.Corruption > 0f);
+		Assert.Equal(10 * frags + 20 * programs, (int)m.Experience);
+		Harness.Wait(5f);
+		Assert.Equal(score.ToString("n0"), Harness.Get<UILabel>("InfiniteScore").text);
+		Assert.Equal(lives - 1, LifeManager.Instance.Lives);
+		// Exit: drag the in-game view up to its exit page.
+		GameObject restart = Engine.Find("RestartButton");
+		UICamera.Notify(restart, "OnPress", true);
+		for (int i = 0; i < 10; i++) UICamera.Notify(restart, "OnDrag", new Vector2(0f, 200f));
+		UICamera.Notify(restart, "OnPress", false);
+		Harness.Wait(2f);
+		Assert.True(Engine.Find("HomeScreen").activeInHierarchy);
+		Assert.False(Engine.Find("InGame").activeInHierarchy);
+		Assert.Equal(score.ToString("n0"), Harness.Get<UILabel>("InfiniteHighscore").text);
+		Assert.Empty(Engine.Exceptions);
+		uint exp = m.Experience;
+		Harness.Start(Harness.PrefsFolder);
+		var save = Core.Instance.SaveManager;
+		Assert.Equal(new[] { score, 1, frags, programs, lives - 1 }, new[] { save.GetHighscore(GameMode.Infinite), save.TotalRoundsPlayed, save.FragmentsCollected, save.ProgramsDestroyed, save.Lives });
+		Assert.Equal(exp, ExpManager.Instance.Experience);
+	}
+
+	[Fact]
+	public void MultiplierDecaysFasterTheHigherItIsAndIsCapped() {
+		GameManager gm = Round.Begin();
+		gm.AddToMultiplier(1.5f);
+		// At 2.5 it loses 2/9.2 per second, so it falls below 2 after 2.3 s; then 1/9.2 per second.
+		Harness.Wait(2.2f);
+		Assert.Equal(2, gm.Multiplier);
+		Harness.Wait(0.2f);
+		Assert.Equal("1X", Harness.Get<UILabel>("MultiplierText").text);
+		Assert.InRange(Harness.Get<UIProgressBar>("MultiplierTimer").value, 0.95f, 1f);
+		gm.AddToMultiplier(20f);
+		Assert.Equal(8, gm.Multiplier);
+		Assert.Equal(8, gm.Metrics.HighestMultiplier);
+	}
+
+	[Fact]
+	public void CorruptionWarningsFireOncePerThresholdAndRearmBelowIt() {
+		GameManager gm = Round.Begin();
+		GameObject box = Engine.Find("MessageBox");
+		UILabel text = Harness.Get<UILabel>("MessageText");
+		gm.EditCorruption(0.45f);
+		Assert.Equal(Localization.Get("game_message_corruptionmid"), text.text);
+		Assert.Equal("45", Harness.Get<UILabel>("CorruptionValue").text);
+		Harness.Wait(5f);
+		gm.EditCorruption(0.05f);
+		Assert.False(box.activeSelf);
+		gm.EditCorruption(0.15f);
+		Assert.Equal(Localization.Get("game_message_corruptionhigh"), text.text);
+		gm.EditCorruption(0.2f);
+		Assert.Equal(Localization.Get("game_message_corruptioncritical"), text.text);
+		Harness.Wait(5f);
+		gm.EditCorruption(-0.5f);
+		Assert.False(box.activeSelf);
+		gm.EditCorruption(0.1f);
+		Assert.True(box.activeSelf);
+		Assert.Equal(Localization.Get("game_message_corruptionmid"), text.text);
+	}
+}
