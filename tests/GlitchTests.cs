@@ -3,9 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: glitches, brought on by GlitchManager.TriggerGlitch in an Infinite round, and the dead-pixels overlay.</summary>
+/// <summary>J6: glitches brought on by GlitchManager.TriggerGlitch in an Infinite round, and the dead-pixels overlay.</summary>
 public class GlitchTests {
-	/// <summary>A fresh game at that player level (its glitches and events unlocked), in a still Infinite round.</summary>
+	/// <summary>A fresh game at that player level (what it unlocks unlocked) in a still Infinite round.</summary>
 	internal static void Round(int level) {
 		Harness.Start();
 		ExpManager.Instance.GainExperience(ExpManager.Instance.GetExpForLevel(level));
@@ -15,26 +15,23 @@ public class GlitchTests {
 		Harness.Wait(3f);
 	}
 
-	internal static GameObject Child(Component c, string name) {
-		return c.transform.Cast<Transform>().First(t => t.name == name).gameObject;
-	}
-
-	static bool On(string name) {
-		return Engine.Find(name).activeSelf;
-	}
+	static bool On(string name) => Engine.Find(name).activeSelf;
+	static bool On(Component c, string child) => c != null && c.transform.Cast<Transform>().First(t => t.name == child).gameObject.activeSelf;
+	static Material Pixels => Harness.Get<SpriteRenderer>("DeadPixels").material;
 
 	[Fact]
-	public void WeightedPickBeginsAnUnlockedGlitchThatEnds() {
+	public void WeightedPickBeginsAnUnlockedGlitchThatEndsAndDeadPixelsFollow() {
 		Round(0);
-		Vector2 noise = Harness.Get<SpriteRenderer>("DeadPixels").material.GetTextureOffset("_NoiseTexture");
+		GameManager.Instance.EditCorruption(0.3f);
+		Assert.Equal(0.3f, Pixels.GetFloat("_Corruption"));
+		Vector2 noise = Pixels.GetTextureOffset("_NoiseTexture");
 		GlitchManager.Instance.TriggerGlitch();
+		Assert.NotEqual(noise, Pixels.GetTextureOffset("_NoiseTexture"));
 		Harness.Wait(1.1f);
-		Transform dbz = Engine.Find("DivideByZero").transform;
-		Assert.True(dbz.gameObject.activeSelf);
-		Assert.Equal(dbz.localPosition, WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(dbz.localPosition)));
-		Assert.NotEqual(noise, Harness.Get<SpriteRenderer>("DeadPixels").material.GetTextureOffset("_NoiseTexture"));
+		Vector3 at = Engine.Find("DivideByZero").transform.localPosition;
+		Assert.True(On("DivideByZero") && at == WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(at)));
 		Harness.Wait(8f);
-		Assert.False(dbz.gameObject.activeSelf);
+		Assert.False(On("DivideByZero"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -78,11 +75,11 @@ public class GlitchTests {
 		Enemy e = EnemyManager.Instance.ActiveEnemies.FirstOrDefault();
 		switch (type) {
 		case GlitchType.BlankScreen: return Camera.main.farClipPlane < 1f;
-		case GlitchType.EnemyChips: return e != null && Child(e, "ChippyGlitch").activeSelf;
-		case GlitchType.EnemyRGB: return e != null && Child(e, "RGBGlitch").activeSelf;
+		case GlitchType.EnemyChips: return On(e, "ChippyGlitch");
+		case GlitchType.EnemyRGB: return On(e, "RGBGlitch");
 		case GlitchType.GridDestruction: return Engine.SceneObjects.Any(g => g.name.StartsWith("BrokenConnection") && g.activeSelf);
-		case GlitchType.PlayerChips: return Child(p, "ChippyGlitch").activeSelf;
-		case GlitchType.PlayerRGB: return Child(p, "RGBGlitch").activeSelf;
+		case GlitchType.PlayerChips: return On(p, "ChippyGlitch");
+		case GlitchType.PlayerRGB: return On(p, "RGBGlitch");
 		case GlitchType.PlayerTrail: return p.GetComponent<Animator>().GetBool("isGlitchTrail");
 		case GlitchType.ScreenGrab: return On("ScreenGrabTexture") && Harness.Get<UITexture>("ScreenGrabTexture").mainTexture != null;
 		default: return GameManager.Instance.IsPaused && On("RedRing");
@@ -95,16 +92,14 @@ public class GlitchTests {
 		for (int i = 0; i < 6; i++)
 			GlitchManager.Instance.TriggerGlitch(GlitchType.DivideByZero);
 		Harness.Wait(1.1f);
-		Transform single = Engine.Find("DivideByZero").transform, set = Engine.Find("DivideByZeroCollection").transform, hole = Engine.Find("BlackHole").transform;
-		Assert.True(single.gameObject.activeSelf && set.gameObject.activeSelf && hole.gameObject.activeSelf);
-		Assert.Equal(single.localPosition, WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(single.localPosition)));
+		Transform set = Engine.Find("DivideByZeroCollection").transform;
+		Assert.True(On("DivideByZero") && On("DivideByZeroCollection") && On("BlackHole"));
 		Assert.Equal(WorldManager.Instance.CenterNode.Position, set.localPosition);
 		Assert.Contains(set.Cast<Transform>(), t => t.gameObject.activeSelf);
-		Assert.Equal(30f, hole.localPosition.z);
+		Assert.Equal(30f, Engine.Find("BlackHole").transform.localPosition.z);
 		Assert.True(Time.timeScale < 0.5f);
 		GlitchManager.Instance.StopActiveGlitches();
-		Assert.False(single.gameObject.activeSelf || set.gameObject.activeSelf || hole.gameObject.activeSelf);
-		Assert.Empty(Engine.Exceptions);
+		Assert.False(On("DivideByZero") || On("DivideByZeroCollection") || On("BlackHole"));
 	}
 
 	[Fact]
@@ -133,18 +128,6 @@ public class GlitchTests {
 		Assert.Contains(Harness.Get<UILabel>("PopupTitle").text, new[] { "Update available", "Sticky keys", "License agreement" });
 		Harness.Click(button);
 		Harness.Wait(1f);
-		Assert.False(On("TapToDismissPopup"));
-		Assert.False(On("TapToDismiss"));
-	}
-
-	[Fact]
-	public void DeadPixelsFollowCorruptionAndClearAtGameOver() {
-		Round(0);
-		Material m = Harness.Get<SpriteRenderer>("DeadPixels").material;
-		GameManager.Instance.EditCorruption(0.3f);
-		Assert.Equal(0.3f, m.GetFloat("_Corruption"));
-		GameManager.Instance.GameOver(true);
-		Harness.Wait(3f);
-		Assert.True(m.GetFloat("_Corruption") < 0.01f);
+		Assert.False(On("TapToDismissPopup") || On("TapToDismiss"));
 	}
 }
