@@ -9,10 +9,7 @@ public class AdTests {
 		Harness.Start();
 		Harness.Wait(1f);
 		Harness.Click("ForceNoLivesButton");
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Assert.True(UIManager.Instance.OutOfLivesModal.IsActive);
 		Harness.Click("WatchVideoButton");
 		Harness.Wait(0.5f);
@@ -39,10 +36,7 @@ public class AdTests {
 		Harness.Wait(1f);
 		// Level 5, 150 XP short of level 6: a 100 XP round leaves the level, and its replay would cross it, so the bar offers the ad.
 		Core.Instance.SaveManager.Experience = ExpManager.Instance.GetExpForLevel(6) - 150;
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 		GameManager.Instance.Metrics.Experience = 100;
 		GameManager.Instance.GameOver();

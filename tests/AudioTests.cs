@@ -19,10 +19,7 @@ public class AudioTests {
 		Assert.False(BusAt("bus:/Global").muted);
 		Harness.Click("SettingsBackButton");
 		Harness.Wait(1f);
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 		for (int i = 0; i < 1800 && GameManager.Instance.Metrics.FragmentsCollected == 0; i++) Engine.Step();
 		Assert.Equal(0.03f, music.ParameterValue("Pitch").Value, 4);

@@ -5,37 +5,27 @@ using Xunit;
 
 /// <summary>J11: round XP (boosted while a boost runs) fills the sector bar; levels follow the formula; a level-up shows what it unlocks.</summary>
 public class ExpTests {
-	static string Text(string name) { return Harness.Get<UILabel>(name).text; }
-
-	static void WaitUntil(Func<bool> done, float max) {
-		for (float t = 0f; t < max && !done(); t += 0.1f) Harness.Wait(0.1f);
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void BoostedRoundXpFillsTheSectorAndTheLevelUpShowsItsUnlocks() {
 		Harness.Start();
 		ExpManager.Instance.SetExpMultiplier(2f, TimeSpan.FromHours(1));
-		Harness.Click("GameModesButton");
-		Harness.Wait(1);
-		Harness.Click("PlayButton");
-		Harness.Wait(1);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 		Harness.Wait(1);
 		GameManager.Instance.Metrics.Experience += 1450;	// the round's XP, doubled: level 4 (2900)
 		GameManager.Instance.GameOver();
-		WaitUntil(() => Text("UnlockType") != "", 30f);
+		Harness.WaitUntil(() => Harness.Text("UnlockType") != "", 30f);
 
 		uint exp = 2 * GameManager.Instance.Metrics.Experience;
 		Assert.Equal(exp, ExpManager.Instance.Experience);
 		Assert.Equal(4, ExpManager.Instance.Level);
 		Assert.True(UIManager.Instance.LevelUpModal.IsActive);
-		Assert.Equal("04", Text("SectorNumber"));
+		Assert.Equal("04", Harness.Text("SectorNumber"));
 		Assert.Equal((exp - 2900f) / (4000f - 2900f), Harness.Get<UIProgressBar>("SectorProgress").value, 4);
 
 		HashSet<string> cards = new HashSet<string>();
 		for (int i = 0; i < 12; i++) {	// a tap between cards
-			cards.Add(Text("UnlockType") + " " + Text("UnlockName"));
+			cards.Add(Harness.Text("UnlockType") + " " + Harness.Text("UnlockName"));
 			Input.SetTouches(new Touch());
 			Harness.Wait(0.5f);
 		}

@@ -9,10 +9,8 @@ public class GlitchTests {
 	internal static void Round(int level) {
 		Harness.Start();
 		ExpManager.Instance.GainExperience(ExpManager.Instance.GetExpForLevel(level));
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(3f);
+		Harness.PlayInfinite();
+		Harness.Wait(2f);
 	}
 
 	static bool On(string name) => Engine.Find(name).activeSelf;

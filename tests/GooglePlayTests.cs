@@ -5,22 +5,13 @@ using Xunit;
 /// <summary>Round steps for the services tests: an Infinite round begun from the menu with a first move, and the drag down that leaves the in-game view.</summary>
 static class ServicesRound {
 	public static void Begin() {
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 	}
 
 	/// <summary>Drags the in-game view down to its exit page.</summary>
 	public static void DragDown() {
-		GameObject dragger = Engine.Find("ScrollManager");
-		UICamera.Notify(dragger, "OnPress", true);
-		for (int i = 0; i < 10; i++) {
-			UICamera.Notify(dragger, "OnDrag", new Vector2(0f, 200f));
-			Engine.Step();
-		}
-		UICamera.Notify(dragger, "OnPress", false);
+		Harness.Drag("ScrollManager", new Vector2(0f, 200f), 10);
 		Harness.Wait(1.5f);
 	}
 }

@@ -49,12 +49,42 @@ public static class Harness {
 		Engine.Run(seconds);
 	}
 
+	/// <summary>Runs frames until the condition holds, for at most that many seconds, and asserts it holds.</summary>
+	public static void WaitUntil(Func<bool> done, float max) {
+		for (float t = 0f; t < max && !done(); t += 0.05f) Wait(0.05f);
+		Assert.True(done());
+	}
+
+	/// <summary>The text of the named label.</summary>
+	public static string Text(string name) {
+		return Get<UILabel>(name).text;
+	}
+
 	/// <summary>Taps the named object, as the start program's click command does.</summary>
 	public static void Click(string name) {
 		GameObject go = Engine.Find(name);
 		Assert.True(go != null, "no object named " + name);
 		UICamera.Tap(go);
 		Engine.Step();
+	}
+
+	/// <summary>Goes from the home screen to the game modes and plays Infinite; the round waits for the first key.</summary>
+	public static void PlayInfinite() {
+		Click("GameModesButton");
+		Wait(1f);
+		Click("PlayButton");
+		Wait(1f);
+	}
+
+	/// <summary>Presses the named object, drags it by a step a frame for that many frames, and releases it.</summary>
+	public static void Drag(string name, Vector2 step, int frames) {
+		GameObject go = Engine.Find(name);
+		UICamera.Notify(go, "OnPress", true);
+		for (int i = 0; i < frames; i++) {
+			UICamera.Notify(go, "OnDrag", step);
+			Engine.Step();
+		}
+		UICamera.Notify(go, "OnPress", false);
 	}
 
 	/// <summary>Presses a key for one frame.</summary>

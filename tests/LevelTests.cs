@@ -4,19 +4,12 @@ using Xunit;
 
 /// <summary>J8: Iteration levels unlock with the player's level, play to their time limit, give medals at their targets and keep the progress.</summary>
 public class LevelTests {
-	static string Text(string name) { return Harness.Get<UILabel>(name).text; }
-
-	static void WaitUntil(Func<bool> done, float max) {
-		for (float t = 0f; t < max && !done(); t += 0.1f) Harness.Wait(0.1f);
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void LevelPlaysToItsTimeLimitAndSavesItsMedals() {
 		Harness.Start();
-		Assert.Equal("#ERROR#", Text("IterationNodeText"));
+		Assert.Equal("#ERROR#", Harness.Text("IterationNodeText"));
 		ExpManager.Instance.GainExperience(500);	// level 1 unlocks level 00 (Core hooked LevelContainer.OnUnlock)
-		Assert.Equal("ITERATION", Text("IterationNodeText"));
+		Assert.Equal("ITERATION", Harness.Text("IterationNodeText"));
 		Harness.Click("GameModesButton");
 		Harness.Wait(1);
 		Harness.Click("IterationNode");
@@ -24,7 +17,7 @@ public class LevelTests {
 		Harness.Click("LevelNode1");	// unlocks at level 2
 		Assert.Equal(0, GMIteration.SelectedLevel);
 		Harness.Click("LevelsDownButton");
-		Assert.Equal("08", Text("LevelNode0Number"));
+		Assert.Equal("08", Harness.Text("LevelNode0Number"));
 		Harness.Click("LevelsUpButton");
 		Harness.Click("PlayButton");
 		Harness.Wait(1);
@@ -33,7 +26,7 @@ public class LevelTests {
 		Harness.Key(KeyCode.LeftArrow);
 		GameManager.Instance.AddScore(1000, Vector3.zero);
 		GameManager.Instance.AddScore(1000, Vector3.zero);	// 1000 + 2000 at multiplier 2: past gold (1500)
-		WaitUntil(() => Core.Instance.SaveManager.Levels[0].Progress.BestScore > 0, 120f);
+		Harness.WaitUntil(() => Core.Instance.SaveManager.Levels[0].Progress.BestScore > 0, 120f);
 
 		MetricsContainer round = GameManager.Instance.Metrics;
 		Assert.InRange(round.RoundTime, 30f, 30.1f);
@@ -50,10 +43,10 @@ public class LevelTests {
 		Harness.Wait(1);
 		Harness.Click("IterationNode");
 		Harness.Wait(2);
-		Assert.Equal(round.Score.ToString("n0"), Text("LevelModuleBest"));
+		Assert.Equal(round.Score.ToString("n0"), Harness.Text("LevelModuleBest"));
 		Assert.Equal(1f, Harness.Get<UIProgressBar>("LevelNode0").value);
 		Assert.True(Engine.Find("LevelNode0Check").activeSelf);
-		Assert.Equal("01/32", Text("IterationCompletion"));
+		Assert.Equal("01/32", Harness.Text("IterationCompletion"));
 		Assert.Empty(Engine.Exceptions);
 	}
 

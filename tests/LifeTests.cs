@@ -4,11 +4,6 @@ using Xunit;
 
 /// <summary>J10: a round uses a life; at four or fewer a refill is timed, counted down and given; with no lives Play shows the out-of-lives dialog.</summary>
 public class LifeTests {
-	static void WaitUntil(Func<bool> done, float max) {
-		for (float t = 0f; t < max && !done(); t += 0.1f) Harness.Wait(0.1f);
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void RoundUsesALifeLowLivesRefillAndNoLivesShowsTheDialog() {
 		Harness.Start();
@@ -24,7 +19,7 @@ public class LifeTests {
 		Harness.Click("PlayButton");
 		Harness.Wait(1);
 		Harness.Key(KeyCode.LeftArrow);
-		WaitUntil(() => GameManager.Instance.Player.IsDead, 90f);
+		Harness.WaitUntil(() => GameManager.Instance.Player.IsDead, 90f);
 		Assert.Equal(4, LifeManager.Instance.Lives);
 		Assert.InRange((LifeManager.LivesRefillTime.Value - DateTime.Now).TotalMinutes, 9.9, 14);
 		Harness.Wait(3);

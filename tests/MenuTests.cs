@@ -6,16 +6,10 @@ public class MenuTests {
 	[Fact]
 	public void DragCentresAScreenRevealsItsButtonsAndBackKeyRecentres() {
 		Harness.Start();
-		GameObject dragger = Engine.Find("ScrollManager");
 		UICenterOnChild menu = Harness.Get<UICenterOnChild>("Menu");
 		Assert.Equal(0f, Harness.Get<UIWidget>("SettingsBackButton").alpha);
 
-		UICamera.Notify(dragger, "OnPress", true);
-		for (int i = 0; i < 12; i++) {
-			UICamera.Notify(dragger, "OnDrag", new Vector2(60f, 0f));
-			Engine.Step();
-		}
-		UICamera.Notify(dragger, "OnPress", false);
+		Harness.Drag("ScrollManager", new Vector2(60f, 0f), 12);
 		Harness.Wait(2f);
 		Assert.Equal("SettingsScreen", menu.centeredObject.name);
 		Assert.True(Harness.Get<UIWidget>("SettingsBackButton").alpha > 0.9f);

@@ -6,11 +6,6 @@ using Xunit;
 
 /// <summary>J9: three active missions gain progress from play; a completed one gives its lives, shows in the bug list and is replaced; all are saved.</summary>
 public class MissionTests {
-	static void WaitUntil(Func<bool> done, float max) {
-		for (float t = 0f; t < max && !done(); t += 0.05f) Harness.Wait(0.05f);
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void CompletedMissionGivesLivesIsReplacedAndMissionsAreSaved() {
 		Harness.Start();
@@ -18,17 +13,14 @@ public class MissionTests {
 		Assert.Equal(3, missions.Count);
 		Mission pause = missions[0];
 		Assert.Equal(MissionType.Pause, pause.Type);
-		Harness.Click("GameModesButton");
-		Harness.Wait(1);
-		Harness.Click("PlayButton");
-		Harness.Wait(1);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 		Harness.Wait(1);
 		Harness.Click("PauseButton");
 		Assert.True(pause.IsComplete);
 		Assert.Equal(24 + 1, LifeManager.Instance.Lives);
 		Harness.Click("ResumeButton");
-		WaitUntil(() => UIManager.Instance.BugListModal.IsActive, 90f);	// the round ends with the player's death
+		Harness.WaitUntil(() => UIManager.Instance.BugListModal.IsActive, 90f);	// the round ends with the player's death
 		Assert.Equal(pause.GetDescription(), Harness.Get<UILabel>("BugListModuleMission0Description").text);
 		Assert.Equal(1f, Harness.Get<UIProgressBar>("BugListModuleMission0Progress").value);
 		Harness.Wait(2);

@@ -5,10 +5,7 @@ using Xunit;
 /// <summary>Plays an Infinite round from the menu, as a player would, until the player dies and the game-over screen has settled.</summary>
 static class ExtrasRound {
 	public static void Play() {
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Harness.Key(KeyCode.LeftArrow);
 		Harness.Wait(2f);
 		Harness.Key(KeyCode.RightArrow);
@@ -30,10 +27,7 @@ public class RecordingTests {
 	[Fact]
 	public void RoundIsRecordedThumbnailShownAndScoreShared() {
 		Harness.Start();
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		Assert.False(Everyplay.IsRecording());
 		Harness.Key(KeyCode.LeftArrow);
 		Assert.True(Everyplay.IsRecording());

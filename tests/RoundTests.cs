@@ -5,10 +5,7 @@ using Xunit;
 static class Round {
 	public static GameManager Begin() {
 		Harness.Start();
-		Harness.Click("GameModesButton");
-		Harness.Wait(1f);
-		Harness.Click("PlayButton");
-		Harness.Wait(1f);
+		Harness.PlayInfinite();
 		return GameManager.Instance;
 	}
 }
@@ -34,10 +31,7 @@ public class RoundTests {
 		Assert.Equal(score.ToString("n0"), Harness.Get<UILabel>("InfiniteScore").text);
 		Assert.Equal(lives - 1, LifeManager.Instance.Lives);
 		// Exit: drag the in-game view up to its exit page.
-		GameObject restart = Engine.Find("RestartButton");
-		UICamera.Notify(restart, "OnPress", true);
-		for (int i = 0; i < 10; i++) UICamera.Notify(restart, "OnDrag", new Vector2(0f, 200f));
-		UICamera.Notify(restart, "OnPress", false);
+		Harness.Drag("RestartButton", new Vector2(0f, 200f), 10);
 		Harness.Wait(2f);
 		Assert.True(Engine.Find("HomeScreen").activeInHierarchy);
 		Assert.False(Engine.Find("InGame").activeInHierarchy);

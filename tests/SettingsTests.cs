@@ -4,7 +4,6 @@ using Xunit;
 
 /// <summary>J14: the sound, language and Google Play toggles apply and are saved; the stats block shows the saved totals.</summary>
 public class SettingsTests {
-	static string Text(string name) { return Harness.Get<UILabel>(name).text; }
 	static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
 
 	[Fact]
@@ -13,14 +12,14 @@ public class SettingsTests {
 		Harness.Click("SoundToggle");
 		Assert.True(Muted);
 		Assert.False(Core.Instance.SaveManager.IsSoundEnabled);
-		Assert.Equal("SOUND::OFF", Text("SettingsInfo0"));
+		Assert.Equal("SOUND::OFF", Harness.Text("SettingsInfo0"));
 		// A change of language tells the screens: the sound toggle's OnLocalize writes its subtext again.
 		Harness.Get<UILabel>("SoundToggleSubtext").text = "";
 		Harness.Click("LanguageToggle");
 		Assert.Equal("French", Localization.language);
-		Assert.Equal("FRENCH", Text("LanguageToggleSubtext"));
-		Assert.Equal("LANGUAGE::FRENCH", Text("SettingsInfo2"));
-		Assert.Equal("DISABLED", Text("SoundToggleSubtext"));
+		Assert.Equal("FRENCH", Harness.Text("LanguageToggleSubtext"));
+		Assert.Equal("LANGUAGE::FRENCH", Harness.Text("SettingsInfo2"));
+		Assert.Equal("DISABLED", Harness.Text("SoundToggleSubtext"));
 
 		Common.Save.SaveManager save = Core.Instance.SaveManager;
 		save.TotalTimePlayed = 3725f;
@@ -32,9 +31,9 @@ public class SettingsTests {
 		Harness.Start(Harness.PrefsFolder);
 		Assert.True(Muted);
 		Assert.Equal("French", Localization.language);
-		Assert.Equal("FRENCH", Text("LanguageToggleSubtext"));
+		Assert.Equal("FRENCH", Harness.Text("LanguageToggleSubtext"));
 		Assert.Equal(new[] { "01:02:05", "02:05", "7", "42", "9" },
-			new[] { Text("TimePlayed"), Text("LongestRound"), Text("TotalRounds"), Text("FragmentsCollected"), Text("ProgramsDestroyed") });
+			new[] { Harness.Text("TimePlayed"), Harness.Text("LongestRound"), Harness.Text("TotalRounds"), Harness.Text("FragmentsCollected"), Harness.Text("ProgramsDestroyed") });
 
 		Harness.Click("SoundToggle");
 		Assert.False(Muted);
@@ -52,17 +51,17 @@ public class SettingsTests {
 		Harness.Start();
 		Harness.Wait(2f);
 		Assert.True(GPGManager.IsAuthenticated);
-		Assert.Equal("GOOGLE PLAY: SIGNED IN", Text("GooglePlayToggleText"));
+		Assert.Equal("GOOGLE PLAY: SIGNED IN", Harness.Text("GooglePlayToggleText"));
 		Harness.Click("GooglePlayToggle");
 		Assert.False(GPGManager.IsAuthenticated);
-		Assert.Equal("GOOGLE PLAY: SIGNED OUT", Text("GooglePlayToggleText"));
-		Assert.Equal("GOOGLE_PLAY::NOT_CONNECTED", Text("SettingsInfo3"));
+		Assert.Equal("GOOGLE PLAY: SIGNED OUT", Harness.Text("GooglePlayToggleText"));
+		Assert.Equal("GOOGLE_PLAY::NOT_CONNECTED", Harness.Text("SettingsInfo3"));
 		Harness.Wait(1.5f);
 		Harness.Click("GooglePlayToggle");
 		Harness.Wait(1f);
 		Assert.True(GPGManager.IsAuthenticated);
-		Assert.Equal("GOOGLE PLAY: SIGNED IN", Text("GooglePlayToggleText"));
-		Assert.Equal("GOOGLE_PLAY::CONNECTED", Text("SettingsInfo3"));
+		Assert.Equal("GOOGLE PLAY: SIGNED IN", Harness.Text("GooglePlayToggleText"));
+		Assert.Equal("GOOGLE_PLAY::CONNECTED", Harness.Text("SettingsInfo3"));
 		Assert.Empty(Engine.Exceptions);
 	}
 }
