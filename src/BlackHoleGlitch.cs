@@ -87,6 +87,9 @@ public class BlackHoleGlitch : Glitch
 	{
 		lifetime = 0.0f;
 		StopAllCoroutines();
+		TweenPosition tp = GetComponent<TweenPosition>();
+		if (tp != null)
+			tp.enabled = false;
 		
 		base.End();
 	}

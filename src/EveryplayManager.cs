@@ -32,6 +32,7 @@ public class EveryplayManager : MonoBehaviour
 
 		instance = this;
 		Everyplay.ThumbnailTextureReady += OnThumbnailReady;
+		GameManager.OnGameExit += StopRecording;
 		DontDestroyOnLoad(this);
 	}
 

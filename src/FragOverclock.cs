@@ -29,7 +29,7 @@ public class FragOverclock : Fragment
     {
         // Only the player's overclock state changes here. The shared collect handling comes from
         // base.Collect.
-        GameManager.Instance.Player.ActivateOverclock();
         base.Collect();
+        GameManager.Instance.Player.ActivateOverclock();
     }
 }

@@ -190,6 +190,7 @@ public class InGameController : MonoBehaviour {
         EventDelegate.Add(ta.onFinished, () => {
             // Clip offset and position are zeroed before deactivating so the next round starts
             // unscrolled.
+            gameObject.GetComponent<UIScrollView>().DisableSpring();
             gameObject.GetComponent<UIScrollView>().panel.clipOffset = new Vector2(0f, 0f);
             gameObject.transform.position = new Vector3(0f, 0f, 0f);
             gameObject.SetActive(false);

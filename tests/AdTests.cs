@@ -2,8 +2,10 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-/// <summary>J13: each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar); with no video the no-ads dialog shows.</summary>
+/// <summary>J13: each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar), through AdColony, else Unity Ads; with no video the no-ads dialog shows.</summary>
 public class AdTests {
+	static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
+
 	[Fact]
 	public void LivesRefillAdFromOutOfLivesDialogAddsLivesAndNoVideoShowsNoAdsDialog() {
 		Harness.Start();
@@ -11,9 +13,12 @@ public class AdTests {
 		Harness.Click("ForceNoLivesButton");
 		Harness.PlayInfinite();
 		Assert.True(UIManager.Instance.OutOfLivesModal.IsActive);
-		Harness.Click("WatchVideoButton");
+		UICamera.Tap(Engine.Find("WatchVideoButton"));
+		Assert.True(Muted);
 		Harness.Wait(0.5f);
-		Assert.Equal(new string[] { "livesRefill" }, Advertisement.Shown);
+		Assert.False(Muted);
+		Assert.Equal(new string[] { "YOUR_ADCOLONY_ZONE_ID_1" }, AdColony.Shown);
+		Assert.Empty(Advertisement.Shown);
 		Assert.Equal(10, LifeManager.Instance.Lives);
 		Assert.Equal(0u, ExpManager.Instance.Experience);
 		Assert.False(UIManager.Instance.OutOfLivesModal.IsActive);
@@ -43,6 +48,7 @@ public class AdTests {
 		Harness.Wait(4f);
 		uint before = ExpManager.Instance.Experience;
 		int lives = LifeManager.Instance.Lives;
+		AdColony.SetTestVideosAvailable(false);
 		Harness.Click("MoreXpButton");
 		Harness.Wait(0.5f);
 		Assert.Equal(new string[] { "expBoost" }, Advertisement.Shown);

@@ -82,9 +82,11 @@ public class FragmentTests {
 	[InlineData(FragmentType.Overclock, true)]
 	public void HideAndOverclockLetThePlayerThroughAProgramOverclockFastAndKilling(FragmentType type, bool overclock) {
 		GameManager gm = Round.Begin();
+		Mission mission = MissionManager.Instance.ActiveMissions[0] = Mission.LoadFromString("m:0:1:2:0:10:0:0:" + (int)type + ":-1.00:False");
 		EnemyManager.Instance.Spawn(EnemyType.Block, new Vector2(1, 4));
 		Harness.Wait(1f);
 		Collect(type);
+		Assert.Equal(0.1f, mission.GetProgress());
 		Harness.Wait(0.5f);
 		Harness.Key(KeyCode.LeftArrow);
 		Harness.Wait(0.2f);

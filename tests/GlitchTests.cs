@@ -98,6 +98,14 @@ public class GlitchTests {
 		Assert.True(Time.timeScale < 0.5f);
 		GlitchManager.Instance.StopActiveGlitches();
 		Assert.False(On("DivideByZero") || On("DivideByZeroCollection") || On("BlackHole"));
+
+		// A black hole that ended on its lifetime lives its whole duration when begun again.
+		BlackHoleGlitch hole = Harness.Get<BlackHoleGlitch>("BlackHole");
+		hole.Begin();
+		Harness.WaitUntil(() => !On("BlackHole"), 160f);
+		hole.Begin();
+		Harness.Wait(2f);
+		Assert.True(On("BlackHole"));
 	}
 
 	[Fact]

@@ -37,6 +37,9 @@ public class PauseTests {
 		Harness.Click("ExitButton");
 		Harness.Wait(1f);
 		AssertInMenu();
+		// Leaving the round ends its recording, so the next round records from its first swipe.
+		Assert.False(Everyplay.IsRecording());
+		Assert.Equal(1, Everyplay.RecordingsMade);
 	}
 
 	[Theory]
@@ -55,6 +58,10 @@ public class PauseTests {
 		Assert.True(GameManager.Instance.IsPaused && Engine.Find("Pause").activeInHierarchy);
 		ServicesRound.DragDown();
 		AssertInMenu();
+		// The next round starts unscrolled and plays on.
+		ServicesRound.Begin();
+		Harness.Wait(2f);
+		Assert.True(UIManager.Instance.IsInGame && !GameManager.Instance.Player.IsDead);
 	}
 
 	[Fact]
