@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>The start program: does the engine's part, loading the scene and running frames on commands read from standard input.</summary>
 public static class Program {
-	const string Usage = "commands: wait SECONDS | key KEYNAME | click OBJECTNAME | touch [FINGERS] | show | quit";
+	const string Usage = "commands: wait SECONDS | key KEYNAME | click OBJECTNAME | drag OBJECTNAME DX DY [FRAMES] | touch [FINGERS [SECONDS]] | background | foreground | show | quit";
 
 	/// <summary>Loads the scene, runs its first frame, then follows the commands until quit or end of input.</summary>
 	public static void Main() {
@@ -24,6 +24,7 @@ public static class Program {
 		if (line.Length == 0) return true;
 		string[] parts = line.Split(new[] { ' ' }, 2);
 		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		string[] args = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		switch (parts[0]) {
 		case "wait":
 			float seconds;
@@ -37,18 +38,29 @@ public static class Program {
 			Engine.Step();
 			return true;
 		case "click":
-			GameObject go = Engine.Find(arg);
-			if (go == null) {
-				Console.WriteLine("no object named " + arg);
-				return true;
-			}
+			GameObject go = Named(arg);
+			if (go == null) return true;
 			UICamera.Tap(go);
 			Engine.Step();
 			return true;
+		case "drag":
+			float dx = 0f, dy = 0f;
+			int frames = 10;
+			if (args.Length < 3 || args.Length > 4 || !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+				|| !float.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy) || args.Length == 4 && !int.TryParse(args[3], out frames) || frames < 1) break;
+			GameObject dragged = Named(args[0]);
+			if (dragged != null) Drag(dragged, new Vector2(dx, dy), frames);
+			return true;
 		case "touch":
-			int fingers;
-			if (!int.TryParse(arg.Length == 0 ? "1" : arg, out fingers) || fingers < 1) break;
-			Input.SetTouches(new Touch[fingers]);
+			int fingers = 1;
+			float held = 0f;
+			if (args.Length > 2 || args.Length > 0 && !int.TryParse(args[0], out fingers) || fingers < 1
+				|| args.Length > 1 && !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out held)) break;
+			Touch(fingers, held);
+			return true;
+		case "background":
+		case "foreground":
+			Engine.ApplicationPause(parts[0] == "background");
 			Engine.Step();
 			return true;
 		case "show":
@@ -60,6 +72,35 @@ public static class Program {
 		}
 		Console.WriteLine(Usage);
 		return true;
+	}
+
+	/// <summary>The scene object of that name; when there is none it says so and answers null.</summary>
+	static GameObject Named(string name) {
+		GameObject go = Engine.Find(name);
+		if (go == null) Console.WriteLine("no object named " + name);
+		return go;
+	}
+
+	/// <summary>Presses the object, drags it by delta screen units in all, spread evenly over that many frames, and releases it.</summary>
+	public static void Drag(GameObject go, Vector2 delta, int frames) {
+		UICamera.Notify(go, "OnPress", true);
+		for (int i = 0; i < frames; i++) {
+			UICamera.Notify(go, "OnDrag", delta / frames);
+			Engine.Step();
+		}
+		UICamera.Notify(go, "OnPress", false);
+	}
+
+	/// <summary>Holds that many fingers on the screen for that many seconds, one frame at least: Began on the first frame, Stationary after.</summary>
+	public static void Touch(int fingers, float seconds) {
+		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.StepSeconds));
+		for (int frame = 0; frame < frames; frame++) {
+			Touch[] touches = new Touch[fingers];
+			for (int i = 0; i < fingers; i++)
+				touches[i] = new Touch { fingerId = i, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Stationary };
+			Input.SetTouches(touches);
+			Engine.Step();
+		}
 	}
 
 	/// <summary>Prints the text of every label on an active object, with the object's name.</summary>

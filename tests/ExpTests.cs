@@ -26,7 +26,7 @@ public class ExpTests {
 		HashSet<string> cards = new HashSet<string>();
 		for (int i = 0; i < 12; i++) {	// a tap between cards
 			cards.Add(Harness.Text("UnlockType") + " " + Harness.Text("UnlockName"));
-			Input.SetTouches(new Touch());
+			Program.Touch(1, 0f);
 			Harness.Wait(0.5f);
 		}
 		Assert.Equal(new HashSet<string> {

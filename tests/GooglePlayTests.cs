@@ -11,7 +11,7 @@ static class ServicesRound {
 
 	/// <summary>Drags the in-game view down to its exit page.</summary>
 	public static void DragDown() {
-		Harness.Drag("ScrollManager", new Vector2(0f, 200f), 10);
+		Harness.Drag("ScrollManager", new Vector2(0f, 2000f), 10);
 		Harness.Wait(1.5f);
 	}
 }

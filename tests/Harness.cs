@@ -76,15 +76,9 @@ public static class Harness {
 		Wait(1f);
 	}
 
-	/// <summary>Presses the named object, drags it by a step a frame for that many frames, and releases it.</summary>
-	public static void Drag(string name, Vector2 step, int frames) {
-		GameObject go = Engine.Find(name);
-		UICamera.Notify(go, "OnPress", true);
-		for (int i = 0; i < frames; i++) {
-			UICamera.Notify(go, "OnDrag", step);
-			Engine.Step();
-		}
-		UICamera.Notify(go, "OnPress", false);
+	/// <summary>Drags the named object by delta in all over that many frames, as the start program's drag command does.</summary>
+	public static void Drag(string name, Vector2 delta, int frames) {
+		Program.Drag(Engine.Find(name), delta, frames);
 	}
 
 	/// <summary>Presses a key for one frame.</summary>

@@ -9,7 +9,7 @@ public class MenuTests {
 		UICenterOnChild menu = Harness.Get<UICenterOnChild>("Menu");
 		Assert.Equal(0f, Harness.Get<UIWidget>("SettingsBackButton").alpha);
 
-		Harness.Drag("ScrollManager", new Vector2(60f, 0f), 12);
+		Harness.Drag("ScrollManager", new Vector2(720f, 0f), 12);
 		Harness.Wait(2f);
 		Assert.Equal("SettingsScreen", menu.centeredObject.name);
 		Assert.True(Harness.Get<UIWidget>("SettingsBackButton").alpha > 0.9f);

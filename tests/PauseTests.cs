@@ -50,10 +50,8 @@ public class PauseTests {
 		ServicesRound.Begin();
 		Harness.Wait(1f);
 		if (!twoFingers) Harness.Key(KeyCode.Escape);
-		for (int i = 0; twoFingers && i < 4; i++) {
-			Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Stationary }, new Touch { fingerId = 1, phase = i == 0 ? TouchPhase.Began : TouchPhase.Stationary });
-			Engine.Step();
-		}
+		// Both fingers held for 0.1 s, as the start program's touch command holds them.
+		if (twoFingers) Program.Touch(2, 0.1f);
 		Harness.Wait(0.5f);
 		Assert.True(GameManager.Instance.IsPaused && Engine.Find("Pause").activeInHierarchy);
 		ServicesRound.DragDown();

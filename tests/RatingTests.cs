@@ -14,7 +14,7 @@ public class RatingTests {
 		Core.Instance.SaveManager.HasRatedApp = rated;
 		ExtrasRound.Play();
 		for (int i = 0; i < 20; i++) {
-			Input.SetTouches(new Touch());
+			Program.Touch(1, 0f);
 			Harness.Wait(0.5f);
 		}
 	}

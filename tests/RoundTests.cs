@@ -31,7 +31,7 @@ public class RoundTests {
 		Assert.Equal(score.ToString("n0"), Harness.Get<UILabel>("InfiniteScore").text);
 		Assert.Equal(lives - 1, LifeManager.Instance.Lives);
 		// Exit: drag the in-game view up to its exit page.
-		Harness.Drag("RestartButton", new Vector2(0f, 200f), 10);
+		Harness.Drag("RestartButton", new Vector2(0f, 2000f), 10);
 		Harness.Wait(2f);
 		Assert.True(Engine.Find("HomeScreen").activeInHierarchy);
 		Assert.False(Engine.Find("InGame").activeInHierarchy);

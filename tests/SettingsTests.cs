@@ -56,6 +56,9 @@ public class SettingsTests {
 		Assert.False(GPGManager.IsAuthenticated);
 		Assert.Equal("GOOGLE PLAY: SIGNED OUT", Harness.Text("GooglePlayToggleText"));
 		Assert.Equal("GOOGLE_PLAY::NOT_CONNECTED", Harness.Text("SettingsInfo3"));
+		// Locked for a second: a tap reaches nothing.
+		Harness.Click("GooglePlayToggle");
+		Assert.False(Harness.Get<UIToggle>("GooglePlayToggle").value);
 		Harness.Wait(1.5f);
 		Harness.Click("GooglePlayToggle");
 		Harness.Wait(1f);

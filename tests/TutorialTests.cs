@@ -36,11 +36,14 @@ public class TutorialTests {
 		Harness.Click("TutorialButton");
 		Assert.False(Engine.Find("TutorialInfo0").activeSelf);
 		Assert.True(Engine.Find("TutorialInfo1").activeInHierarchy);
-		for (int i = 0; i < 2; i++) {
-			Harness.Wait(2f);
-			Harness.Click("TutorialTapToDismiss");
-			Harness.Click("TutorialButton");
-		}
+		// A tap on the button while a panel is up hides that panel, then the button shows the next.
+		Harness.Wait(2f);
+		Harness.Click("TutorialButton");
+		Assert.False(Engine.Find("TutorialInfo1").activeSelf);
+		Assert.True(Engine.Find("TutorialInfo2").activeInHierarchy);
+		Harness.Wait(2f);
+		Harness.Click("TutorialTapToDismiss");
+		Harness.Click("TutorialButton");
 		Assert.False(Engine.Find("Tutorial").activeSelf);
 		Assert.Empty(Engine.Exceptions);
 	}

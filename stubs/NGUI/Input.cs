@@ -165,19 +165,25 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sends funcName (with obj, or without an argument when obj is null) to the scripts of an active object, and
-	/// raises onClick for "OnClick". For "OnPress" (bool) and "OnDrag" (Vector2 screen delta) it first updates the
-	/// current touch: a press starts a gesture at currentTouch.pos, setting lastWorldPosition to the point under it
-	/// on the object's plane; a drag moves pos and adds to totalDelta.
+	/// A tap on an object, as a touch gives it: press, release, then onClick and the click. An object whose collider
+	/// is disabled is not hit, so it gets nothing.
 	/// </summary>
-	/// A tap on an object, as a touch gives it: press, release, click.
 	public static void Tap(GameObject go)
 	{
+		Collider hit = go.GetComponent<Collider>();
+		if (hit != null && !hit.enabled) return;
 		Notify(go, "OnPress", true);
 		Notify(go, "OnPress", false);
+		if (go.activeInHierarchy && onClick != null) onClick(go);
 		Notify(go, "OnClick", null);
 	}
 
+	/// <summary>
+	/// Sends funcName (with obj, or without an argument when obj is null) to the scripts of an active object. For
+	/// "OnPress" (bool) and "OnDrag" (Vector2 screen delta) it first updates the current touch: a press starts a
+	/// gesture at currentTouch.pos, setting lastWorldPosition to the point under it on the object's plane; a drag
+	/// moves pos and adds to totalDelta.
+	/// </summary>
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return;
@@ -204,7 +210,6 @@ public class UICamera : MonoBehaviour
 		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 		if (funcName == "OnPress" && obj is bool p && !p) touch.pressed = null;
-		if (funcName == "OnClick" && onClick != null) onClick(go);
 	}
 
 	static Vector3 PointOnPlane(GameObject go, Vector2 screenPos)
