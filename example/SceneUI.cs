@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>The scene's UI: UIManager, the menu screens, the in-game HUD, the dialogs and overlays, and every button's wiring.</summary>
 public static partial class Scene {
-	// Objects shared with Scene.cs (E1).
+	// Objects shared with Scene.cs.
 	static UIManager uiManager;
 	static InGameController inGame;
 	static TapToDismissPopup tapToDismissPopup;
@@ -170,7 +170,7 @@ public static partial class Scene {
 	/// <summary>Settings: sound, language and Google Play toggles, then (waking and starting after them, so it reads their settled values) the panel with the title and the saved statistics.</summary>
 	static void BuildSettings() {
 		Transform t = settingsScreen.transform;
-		XBtn("SettingsBackButton", t, "BACK", 400f, 850f, true, () => scrollManager.RecenterMenu());
+		XBtn("SettingsBackButton", t, "BACK", 300f, 850f, true, () => scrollManager.RecenterMenu());
 		UIXToggle sound = XToggle<SoundToggle>("SoundToggle", t, "SOUND", 300f);
 		UIXToggle language = XToggle<LanguageToggle>("LanguageToggle", t, "LANGUAGE", 150f);
 		UIXToggle google = XToggle<GooglePlayToggle>("GooglePlayToggle", t, "GOOGLE PLAY", 0f);
@@ -193,7 +193,7 @@ public static partial class Scene {
 		Transform t = aboutScreen.transform;
 		AboutController a = aboutScreen.AddComponent<AboutController>();
 		a.title = TitleAt("About", t, "ABOUT");
-		XBtn("AboutBackButton", t, "BACK", -400f, 850f, true, () => scrollManager.RecenterMenu());
+		XBtn("AboutBackButton", t, "BACK", -300f, 850f, true, () => scrollManager.RecenterMenu());
 		a.facebookButton = XBtn("FacebookButton", t, "FACEBOOK", -300f, 200f, true, () => uiManager.GoToFacebook());
 		a.twitterButton = XBtn("TwitterButton", t, "TWITTER", 300f, 200f, true, () => uiManager.GoToTwitter());
 		a.googleButton = XBtn("GoogleButton", t, "GOOGLE+", -300f, 0f, true, () => uiManager.GoToGoogle());

@@ -32,7 +32,7 @@ public class AchievementTracker : MonoBehaviour {
 		GPGManager.IncrementAchievement("YOUR_ACHIEVEMENT_ID_PROGRAMS_1", GameManager.Instance.Metrics.ProgramsDestroyed);
 		GPGManager.IncrementAchievement("YOUR_ACHIEVEMENT_ID_PROGRAMS_5", GameManager.Instance.Metrics.ProgramsDestroyed);
 
-		// Only Arcade rounds whose RoundTime exceeds 120 qualify.
+		// Only Infinite rounds whose RoundTime exceeds 120 qualify.
 		if(GameManager.Instance.CurrentRound.GameMode == GameMode.Infinite && GameManager.Instance.Metrics.RoundTime > 120)
 			GPGManager.UnlockAchievement("YOUR_ACHIEVEMENT_ID_TIME_1_2");
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Singleton driven by GameManager events: it stays inactive until a round begins, then counts down
-/// to random glitches and, in story mode, to one staged glitch event per round.
+/// to random glitches and, in Infinite mode, to one staged glitch event per round.
 /// </summary>
 public class GlitchManager : MonoBehaviour {
 
@@ -133,7 +133,7 @@ public class GlitchManager : MonoBehaviour {
         hasEventSpawned = false;
         canSpawnTapToDismiss = true;
 
-        // An event is planned only in Infinite mode, once the saved round countdown hits zero and
+        // An event is planned only in Infinite mode, once the saved round countdown reaches zero and
         // something is unlocked.
         if (unlockedEvents.Count > 0 && RoundsUntilGlitchEvent == 0 && GameManager.Instance.CurrentRound.GameMode == GameMode.Infinite) {
             willEventSpawn = true;
@@ -179,7 +179,7 @@ public class GlitchManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// A newly unlocked event is forced to be the next one and to appear in the next story round.
+    /// A newly unlocked event is forced to be the next one and to appear in the next Infinite round.
     /// </summary>
     private void OnGlitchEventUnlocked(GlitchEvent glitchEvent) {
         NextEvent = glitchEvent.Type;

@@ -96,6 +96,7 @@ public class GlitchEventTests {
 	[Fact]
 	public void ElectrodeBlockerBlowsUpNextToThePlayerAndTheEventTimesOut() {
 		Event(GlitchEventType.Pokemon);
+		EnemyManager.Instance.Spawn(EnemyType.Block, new Vector2(3, 4));	// one node beside the player
 		Harness.Wait(4f);
 		Assert.Equal(600, Score);
 		Harness.Wait(11.5f);
@@ -139,10 +140,13 @@ public class GlitchEventTests {
 	[Fact]
 	public void PacManGhostKilledThreeTimesByAnOverclockedPlayer() {
 		Event(GlitchEventType.PacMan);
-		Player.ActivateOverclock();
-		Harness.Wait(6f);
-		Player.ActivateOverclock();
-		Harness.Wait(7f);
+		GameObject ghost = Engine.Find("Blinky(Clone)");
+		for (int i = 0; i < 3; i++) {
+			Harness.WaitUntil(() => ghost.activeInHierarchy && ghost.GetComponent<Collider>().enabled, 20f);
+			Player.ActivateOverclock();
+			Player.transform.position = ghost.transform.position;	// the player runs into the ghost
+			Harness.Wait(0.5f);
+		}
 		Assert.Null(GlitchManager.ActiveEvent);
 		Assert.True(Unlocked("ACHIEVEMENT_ID_PACMAN") && !Player.IsDead);
 	}

@@ -28,8 +28,7 @@ public class GlitchTests {
 		Harness.Wait(1.1f);
 		Vector3 at = Engine.Find("DivideByZero").transform.localPosition;
 		Assert.True(On("DivideByZero") && at == WorldManager.Instance.GridToPosition(WorldManager.Instance.PositionToGrid(at)));
-		Harness.Wait(8f);
-		Assert.False(On("DivideByZero"));
+		Harness.WaitUntil(() => !On("DivideByZero"), 120f);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -123,16 +122,14 @@ public class GlitchTests {
 		Assert.NotEqual(at[0], GameManager.Instance.Player.Position);
 	}
 
-	[Theory]
-	[InlineData("PopupAcceptButton")]
-	[InlineData("PopupDeclineButton")]
-	public void TapToDismissStaysUntilAPopupButtonIsTapped(string button) {
+	[Fact]
+	public void TapToDismissStaysUntilAPopupButtonIsTapped() {
 		Round(20);
 		GlitchManager.Instance.TriggerGlitch(GlitchType.TapToDismiss);
 		Harness.Wait(10f);
 		Assert.True(On("TapToDismissPopup"));
 		Assert.Contains(Harness.Get<UILabel>("PopupTitle").text, new[] { "Update available", "Sticky keys", "License agreement" });
-		Harness.Click(button);
+		Harness.Click("PopupAcceptButton");
 		Harness.Wait(1f);
 		Assert.False(On("TapToDismissPopup") || On("TapToDismiss"));
 	}

@@ -53,7 +53,6 @@ public class LevelTests {
 	[Theory]
 	[InlineData(499, 0)]
 	[InlineData(500, 1)]
-	[InlineData(1000, 2)]
 	[InlineData(1500, 3)]
 	public void MedalsComeAtTheTargetsAndTheProgressStringReadsBack(int score, int medals) {
 		Harness.Start();

@@ -7,6 +7,7 @@ public class MenuTests {
 	public void DragCentresAScreenRevealsItsButtonsAndBackKeyRecentres() {
 		Harness.Start();
 		UICenterOnChild menu = Harness.Get<UICenterOnChild>("Menu");
+		Harness.Wait(1f);
 		Assert.Equal(0f, Harness.Get<UIWidget>("SettingsBackButton").alpha);
 
 		Harness.Drag("ScrollManager", new Vector2(720f, 0f), 12);

@@ -25,7 +25,6 @@ public class BillingResult
 	public string message;
 	public GooglePurchaseTemplate purchase;
 	public bool isSuccess { get { return response == 0; } }
-	public bool isFailure { get { return !isSuccess; } }
 
 	public BillingResult(int response, string message, GooglePurchaseTemplate purchase = null)
 	{

@@ -27,7 +27,7 @@ public class GooglePlayConnectionResult
 
 public class GooglePlayerTemplate
 {
-	public string playerId, name;
+	public string name;
 }
 
 public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
@@ -44,7 +44,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
 	{
 		if (IsConnected) return;
 		state = GPConnectionState.STATE_CONNECTED;
-		SA_Singleton<GooglePlayManager>.instance.player = new GooglePlayerTemplate { playerId = "player", name = "Player" };
+		SA_Singleton<GooglePlayManager>.instance.player = new GooglePlayerTemplate { name = "Player" };
 		ActionConnectionResultReceived(new GooglePlayConnectionResult { code = GP_ConnectionResultCode.SUCCESS });
 		ActionPlayerConnected();
 	}
@@ -100,8 +100,6 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 	public GooglePlayerTemplate player;
 	public readonly List<GPAchievement> achievements = new List<GPAchievement>();
 	public readonly List<GPLeaderBoard> leaderBoards = new List<GPLeaderBoard>();
-	/// <summary>The Google Play screens opened, in order ("leaderboards", "leaderboard:ID", "achievements").</summary>
-	public readonly List<string> ShownUI = new List<string>();
 
 	static GooglePlayResult Answer(string done)
 	{
@@ -150,9 +148,9 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public void ResetLeaderBoard(string id) { GetLeaderBoard(id).best = null; }
 
-	public void ShowLeaderBoardsUI() { ShownUI.Add("leaderboards"); }
-	public void ShowLeaderBoardById(string id) { ShownUI.Add("leaderboard:" + id); }
-	public void ShowAchievementsUI() { ShownUI.Add("achievements"); }
+	public void ShowLeaderBoardsUI() { }
+	public void ShowLeaderBoardById(string id) { }
+	public void ShowAchievementsUI() { }
 
 	public void LoadAchievements() { ActionAchievementsLoaded(Answer("Achievements loaded")); }
 
@@ -241,8 +239,6 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 	public readonly Dictionary<string, GP_Snapshot> Snapshots = new Dictionary<string, GP_Snapshot>();
 	/// <summary>The saves listed by the last LoadAvailableSavedGames.</summary>
 	public readonly List<GP_SnapshotMeta> AvailableGameSaves = new List<GP_SnapshotMeta>();
-	/// <summary>The titles of the saved-games screens opened, in order.</summary>
-	public readonly List<string> ShownUI = new List<string>();
 
 	/// <summary>Writes (or overwrites) the save of that name.</summary>
 	public void CreateNewSnapshot(string name, string description, Texture2D image, byte[] data, long playedTimeMillis)
@@ -273,5 +269,5 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 			ActionGameSaveLoaded(new GP_SpanshotLoadResult(false, "No save named " + name));
 	}
 
-	public void ShowSavedGamesUI(string title, int maxNumberOfSavedGamesToShow, bool allowAddButton, bool allowDelete) { ShownUI.Add(title); }
+	public void ShowSavedGamesUI(string title, int maxNumberOfSavedGamesToShow, bool allowAddButton, bool allowDelete) { }
 }

@@ -23,7 +23,6 @@ namespace FMOD.Studio
 		public readonly Dictionary<string, VCA> VCAs = new Dictionary<string, VCA>();
 		/// <summary>The audio-table keys getSoundInfo knows; any other key is not found.</summary>
 		public readonly HashSet<string> SoundKeys = new HashSet<string>();
-		public bool Released { get; private set; }
 
 		internal System(FMOD_StudioSystem owner) { this.owner = owner; }
 
@@ -55,7 +54,7 @@ namespace FMOD.Studio
 			return RESULT.OK;
 		}
 
-		public RESULT release() { Released = true; return RESULT.OK; }
+		public RESULT release() { return RESULT.OK; }
 
 		internal void StopAll(STOP_MODE mode) { foreach (var e in owner.Events.ToArray()) e.stop(mode); }
 	}
@@ -124,7 +123,6 @@ namespace FMOD.Studio
 		readonly FMOD_StudioSystem owner;
 		public PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
 		public bool paused, released;
-		public int timesStarted;
 		public readonly Dictionary<string, ParameterInstance> parameters = new Dictionary<string, ParameterInstance>();
 
 		internal EventInstance(string path, FMOD_StudioSystem owner) { this.path = path; this.owner = owner; }
@@ -135,7 +133,7 @@ namespace FMOD.Studio
 		public RESULT getDescription(out EventDescription description) { description = new EventDescription(path); return RESULT.OK; }
 
 		/// <summary>Starting until the next update, then playing (sounds have no length here, so until stopped).</summary>
-		public RESULT start() { timesStarted++; return Become(PLAYBACK_STATE.STARTING); }
+		public RESULT start() { return Become(PLAYBACK_STATE.STARTING); }
 
 		/// <summary>ALLOWFADEOUT stops at the next update, IMMEDIATE at once.</summary>
 		public RESULT stop(STOP_MODE mode)

@@ -22,8 +22,6 @@ namespace UnityEngine.Advertisements
 		public static bool isShowing { get; private set; }
 		public static bool allowPrecache { get; set; }
 		public static DebugLevel debugLevel { get; set; }
-		public static string gameId { get; private set; }
-		public static bool testMode { get; private set; }
 		/// <summary>The zone of every video shown, in order (null for the default zone).</summary>
 		public static readonly List<string> Shown = new List<string>();
 
@@ -32,8 +30,6 @@ namespace UnityEngine.Advertisements
 
 		public static void Initialize(string appId, bool test)
 		{
-			gameId = appId;
-			testMode = test;
 			isInitialized = true;
 		}
 

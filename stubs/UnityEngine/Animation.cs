@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
 		// A trigger is a bool parameter that stays set until reset (there is no state machine to consume it).
 		public void SetTrigger(string name) { bools[name] = true; }
-		public void ResetTrigger(string name) { bools[name] = false; }
 	}
 
 	public class AnimationClip : Object

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return gameObject.tag == tag; }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -63,7 +62,5 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-		public bool IsInvoking() { return Engine.invokes.Any(i => ReferenceEquals(i.owner, this)); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 	}
 }

@@ -48,7 +48,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		internal void Attach(Component c)
 		{

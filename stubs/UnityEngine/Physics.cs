@@ -52,11 +52,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody : Component
-	{
-		public bool isKinematic;
-	}
-
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
@@ -131,7 +126,7 @@ namespace UnityEngine
 			return (Min(Max(c, min), max) - c).sqrMagnitude <= s.WorldRadius * s.WorldRadius;
 		}
 
-		// Each frame after LateUpdate: OnTriggerEnter for new overlaps, OnTriggerExit for ended ones.
+		// Each frame after Start and before Update: OnTriggerEnter for new overlaps, OnTriggerExit for ended ones.
 		internal static void Tick()
 		{
 			var all = Colliders();

@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): the device and platform statics (Screen, Debug, Application, PlayerPrefs, Resources, TextAsset).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -41,30 +40,19 @@ namespace UnityEngine
     /// Key/value preferences kept in memory and written by Save to PlayerPrefs.txt under Application.persistentDataPath.
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out string s) ? s : defaultValue;
         public static void SetString(string key, string value) => values[key] = value ?? "";
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
 
-        /// Writes every key as {"key": [type, text]} JSON (type i, f or s).
+        /// Writes every key as {"key": "text"} JSON.
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            var data = values.ToDictionary(kv => kv.Key, kv => kv.Value switch
-            {
-                int i => new[] { "i", i.ToString(CultureInfo.InvariantCulture) },
-                float f => new[] { "f", f.ToString("R", CultureInfo.InvariantCulture) },
-                _ => new[] { "s", (string)kv.Value }
-            });
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
         }
 
         /// Forgets unsaved values and reads the saved file again (none: empty).
@@ -72,9 +60,8 @@ namespace UnityEngine
         {
             values.Clear();
             if (!File.Exists(FilePath)) return;
-            foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
-                values[kv.Key] = kv.Value[0] == "i" ? int.Parse(kv.Value[1], CultureInfo.InvariantCulture)
-                    : kv.Value[0] == "f" ? float.Parse(kv.Value[1], CultureInfo.InvariantCulture) : (object)kv.Value[1];
+            foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)))
+                values[kv.Key] = kv.Value;
         }
     }
 

@@ -27,8 +27,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
 	public class SpriteRenderer : Renderer
 	{
 		public Color color = new Color(1f, 1f, 1f, 1f);
@@ -37,16 +35,12 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-		public Color color = new Color(1f, 1f, 1f, 1f);
-		public Texture mainTexture;
 		public int renderQueue = 2000;
 
 		public Material() { }
 		public Material(Material source)
 		{
 			name = source.name;
-			color = source.color;
-			mainTexture = source.mainTexture;
 			renderQueue = source.renderQueue;
 			properties = new Dictionary<string, object>(source.properties);
 		}
@@ -54,10 +48,6 @@ namespace UnityEngine
 		object Get(string key) { return properties.TryGetValue(key, out var v) ? v : null; }
 		public void SetFloat(string name, float value) { properties["float:" + name] = value; }
 		public float GetFloat(string name) { return Get("float:" + name) is float f ? f : 0f; }
-		public void SetColor(string name, Color value) { properties["color:" + name] = value; }
-		public Color GetColor(string name) { return Get("color:" + name) is Color c ? c : new Color(0f, 0f, 0f, 0f); }
-		public void SetTexture(string name, Texture value) { properties["texture:" + name] = value; }
-		public Texture GetTexture(string name) { return Get("texture:" + name) as Texture; }
 		public void SetTextureOffset(string name, Vector2 value) { properties["offset:" + name] = value; }
 		public Vector2 GetTextureOffset(string name) { return Get("offset:" + name) is Vector2 v ? v : new Vector2(0f, 0f); }
 	}

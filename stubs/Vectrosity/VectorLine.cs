@@ -1,4 +1,4 @@
-// Stand-in for Vectrosity (namespace Vectrosity): VectorLine with its canvases and end caps, holding the points it was asked to draw.
+// Stand-in for Vectrosity (namespace Vectrosity): VectorLine with its canvases and the points it is given; drawing shows nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,9 +11,6 @@ namespace Vectrosity
 	public class VectorLine
 	{
 		static Canvas canvas2D, canvas3DObj;
-		/// <summary>The end caps registered by name.</summary>
-		public static readonly Dictionary<string, EndCap> EndCaps = new Dictionary<string, EndCap>();
-		public static Camera canvasCamera { get; private set; }
 		public static Canvas canvas { get { return MakeCanvas(ref canvas2D, "VectorCanvas"); } }
 		public static Canvas canvas3D { get { return MakeCanvas(ref canvas3DObj, "VectorCanvas3D"); } }
 
@@ -26,8 +23,6 @@ namespace Vectrosity
 		public string endCap;
 		public int drawStart;
 		public bool active = true;
-		/// <summary>The points shown by the last Draw3D (from drawStart on).</summary>
-		public List<Vector3> drawnPoints = new List<Vector3>();
 
 		public VectorLine(string name, List<Vector3> points, Material material, float width, LineType lineType, Joins joins)
 		{
@@ -42,15 +37,11 @@ namespace Vectrosity
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType, Joins joins)
 			: this(name, new List<Vector3>(points), material, width, lineType, joins) { }
 
-		public void Draw3D()
-		{
-			int from = Mathf.Clamp(drawStart, 0, points3.Count);
-			drawnPoints = points3.GetRange(from, points3.Count - from);
-		}
+		public void Draw3D() { }
 
-		public static void SetCanvasCamera(Camera camera) { canvasCamera = camera; }
+		public static void SetCanvasCamera(Camera camera) { }
 
-		public static void SetEndCap(string name, EndCap type, Material material, float offset, params Texture2D[] textures) { EndCaps[name] = type; }
+		public static void SetEndCap(string name, EndCap type, Material material, float offset, params Texture2D[] textures) { }
 
 		static Canvas MakeCanvas(ref Canvas c, string name)
 		{
