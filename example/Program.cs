@@ -28,7 +28,7 @@ public static class Program {
 		switch (parts[0]) {
 		case "wait":
 			float seconds;
-			if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) break;
+			if (!Number(arg, out seconds)) break;
 			Engine.Run(seconds);
 			return true;
 		case "key":
@@ -46,8 +46,8 @@ public static class Program {
 		case "drag":
 			float dx = 0f, dy = 0f;
 			int frames = 10;
-			if (args.Length < 3 || args.Length > 4 || !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
-				|| !float.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy) || args.Length == 4 && !int.TryParse(args[3], out frames) || frames < 1) break;
+			if (args.Length < 3 || args.Length > 4 || !Number(args[1], out dx) || !Number(args[2], out dy)
+				|| args.Length == 4 && !int.TryParse(args[3], out frames) || frames < 1) break;
 			GameObject dragged = Named(args[0]);
 			if (dragged != null) Drag(dragged, new Vector2(dx, dy), frames);
 			return true;
@@ -55,7 +55,7 @@ public static class Program {
 			int fingers = 1;
 			float held = 0f;
 			if (args.Length > 2 || args.Length > 0 && !int.TryParse(args[0], out fingers) || fingers < 1
-				|| args.Length > 1 && !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out held)) break;
+				|| args.Length > 1 && !Number(args[1], out held)) break;
 			Touch(fingers, held);
 			return true;
 		case "background":
@@ -72,6 +72,11 @@ public static class Program {
 		}
 		Console.WriteLine(Usage);
 		return true;
+	}
+
+	/// <summary>Reads a number written with a point, whatever the machine's culture.</summary>
+	static bool Number(string text, out float value) {
+		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
 	/// <summary>The scene object of that name; when there is none it says so and answers null.</summary>

@@ -4,8 +4,6 @@ using Xunit;
 
 /// <summary>J13: each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar), through AdColony, else Unity Ads; with no video the no-ads dialog shows.</summary>
 public class AdTests {
-	static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
-
 	[Fact]
 	public void LivesRefillAdFromOutOfLivesDialogAddsLivesAndNoVideoShowsNoAdsDialog() {
 		Harness.Start();
@@ -14,9 +12,9 @@ public class AdTests {
 		Harness.PlayInfinite();
 		Assert.True(UIManager.Instance.OutOfLivesModal.IsActive);
 		UICamera.Tap(Engine.Find("WatchVideoButton"));
-		Assert.True(Muted);
+		Assert.True(SettingsTests.Muted);
 		Harness.Wait(0.5f);
-		Assert.False(Muted);
+		Assert.False(SettingsTests.Muted);
 		Assert.Equal(new string[] { "YOUR_ADCOLONY_ZONE_ID_1" }, AdColony.Shown);
 		Assert.Empty(Advertisement.Shown);
 		Assert.Equal(10, LifeManager.Instance.Lives);

@@ -14,9 +14,9 @@ public class AudioTests {
 		Harness.Click("SettingsButton");
 		Harness.Wait(1f);
 		Harness.Click("SoundToggle");
-		Assert.True(BusAt("bus:/Global").muted);
+		Assert.True(SettingsTests.Muted);
 		Harness.Click("SoundToggle");
-		Assert.False(BusAt("bus:/Global").muted);
+		Assert.False(SettingsTests.Muted);
 		Harness.Click("SettingsBackButton");
 		Harness.Wait(1f);
 		Harness.PlayInfinite();

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>J14: the sound, language and Google Play toggles apply and are saved; the stats block shows the saved totals.</summary>
 public class SettingsTests {
-	static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
+	internal static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
 
 	[Fact]
 	public void SoundAndLanguageApplyAndAreSavedAndStatsShowSavedTotals() {
