@@ -93,4 +93,10 @@ public static class Harness {
 		Assert.True(go != null, "no object named " + name);
 		return go.GetComponent<T>();
 	}
+
+	/// <summary>True while that type's static event or delegate field still holds a handler of the target.</summary>
+	public static bool Subscribed(Type type, string name, object target) {
+		Delegate handlers = (Delegate)type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+		return handlers != null && handlers.GetInvocationList().Any(h => ReferenceEquals(h.Target, target));
+	}
 }
