@@ -56,7 +56,8 @@ public class BlackHoleGlitch : Glitch
 		base.Begin();
 		
 		// A lifetime of 0 means a fresh start. A Begin that re-triggers an active hole only resets
-		// its timer and does not move it.
+		// its timer and does not move it; its tween then no longer ends it, so Update ends it a
+		// full duration later.
 		if (lifetime == 0.0f)
 		{
 			Point2D gridPos = WorldManager.Instance.GetAvailableGridIndex();
@@ -78,6 +79,12 @@ public class BlackHoleGlitch : Glitch
 			
 			XAudioEngine.Instance.FXSkip(0.5f);
 			XAudioEngine.Instance.Play("sfx/world/world_glitch_divideByZero_spawn");
+		}
+		else
+		{
+			TweenPosition tp = GetComponent<TweenPosition>();
+			if (tp != null)
+				tp.onFinished.Clear();
 		}
 		
 		lifetime = 0.0f;

@@ -18,11 +18,13 @@ public class BlankScreenGlitch : Glitch
 
 	public override void Begin()
 	{
+		// A Begin while the screen is already blank keeps the far plane saved by the first one.
+		if (!gameObject.activeSelf)
+			baseFarClipPlane = Camera.main.farClipPlane;
 		base.Begin();
 		lifetime = 0.0f;
-		baseFarClipPlane = Camera.main.farClipPlane;
 		// The far plane is moved right up to the near plane, so the camera shows almost nothing.
-		// End puts back the value saved here.
+		// End puts back the value saved above.
 		Camera.main.farClipPlane = Camera.main.nearClipPlane + 0.1f;
 
 		StartCoroutine(CR_Despawn());

@@ -54,6 +54,9 @@ public class DeadPixelsGlitch : MonoBehaviour
 			XAudioEngine.Instance.FXDistortion(c);
 			yield return new WaitForSeconds(0.04f);
 		}
+		// The last step can fall below zero and leave the loop, so zero is set here.
+		_material.SetFloat("_Corruption", 0.0f);
+		XAudioEngine.Instance.FXDistortion(0.0f);
 	}
 
 	public void Jitter()

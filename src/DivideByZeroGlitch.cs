@@ -35,13 +35,13 @@ public class DivideByZeroGlitch : Glitch
 			break;
 			
 		case GlitchLocation.CenterX:
-			// Random.Range with ints excludes the maximum, and the -1 also leaves out the last row
-			// here. The CenterY case below does the same with the last column.
-			_transform.localPosition = WorldManager.Instance.GetNode(WorldManager.Instance.CenterNode.Index.x, Random.Range(0, WorldManager.Instance.GridHeight - 1)).Position;
+			// Random.Range with ints excludes the maximum, so any row can be picked here. The CenterY
+			// case below does the same with the columns.
+			_transform.localPosition = WorldManager.Instance.GetNode(WorldManager.Instance.CenterNode.Index.x, Random.Range(0, WorldManager.Instance.GridHeight)).Position;
 			break;
 			
 		case GlitchLocation.CenterY:
-			_transform.localPosition = WorldManager.Instance.GetNode(Random.Range(0, WorldManager.Instance.GridWidth - 1), WorldManager.Instance.CenterNode.Index.y).Position;
+			_transform.localPosition = WorldManager.Instance.GetNode(Random.Range(0, WorldManager.Instance.GridWidth), WorldManager.Instance.CenterNode.Index.y).Position;
 			break;
 
 		case GlitchLocation.Center:

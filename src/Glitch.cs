@@ -11,7 +11,7 @@ public abstract class Glitch : MonoBehaviour
     public string glitchName;
     public string spriteName;
 
-    public bool IsLocked { get { return unlockLevel < ExpManager.Instance.Level; } }
+    public bool IsLocked { get { return unlockLevel > ExpManager.Instance.Level; } }
     public GlitchType Type { get; protected set; }
 
     public static System.Action<Glitch> OnUnlock = delegate { };
@@ -32,6 +32,17 @@ public abstract class Glitch : MonoBehaviour
 
         // Glitches stay inactive until Begin, which reactivates the object.
         gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// A destroyed glitch leaves the unlocked list and the static events, so it is never begun.
+    /// </summary>
+    private void OnDestroy()
+    {
+        GlitchManager.RemoveUnlockedGlitch(this);
+        GameManager.OnPause -= OnPause;
+        GameManager.OnResume -= OnResume;
+        ExpManager.OnLevelUp -= OnLevelUp;
     }
 
     protected virtual void OnPause()

@@ -33,6 +33,14 @@ public class GlitchEvent : MonoBehaviour {
         gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// A destroyed event leaves the unlocked list and the level-up event, so it is never begun.
+    /// </summary>
+    private void OnDestroy () {
+        GlitchManager.RemoveFromUnlockedEvents(this);
+        ExpManager.OnLevelUp -= OnLevelUp;
+    }
+
 	protected virtual void OnGameOver () {
 		End();
 	}

@@ -40,8 +40,9 @@ public class GlitchManager : MonoBehaviour {
 
     private System.Collections.Generic.List<Glitch> activeGlitches = new System.Collections.Generic.List<Glitch>();
     /// <summary>
-    /// Static so unlocks survive scene reloads; one type can hold several Glitch variants, and only
-    /// types present here get a nonzero spawn rate.
+    /// Static so glitches and events can add themselves from their own Awake; one type can hold
+    /// several Glitch variants, and only types present here get a nonzero spawn rate. A destroyed
+    /// glitch or event removes itself, so after a scene reload only the new ones are here.
     /// </summary>
     private static System.Collections.Generic.Dictionary<GlitchType, System.Collections.Generic.List<Glitch>> unlockedGlitches = new System.Collections.Generic.Dictionary<GlitchType, System.Collections.Generic.List<Glitch>>();
     private static System.Collections.Generic.List<GlitchEvent> unlockedEvents = new System.Collections.Generic.List<GlitchEvent>();
@@ -208,6 +209,12 @@ public class GlitchManager : MonoBehaviour {
         }
     }
 
+    public static void RemoveUnlockedGlitch(Glitch glitch) {
+        if (unlockedGlitches.ContainsKey(glitch.Type) && unlockedGlitches[glitch.Type].Remove(glitch) && unlockedGlitches[glitch.Type].Count == 0) {
+            unlockedGlitches.Remove(glitch.Type);
+        }
+    }
+
     public void TriggerGlitch() {
         TriggerGlitch(GetGlitchType());
     }
@@ -220,8 +227,11 @@ public class GlitchManager : MonoBehaviour {
         // Glitches spawn more frequently when an event is triggered
         timeUntilNextGlitch = GetSpawnDelay() * (ActiveEvent == null ? 1f : (1f / GLITCH_SPAWN_MODIFIER));
 
-        // Throws if the type was never unlocked, so GetGlitchType must only return unlocked types.
-        var glitches = unlockedGlitches[type];
+        // A type that is not unlocked, such as GetGlitchType's DivideByZero fallback, spawns nothing.
+        System.Collections.Generic.List<Glitch> glitches;
+        if (!unlockedGlitches.TryGetValue(type, out glitches)) {
+            return;
+        }
 
         if (glitches.Count > 1) {
             // Pick a random glitch of the unlocked glitches of that type
@@ -321,6 +331,9 @@ public class GlitchManager : MonoBehaviour {
         if (!unlockedEvents.Contains(newEvent)) {
             unlockedEvents.Add(newEvent);
         }
+    }
+    public static void RemoveFromUnlockedEvents(GlitchEvent glitchEvent) {
+        unlockedEvents.Remove(glitchEvent);
     }
 
     /// <summary>

@@ -69,6 +69,11 @@ public class GuitarHeroEvent : GlitchEvent {
             // Stops spawning; notes already on screen remain and clear up on their own.
             StopAllCoroutines();
             GuitarHeroNote.OnDespawn -= OnNoteDespawned;
+            // Star power lasts only as long as the event.
+            if (IsStarPowerEnabled) {
+                IsStarPowerEnabled = false;
+                GuitarHeroEvent.OnStarPower(false);
+            }
             return true;
         } else {
             return false;

@@ -44,13 +44,13 @@ public class PortalsEvent : GlitchEvent
 
 			firstPosition = WorldManager.Instance.GetAvailableGridIndex();
 			secondPosition = firstPosition;
-			// Steps diagonally with wraparound until the squared grid distance exceeds 13. If none
-			// is found in max(width, height) steps, the last candidate is used.
+			// Steps diagonally with wraparound until a free node's squared grid distance exceeds 13.
+			// If none is found in max(width, height) steps, the last candidate is used.
 			for(int i = 0; i < Mathf.Max(WorldManager.Instance.GridWidth, WorldManager.Instance.GridHeight); i++)
 			{
 				secondPosition.x = (secondPosition.x + 1) % WorldManager.Instance.GridWidth;
 				secondPosition.y = (secondPosition.y + 1) % WorldManager.Instance.GridHeight;
-				if((firstPosition - secondPosition).sqrMagnitude > 13)
+				if((firstPosition - secondPosition).sqrMagnitude > 13 && WorldManager.Instance.GetAvailableGridNodes().Contains(secondPosition))
 				{
 					break;
 				}

@@ -59,7 +59,7 @@ public class ScreenGrabGlitch : Glitch {
             screenGrab.ReadPixels(new Rect(
                 i * Screen.width / slices,
                 yheight,
-                Screen.width/slices + i*Screen.width % slices,
+                (i + 1) * Screen.width / slices - i * Screen.width / slices,
                 screenGrab.height), i * screenGrab.width / slices, 0);
         }
         screenGrab.Apply();

@@ -67,6 +67,18 @@ public class GlitchEventTests {
 	}
 
 	[Fact]
+	public void PortalsTakeOnlyFreeNodesAndLeaveTheOthersReserved() {
+		GlitchTests.Round(64);
+		Point2D[] reserved = Enumerable.Range(0, 45).Select(i => new Point2D(i % 5, i / 5)).Where(p => p.x != 0).ToArray();
+		WorldManager.Instance.AddOccupiedNodes(reserved);
+		GlitchManager.Instance.TriggerEvent(GlitchEventType.Portal);
+		Harness.Wait(3.1f);
+		Assert.All(new[] { "BluePortal(Clone)", "OrangePortal(Clone)" }, n => Assert.Equal(0, WorldManager.Instance.PositionToGrid(Engine.Find(n).transform.position).x));
+		GlitchManager.Instance.StopActiveEvent();
+		Assert.All(reserved, p => Assert.Contains(p, WorldManager.Instance.OccupiedNodes));
+	}
+
+	[Fact]
 	public void InfiniteRoundBringsTheEventOnceTheCountdownIsOut() {
 		Harness.Start();
 		ExpManager.Instance.GainExperience(ExpManager.Instance.GetExpForLevel(4));
@@ -113,6 +125,21 @@ public class GlitchEventTests {
 		Assert.Null(GlitchManager.ActiveEvent);
 		Assert.All(notes, n => Assert.Equal(n.lane == GuitarHeroNoteColor.Yellow, n.caught));
 		Assert.True(Score >= 10 * notes.Count(n => n.caught) && Score > 0);
+	}
+
+	[Fact]
+	public void GuitarHeroStarPowerHeldToTheLastNoteEndsWithTheEvent() {
+		List<bool> starPower = new List<bool>();
+		Event(GlitchEventType.GuitarHero);
+		GuitarHeroEvent.OnStarPower += starPower.Add;
+		while (GlitchManager.ActiveEvent != null) {
+			GuitarHeroNote note = Engine.SceneObjects.Select(g => g.GetComponent<GuitarHeroNote>()).Where(n => n != null && n.GetComponent<Collider>().enabled).OrderBy(n => n.transform.position.y).FirstOrDefault();
+			if (note != null)
+				Player.transform.position = note.transform.position;	// the player is under every note
+			Harness.Wait(0.05f);
+		}
+		Assert.Equal(new[] { true, false }, starPower);
+		Assert.False(GuitarHeroEvent.IsStarPowerEnabled);
 	}
 
 	[Fact]

@@ -105,6 +105,42 @@ public class GlitchTests {
 		hole.Begin();
 		Harness.Wait(2f);
 		Assert.True(On("BlackHole"));
+
+		// Begun again while its tween runs, it outlives the tween's old finish.
+		TweenPosition tween = hole.GetComponent<TweenPosition>();
+		Harness.WaitUntil(() => tween.enabled, 30f);
+		hole.Begin();
+		Harness.WaitUntil(() => !tween.enabled, 160f);
+		Assert.True(On("BlackHole"));
+	}
+
+	[Fact]
+	public void BlankScreenBegunAgainWhileBlankGivesTheFarPlaneBack() {
+		Round(20);
+		GlitchManager.Instance.TriggerGlitch(GlitchType.BlankScreen);
+		Harness.Wait(1.5f);
+		GlitchManager.Instance.TriggerGlitch(GlitchType.BlankScreen);
+		Harness.Wait(5f);
+		Assert.False(On("BlankScreen"));
+		Assert.Equal(2000f, Camera.main.farClipPlane);
+	}
+
+	[Fact]
+	public void IsLockedFollowsTheLevelAndDestroyedGlitchesAndEventsAreNotBegun() {
+		Round(8);
+		Assert.Equal(new[] { false, false, true }, new[] { "DivideByZero", "FrameRate", "GridDestruction" }.Select(n => Engine.Find(n).GetComponent<Glitch>().IsLocked));
+		// As after a scene reload: the old PlayerRGB is gone, and a new Portals event stands in for the old one.
+		GameObject portals = Engine.Find("Portals");
+		GameObject newPortals = (GameObject)Object.Instantiate(portals, portals.transform.parent);
+		newPortals.SetActive(true);
+		Object.Destroy(Engine.Find("PlayerRGB"));
+		Object.Destroy(portals);
+		Engine.Step();
+		GlitchManager.Instance.TriggerGlitch(GlitchType.PlayerRGB);
+		GlitchManager.Instance.TriggerEvent(GlitchEventType.Portal);
+		Harness.Wait(3.1f);
+		Assert.False(On(GameManager.Instance.Player, "RGBGlitch"));
+		Assert.Equal(newPortals, GlitchManager.ActiveEvent.gameObject);
 	}
 
 	[Fact]
