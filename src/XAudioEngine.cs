@@ -207,6 +207,8 @@ public class XAudioEngine : MonoBehaviour
 
 		if(isOneShot)
 		{
+			// The instance fetched above only told the event's kind; PlayOneShot makes its own.
+			ERRCHECK(ei.release());
 			global_studio.PlayOneShot ("event:/" + name, Vector3.zero);
 			return true;
 		}
@@ -215,6 +217,10 @@ public class XAudioEngine : MonoBehaviour
 			if(!loopingSounds.ContainsKey(name))
             {
 				loopingSounds.Add (name, ei);
+			}
+			else
+			{
+				ERRCHECK(ei.release());
 			}
 			if(ERRCHECK(loopingSounds[name].start())) 
 			{
@@ -246,7 +252,9 @@ public class XAudioEngine : MonoBehaviour
 	public bool PlayMusic(string name)
 	{		
 		// This must run before any pitch or in-game call, because music_pitch, music_pitch_pd and
-		// music_inGame are only filled in here.
+		// music_inGame are only filled in here. Music already started is stopped and released first.
+		if(music_ei != null)
+			StopMusic();
 		music_ei = global_studio.GetEvent ("event:/mus/" + name);                
 		ERRCHECK (music_ei.getParameter ("IsMenu", out music_inGame));
 		ERRCHECK (music_ei.getParameter ("Pitch", out music_pitch));
@@ -254,9 +262,8 @@ public class XAudioEngine : MonoBehaviour
 		if (ERRCHECK (music_ei.start ()))
         {
 			ChangeMusicPitch(0f, 0f, false);
-		    // Dictionary.Add throws if this name was added before, so a second PlayMusic with the
-		    // same name fails after the music has already started.
-		    loopingSounds.Add(name, music_ei);
+		    // A second PlayMusic with the same name replaces the stored instance.
+		    loopingSounds[name] = music_ei;
             return true;
 		}
 		else
@@ -337,20 +344,26 @@ public class XAudioEngine : MonoBehaviour
 	{
 		FMOD.Studio.EventInstance ei;
 
-		// GLOBAL has no event folder, so it is logged and ignored.
+		// GLOBAL has no event folder, so it is logged and ignored. The parameter is set on the
+		// playing instance: a looping sound started by Play, or the music started by PlayMusic.
 		switch(type)
 		{
 		case SoundType.SFX:
-			ei = global_studio.GetEvent("event:/sfx/" + eventName);
+			loopingSounds.TryGetValue("sfx/" + eventName, out ei);
 			break;
 		case SoundType.MUSIC:
-			ei = global_studio.GetEvent("event:/mus/" + eventName);
+			loopingSounds.TryGetValue(eventName, out ei);
 			break;
 		case SoundType.VOX:
-			ei = global_studio.GetEvent("event:/vox/" + eventName);
+			loopingSounds.TryGetValue("vox/" + eventName, out ei);
 			break;
 		default:
 			Debug.Log("[XAudioEngine]::Event not found");
+			return;
+		}
+		if(ei == null)
+		{
+			Debug.Log("[XAudioEngine]::Event not playing: " + eventName);
 			return;
 		}
 
@@ -443,7 +456,10 @@ public class XAudioEngine : MonoBehaviour
 	{
 		if(isPitchBending)
 		{
-			StopCoroutine("CR_PitchBend");
+			// Bends are started from an IEnumerator, which a stop by name does not reach; they are
+			// the only coroutines this engine runs.
+			StopAllCoroutines();
+			pitchVal = pitchBendOriginalPitch;
 			ERRCHECK(music_pitch.setValue(pitchBendOriginalPitch));
 			isPitchBending = false;
 		}
@@ -482,10 +498,12 @@ public class XAudioEngine : MonoBehaviour
 			pitchVal = Mathf.Lerp(from, to, t);
 			music_pitch.setValue(pitchVal);
 			yield return null;
-			// Time is added after the yield, so the last step may stop just short of reaching to
-			// exactly.
+			// Time is added after the yield, so the last step may stop just short of reaching to;
+			// to is written once the loop ends.
 			t += Time.deltaTime * speed;
 		}
+		pitchVal = to;
+		music_pitch.setValue(pitchVal);
 		
 		isPitchBending = false;
 	}

@@ -1,3 +1,5 @@
+using System.Reflection;
+using Common.Advertising;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -53,6 +55,29 @@ public class AdTests {
 		Assert.Equal(before + 100, ExpManager.Instance.Experience);
 		Assert.Equal(6, ExpManager.Instance.Level);
 		Assert.Equal(lives, LifeManager.Instance.Lives);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static T Helper<T>(string field) {
+		return (T)typeof(AdManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	[Fact]
+	public void HelpersShowTheDefaultZoneRefuseAnUnknownKeyAndRunAFinishCallbackOnce() {
+		Harness.Start();
+		UnityAdsHelper unityAds = Helper<UnityAdsHelper>("unityAds");
+		Assert.False(unityAds.ShowAd("coins"));
+		Assert.True(unityAds.ShowAd());
+		Harness.Wait(0.5f);
+		Assert.Equal(new string[] { null }, Advertisement.Shown);
+
+		AdColonyHelper adColony = Helper<AdColonyHelper>("adColony");
+		int rewards = 0;
+		Assert.True(adColony.ShowAd("lives-refill", () => rewards++));
+		Harness.Wait(0.5f);
+		Assert.True(adColony.ShowAd("exp-boost"));
+		Harness.Wait(0.5f);
+		Assert.Equal(1, rewards);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -39,4 +39,36 @@ public class AudioTests {
 		Assert.Contains("event:/sfx/player/player_death", FMOD_StudioSystem.instance.OneShots);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void PlaysKeepNoStrayInstancesAndParametersReachThePlayingMusic() {
+		Harness.Start();
+		FMOD_StudioSystem fmod = FMOD_StudioSystem.instance;
+		XAudioEngine audio = XAudioEngine.Instance;
+		audio.Play("sfx/ui/ui_pause");
+		Assert.Empty(fmod.EventsAt("event:/sfx/ui/ui_pause"));
+		// The start played "music" once already.
+		audio.PlayMusic("music");
+		Harness.Wait(0.2f);
+		EventInstance music = Assert.Single(fmod.EventsAt("event:/mus/music"));
+		Assert.Equal(PLAYBACK_STATE.PLAYING, music.state);
+		audio.SetParameter(Common.Audio.IAudioEngine.SoundType.MUSIC, "music", "IsMenu", 0.5f, false);
+		Assert.Equal(0.5f, music.ParameterValue("IsMenu"));
+		Assert.Single(fmod.EventsAt("event:/mus/music"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void PitchDropsInQuickSuccessionGlideBackToThePitchBeforeThem() {
+		Harness.Start();
+		EventInstance music = FMOD_StudioSystem.instance.EventsAt("event:/mus/music")[0];
+		// A program killed every 0.3 s; the first drop's glide would end during the third.
+		XAudioEngine.Instance.FXPitchDrop(-1.5f, 0.8f, true);
+		Harness.Wait(0.3f);
+		XAudioEngine.Instance.FXPitchDrop(-1.5f, 0.8f, true);
+		Harness.Wait(0.6f);
+		XAudioEngine.Instance.FXPitchDrop(-1.5f, 0.8f, true);
+		Harness.Wait(1.5f);
+		Assert.Equal(0f, music.ParameterValue("Pitch").Value, 4);
+	}
 }

@@ -136,6 +136,7 @@ namespace Common.Advertising
         public bool ShowAd(string zoneKey, System.Action onFinished)
         {
             OnFinished = onFinished;
+            OnStart = null;
             return ShowAd(zoneKey);
         }
 
@@ -202,8 +203,13 @@ namespace Common.Advertising
         private void OnADCAdFinished(bool wasShown)
         {
             Debug.Log("[AdColonyHelper]::ONADCAdFinished()");
-            if (OnFinished != null)
-                OnFinished();
+            // The callbacks belong to the ad that just ended, so a later ad shown without them
+            // does not run them again.
+            System.Action onFinished = OnFinished;
+            OnFinished = null;
+            OnStart = null;
+            if (onFinished != null)
+                onFinished();
         }
 
         private void OnADCAdFinishedWithInfo(AdColonyAd ad)

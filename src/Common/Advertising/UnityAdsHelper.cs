@@ -44,8 +44,12 @@ namespace Common.Advertising {
 			Advertisement.allowPrecache = true;
 			Advertisement.debugLevel = Advertisement.DebugLevel.DEBUG;
 
-			// Initialize UnityAds with the Android game ID
+			// Initialize UnityAds with the game ID of the platform built for
+			#if UNITY_IOS
+			Advertisement.Initialize(iOSAppId, false);
+			#else
 			Advertisement.Initialize(androidAppId, false);
+			#endif
 
 			showOptions = new ShowOptions();
 			// Asks Unity Ads to pause the game while the advert plays.
@@ -99,6 +103,10 @@ namespace Common.Advertising {
 		// Gets the specified zone from the specified key
 		public Zone GetZoneByKey(string key) {
 
+			// A null key is the default zone, whose id is null.
+			if (key == null)
+				return new Zone(null, ZoneType.None);
+
 			key = key.ToLower();
 
 			// Make sure we have the specified zone key
@@ -151,14 +159,15 @@ namespace Common.Advertising {
 			OnContinue = onContinue;
 
 			// Double check to see if we're ready to show
-			if (Advertisement.isReady(zone.ID) && !Advertisement.isShowing) {
+			// An unknown key, or no zones at all, has no zone to show.
+			if (zone != null && Advertisement.isReady(zone.ID) && !Advertisement.isShowing) {
 				// Returns as soon as the advert is requested; the outcome arrives later through
 				// HandleShowResult.
 				Advertisement.Show(zone.ID, showOptions);
 				return true;
 			}
 
-			Debug.LogWarning("[UnityAdsHelper]::Unable to show ad. Zone <" + zone.ID + "> is not ready.");
+			Debug.LogWarning("[UnityAdsHelper]::Unable to show ad. Zone <" + (zone != null ? zone.ID : zoneKey) + "> is not ready.");
 			
 			return false;
 		}

@@ -81,7 +81,8 @@ public abstract class IAudioEngine : MonoBehaviour
 
 	public bool Play(string name, Vector3 position)
 	{		
-		// A fresh instance is fetched on every call; it is only kept when the event is looping.
+		// A fresh instance is fetched on every call; it is only kept when the event is looping and
+		// not cached yet, else it is released.
 		FMOD.Studio.EventInstance ei = fmod_studio.GetEvent("event:/" + name);
 		FMOD.Studio.EventDescription ed = null;
         ei.getDescription(out ed);
@@ -89,9 +90,10 @@ public abstract class IAudioEngine : MonoBehaviour
         ed.isOneshot(out isOneShot);
 
         // One-shot events are fired through PlayOneShot, and the instance fetched above is not
-        // started.
+        // started but released.
         if (isOneShot)
         {
+            ErrorCheck(ei.release());
             fmod_studio.PlayOneShot("event:/" + name, position);
             return true;
         }
@@ -102,6 +104,10 @@ public abstract class IAudioEngine : MonoBehaviour
             if (!loopingSounds.ContainsKey(name))
             {
                 loopingSounds.Add(name, ei);
+            }
+            else
+            {
+                ErrorCheck(ei.release());
             }
             return ErrorCheck(loopingSounds[name].start());
         }
