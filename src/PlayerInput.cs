@@ -37,9 +37,12 @@ public class PlayerInput : MonoBehaviour
         // Screen diagonal in inches, from pixels and dots per inch.
         float d = Mathf.Sqrt(Mathf.Pow(Screen.width, 2) + Mathf.Pow(Screen.height, 2)) / Screen.dpi;
         // Scales the swipe threshold against a 5.2 inch diagonal; on a 10.4 inch screen it halves,
-        // for example 100 becomes 50. Screen.dpi can be 0 when unknown, which makes the result
-        // infinite.
-        MIN_SWIPE_DIST = MIN_SWIPE_DIST * (5.2f / d);
+        // for example 100 becomes 50. Screen.dpi is 0 when unknown, and the threshold is then left
+        // unscaled.
+        if (Screen.dpi > 0f)
+        {
+            MIN_SWIPE_DIST = MIN_SWIPE_DIST * (5.2f / d);
+        }
         GameManager.OnPause += OnPause;
         GameManager.OnResume += OnResume;
     }

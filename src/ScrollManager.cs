@@ -79,10 +79,10 @@ public class ScrollManager : MonoBehaviour {
 
     private void Swipe(GameObject go) {
         if (Current == null) return;
-        // Sounds play only for momentum above 0.7 on an axis; the larger signed component picks
-        // horizontal or vertical.
+        // Sounds play only for momentum above 0.7 on an axis; the component of larger magnitude
+        // picks horizontal or vertical.
         if (Mathf.Abs(Current.currentMomentum.x) > 0.7f || Mathf.Abs(Current.currentMomentum.y) > 0.7f) {
-            if (Current.currentMomentum.x > Current.currentMomentum.y) {
+            if (Mathf.Abs(Current.currentMomentum.x) > Mathf.Abs(Current.currentMomentum.y)) {
                 if (Current.currentMomentum.x > 0) {
                     XAudioEngine.Instance.Play("sfx/ui/ui_swipeLeft");
                 } else {
@@ -143,7 +143,8 @@ public class ScrollManager : MonoBehaviour {
     }
     private IEnumerator CR_ApplyMomentum(Vector3 momentum, float duration) {
         float t = 0f;
-        while (t < 1f) {
+        // The push ends early when a round begins or resumes and detaches the view.
+        while (t < 1f && Current != null) {
             // The added push falls off linearly from full strength to zero over about duration
             // seconds.
             Current.currentMomentum += momentum * (1f-t);

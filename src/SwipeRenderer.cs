@@ -41,6 +41,13 @@ public class SwipeRenderer : MonoBehaviour
         PlayerInput.OnNewInput += OnNewSwipe;
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
+
+        PlayerInput.OnNewInput -= OnNewSwipe;
+    }
+
     // Update is called once per frame
     private void Update()
     {

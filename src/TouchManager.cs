@@ -37,7 +37,8 @@ public class TouchManager {
 
 	#endregion
 
-	private void BroadcastOnTouchBegan(int touchId) {
+	private void BroadcastOnTouchBegan(int touchIndex) {
+		int touchId = Input.GetTouch(touchIndex).fingerId;
 		// Any stale entry for a reused finger id is removed first, so the Add below cannot throw
 		// on a duplicate key.
 		this.touches.Remove(touchId);
@@ -46,7 +47,7 @@ public class TouchManager {
 		// Objects hit through several cameras are recorded once each, because of the Contains
 		// check.
 		foreach (Camera camera in this.cameras) {
-			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchId).position);
+			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchIndex).position);
 			
 			RaycastHit[] hits = Physics.RaycastAll(ray);
 			foreach (RaycastHit hit in hits) {
@@ -58,17 +59,18 @@ public class TouchManager {
 		this.touches.Add(touchId, gameObjectsHit);
 	}
 
-	private void BroadcastOnTouchMoved(int touchId) {
+	private void BroadcastOnTouchMoved(int touchIndex) {
+		int touchId = Input.GetTouch(touchIndex).fingerId;
 		List<GameObject> touchesCurrent = new List<GameObject>();
-		// If the touch id is unknown, TryGetValue sets the list to null, and AddRange below then
-		// throws.
-		this.touches.TryGetValue(touchId, out touchesCurrent);
+		// A finger with no recorded begin has nothing to compare against.
+		if (!this.touches.TryGetValue(touchId, out touchesCurrent)) {
+			return;
+		}
 		List<GameObject> touchesRemove = new List<GameObject>();
-		touchesRemove.AddRange(touchesCurrent);
 		touchesRemove.AddRange(touchesCurrent);
 
 		foreach (Camera camera in this.cameras) {
-			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchId).position);
+			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchIndex).position);
 			
 			RaycastHit[] hits = Physics.RaycastAll(ray);
 			foreach (RaycastHit hit in hits) {
@@ -79,14 +81,17 @@ public class TouchManager {
 		}
 	}
 
-	private void BroadcastOnTouchEnded(int touchId) {
+	private void BroadcastOnTouchEnded(int touchIndex) {
+		int touchId = Input.GetTouch(touchIndex).fingerId;
 		List<GameObject> touchesCurrent = new List<GameObject>();
 		// The removals below change the list stored for this touch, and the entry is dropped
-		// afterwards.
-		this.touches.TryGetValue(touchId, out touchesCurrent);
+		// afterwards. A finger with no recorded begin has no entry to drop.
+		if (!this.touches.TryGetValue(touchId, out touchesCurrent)) {
+			return;
+		}
 
 		foreach (Camera camera in this.cameras) {
-			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchId).position);
+			Ray ray = camera.ScreenPointToRay(Input.GetTouch(touchIndex).position);
 			
 			RaycastHit[] hits = Physics.RaycastAll(ray);
 			foreach (RaycastHit hit in hits) {

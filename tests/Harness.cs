@@ -16,11 +16,12 @@ public static class Harness {
 	/// <summary>The PlayerPrefs folder of the last start.</summary>
 	public static string PrefsFolder;
 
-	/// <summary>Starts a fresh game; pass the folder of an earlier start to read its save back.</summary>
-	public static void Start(string prefsFolder = null) {
+	/// <summary>Starts a fresh game; pass the folder of an earlier start to read its save back, or a change to the device (such as Screen) made before the scene loads.</summary>
+	public static void Start(string prefsFolder = null, Action beforeLoad = null) {
 		ResetStatics();
 		PrefsFolder = prefsFolder ?? Directory.CreateTempSubdirectory("game-test-").FullName;
 		Engine.Reset(PrefsFolder);
+		if (beforeLoad != null) beforeLoad();
 		Scene.Load();
 		Engine.Step();
 	}

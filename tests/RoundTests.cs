@@ -81,4 +81,35 @@ public class RoundTests {
 		Assert.True(box.activeSelf);
 		Assert.Equal(Localization.Get("game_message_corruptionmid"), text.text);
 	}
+
+	static void Swipe(Vector2 from, Vector2 to) {
+		Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+		Engine.Step();
+		Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+		Engine.Step();
+	}
+
+	[Fact]
+	public void ASwipeNeedsItsDistanceOnAScreenThatGivesNoDpi() {
+		Harness.Start(beforeLoad: () => Screen.dpi = 0f);
+		Harness.PlayInfinite();
+		int swipes = 0;
+		PlayerInput.OnNewInput += d => swipes++;
+		Swipe(new Vector2(500f, 900f), new Vector2(502f, 900f));
+		Assert.Equal(0, swipes);
+		Swipe(new Vector2(500f, 900f), new Vector2(560f, 900f));
+		Assert.Equal(1, swipes);
+	}
+
+	[Fact]
+	public void ADestroyedSwipeRendererLeavesTheSwipeAndRoundEvents() {
+		Harness.Start();
+		GameObject go = Engine.Find("SwipeRenderer");
+		SwipeRenderer renderer = go.GetComponent<SwipeRenderer>();
+		Assert.True(Harness.Subscribed(typeof(PlayerInput), "OnNewInput", renderer));
+		Object.Destroy(go);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(PlayerInput), "OnNewInput", renderer));
+		Assert.False(Harness.Subscribed(typeof(GameManager), "OnBeginGame", renderer));
+	}
 }
