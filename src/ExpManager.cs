@@ -213,9 +213,12 @@ public class ExpManager : MonoBehaviour
             }
             else
                 expired = true;
-            yield return new WaitForSeconds(1);
+            // No wait after the expiry is seen, so a boost bought from then on finds the multiplier
+            // reset and starts its own coroutine.
+            if (!expired)
+                yield return new WaitForSeconds(1);
         }
-        // Runs after the final one-second wait, so the reset lands up to a second after expiry.
+        // Polling once a second, the reset lands up to a second after expiry.
         ExpMultiplier = 1;
         ExpBoostExpiryTime = null;
 

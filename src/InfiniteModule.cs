@@ -78,10 +78,11 @@ public class InfiniteModule : MonoBehaviour
                 ShowNewRecord();
             }
 
-            progressBars[0].value = progressBars[2].value = Mathf.Min(1f, tempScore / oldHighscore);
+            // A first play has no best (0), so it divides by 1 to keep the bars from NaN.
+            progressBars[0].value = progressBars[2].value = Mathf.Min(1f, tempScore / Mathf.Max(1f, oldHighscore));
             // Secondary bars cycle five times while the count climbs to the old best, e.g. 30% of
             // the best fills them to 0.5.
-            progressBars[1].value = progressBars[3].value = (tempScore * 5f / oldHighscore) % 1f;
+            progressBars[1].value = progressBars[3].value = (tempScore * 5f / Mathf.Max(1f, oldHighscore)) % 1f;
 
             yield return null;
             t += Time.deltaTime * animSpeed;

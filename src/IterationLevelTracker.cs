@@ -75,6 +75,11 @@ public class IterationLevelTracker : MonoBehaviour {
 		GlitchEvent.OnEnd				-= OnGlitchEventEnded;
 	}
 
+	// Removes the delegate that was added in Awake
+	void OnDestroy () {
+		GameManager.OnBeginGame -= this.OnBeginGame;
+	}
+
 	private void OnBeginGame () {
 
 		// check to see if the current GameMode is 'Iteration', if true
@@ -116,7 +121,8 @@ public class IterationLevelTracker : MonoBehaviour {
 			UIManager.Instance.InGame.Score.UpdateTargetScore(scoreTargetGold);
 			UIManager.Instance.InGame.MessageBox.Show("SILVER MEDAL AWARDED", MessageBoxType.Notification);
 			XAudioEngine.Instance.Play("sfx/ui/ui_newHighscore");
-			passedSilverScore = true;
+			// A score that jumps past bronze and silver at once leaves bronze behind with silver.
+			passedSilverScore = passedBronzeScore = true;
 		} else if (!passedBronzeScore && score > scoreTargetBronze) {
 			UIManager.Instance.InGame.Score.UpdateTargetScore(scoreTargetSilver);
 			UIManager.Instance.InGame.MessageBox.Show("BRONZE MEDAL AWARDED", MessageBoxType.Notification);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using System.Text;
 using System.Linq;
+using System.Globalization;
 
 using Common.Save.JSON;
 
@@ -63,22 +64,23 @@ public class LevelDesigner : UnityEngine.MonoBehaviour {
 		data.Add("sc-si"				, ScoreTargetSilver );
 		data.Add("sc-go"				, ScoreTargetGold );
 
-		// Floats are written with two decimals, so a chance of 0.125 is saved as "0.13".
-		data.Add("time-limit"			, RoundTimeLimit.ToString("0.00") );
+		// Floats are written with two decimals and a '.' decimal point, so a chance of 0.125 is
+		// saved as "0.13" on any locale.
+		data.Add("time-limit"			, RoundTimeLimit.ToString("0.00", CultureInfo.InvariantCulture) );
 		
 		data.Add("gl-time"				, GlitchSpawnTime.ToString() );
-		data.Add("gl-blsc-sc"			, BlankScreenSpawnChance.ToString("0.00") );
-		data.Add("gl-dbz-sc"			, DivideByZeroSpawnChance.ToString("0.00") );
-		data.Add("gl-echip-sc"			, EnemyChipsSpawnChance.ToString("0.00") );
-		data.Add("gl-ergb-sc"			, EnemyRGBSpawnChance.ToString("0.00") );
-		data.Add("gl-fr-sc"				, FrameRateSpawnChance.ToString("0.00") );
-		data.Add("gl-grid-sc"			, GridDestructionSpawnChance.ToString("0.00") );
-		data.Add("gl-pchip-sc"			, PlayerChipsSpawnChance.ToString("0.00") );
-		data.Add("gl-prgb-sc"			, PlayerRGBSpawnChance.ToString("0.00") );
-		data.Add("gl-ptrl-sc"			, PlayerTrailSpawnChance.ToString("0.00") );
-		data.Add("gl-scgr-sc"			, ScreenGrabSpawnChance.ToString("0.00") );
-		data.Add("gl-ttd-sc"			, TapToDismissSpawnChance.ToString("0.00") );
-		data.Add("gl-twarp-sc"			, TimeWarpingSpawnChance.ToString("0.00") );
+		data.Add("gl-blsc-sc"			, BlankScreenSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-dbz-sc"			, DivideByZeroSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-echip-sc"			, EnemyChipsSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-ergb-sc"			, EnemyRGBSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-fr-sc"				, FrameRateSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-grid-sc"			, GridDestructionSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-pchip-sc"			, PlayerChipsSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-prgb-sc"			, PlayerRGBSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-ptrl-sc"			, PlayerTrailSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-scgr-sc"			, ScreenGrabSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-ttd-sc"			, TapToDismissSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
+		data.Add("gl-twarp-sc"			, TimeWarpingSpawnChance.ToString("0.00", CultureInfo.InvariantCulture) );
 
 		// With no events the "gl-events" key is left out, and readers treat a missing key as no
 		// events.
@@ -114,29 +116,29 @@ public class LevelDesigner : UnityEngine.MonoBehaviour {
 	public void FromString ( string serialized ) {
 		JSONObject data = JSONObject.Parse( serialized );
 
-		// The score targets and time limit are read only when "time-limit" is present; otherwise
-		// their current values are kept.
+		// The unlock level, score targets and time limit are read only when "time-limit" is
+		// present; otherwise their current values are kept.
 		if ( data.ContainsKey("time-limit") ) {
-			// UnlocksAt is not read back here, so it keeps its current value.
+			this.UnlocksAt				= (int)data.GetNumber("lvl-unlock");
 			this.ScoreTargetBronze 		= (int)data.GetNumber("sc-br");
 			this.ScoreTargetSilver 		= (int)data.GetNumber("sc-si");
 			this.ScoreTargetGold 		= (int)data.GetNumber("sc-go");
-			this.RoundTimeLimit 		= float.Parse( data.GetString("time-limit") );
+			this.RoundTimeLimit 		= float.Parse( data.GetString("time-limit"), CultureInfo.InvariantCulture );
 		}
 		
 		GlitchSpawnTime 				= VariableAnimationCurve.FromString(	data.GetString("gl-time") );
-		this.BlankScreenSpawnChance 	= float.Parse( data.GetString("gl-blsc-sc") );
-		this.DivideByZeroSpawnChance	= float.Parse( data.GetString("gl-dbz-sc") );
-		this.EnemyChipsSpawnChance		= float.Parse( data.GetString("gl-echip-sc") );
-		this.EnemyRGBSpawnChance 		= float.Parse( data.GetString("gl-ergb-sc") );
-		this.FrameRateSpawnChance 		= float.Parse( data.GetString("gl-fr-sc") );
-		this.GridDestructionSpawnChance = float.Parse( data.GetString("gl-grid-sc") );
-		this.PlayerChipsSpawnChance 	= float.Parse( data.GetString("gl-pchip-sc") );
-		this.PlayerRGBSpawnChance 		= float.Parse( data.GetString("gl-prgb-sc") );
-		this.PlayerTrailSpawnChance 	= float.Parse( data.GetString("gl-ptrl-sc") );
-		this.ScreenGrabSpawnChance		= float.Parse( data.GetString("gl-scgr-sc") );
-		this.TapToDismissSpawnChance	= float.Parse( data.GetString("gl-ttd-sc") );
-		this.TimeWarpingSpawnChance		= float.Parse( data.GetString("gl-twarp-sc") );
+		this.BlankScreenSpawnChance 	= float.Parse( data.GetString("gl-blsc-sc"), CultureInfo.InvariantCulture );
+		this.DivideByZeroSpawnChance	= float.Parse( data.GetString("gl-dbz-sc"), CultureInfo.InvariantCulture );
+		this.EnemyChipsSpawnChance		= float.Parse( data.GetString("gl-echip-sc"), CultureInfo.InvariantCulture );
+		this.EnemyRGBSpawnChance 		= float.Parse( data.GetString("gl-ergb-sc"), CultureInfo.InvariantCulture );
+		this.FrameRateSpawnChance 		= float.Parse( data.GetString("gl-fr-sc"), CultureInfo.InvariantCulture );
+		this.GridDestructionSpawnChance = float.Parse( data.GetString("gl-grid-sc"), CultureInfo.InvariantCulture );
+		this.PlayerChipsSpawnChance 	= float.Parse( data.GetString("gl-pchip-sc"), CultureInfo.InvariantCulture );
+		this.PlayerRGBSpawnChance 		= float.Parse( data.GetString("gl-prgb-sc"), CultureInfo.InvariantCulture );
+		this.PlayerTrailSpawnChance 	= float.Parse( data.GetString("gl-ptrl-sc"), CultureInfo.InvariantCulture );
+		this.ScreenGrabSpawnChance		= float.Parse( data.GetString("gl-scgr-sc"), CultureInfo.InvariantCulture );
+		this.TapToDismissSpawnChance	= float.Parse( data.GetString("gl-ttd-sc"), CultureInfo.InvariantCulture );
+		this.TimeWarpingSpawnChance		= float.Parse( data.GetString("gl-twarp-sc"), CultureInfo.InvariantCulture );
 
 		// Clearing first means a string without "gl-events" leaves the designer with no events.
 		ScriptedEvents.Clear();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 using Common.Save.JSON;
 
@@ -15,23 +16,23 @@ public class LevelInfo {
 		ScoreTargetBronze		= (int)sObj.GetNumber("sc-br");
 		ScoreTargetSilver		= (int)sObj.GetNumber("sc-si");
 		ScoreTargetGold			= (int)sObj.GetNumber("sc-go");
-		// The time limit and all chances are stored as strings, so they are parsed with the
-		// current culture's float format.
-		RoundTimeLimit			= float.Parse(sObj.GetString("time-limit"));
+		// The time limit and all chances are stored as strings with a '.' decimal point, so they
+		// are parsed with the invariant culture whatever the device's locale.
+		RoundTimeLimit			= float.Parse(sObj.GetString("time-limit"), CultureInfo.InvariantCulture);
 
 		GlitchSpawnTime			= VariableAnimationCurve.FromString(	sObj.GetString("gl-time"));
-		BlankScreenSpawnChance 	= float.Parse(sObj.GetString("gl-blsc-sc"));
-		DivideByZeroSpawnChance = float.Parse(sObj.GetString("gl-dbz-sc"));
-		EnemyChipsSpawnChance	= float.Parse(sObj.GetString("gl-echip-sc"));
-		EnemyRGBSpawnChance		= float.Parse(sObj.GetString("gl-ergb-sc"));
-		FrameRateSpawnChance	= float.Parse(sObj.GetString("gl-fr-sc"));
-		GridDestructionSpawnChance = float.Parse(sObj.GetString("gl-grid-sc"));
-		PlayerChipsSpawnChance	= float.Parse(sObj.GetString("gl-pchip-sc"));
-		PlayerRGBSpawnChance	= float.Parse(sObj.GetString("gl-prgb-sc"));
-		PlayerTrailSpawnChance	= float.Parse(sObj.GetString("gl-ptrl-sc"));
-		ScreenGrabSpawnChance	= float.Parse(sObj.GetString("gl-scgr-sc"));
-		TapToDismissSpawnChance = float.Parse(sObj.GetString("gl-ttd-sc"));
-		TimeWarpingSpawnChance	= float.Parse(sObj.GetString("gl-twarp-sc"));
+		BlankScreenSpawnChance 	= float.Parse(sObj.GetString("gl-blsc-sc"), CultureInfo.InvariantCulture);
+		DivideByZeroSpawnChance = float.Parse(sObj.GetString("gl-dbz-sc"), CultureInfo.InvariantCulture);
+		EnemyChipsSpawnChance	= float.Parse(sObj.GetString("gl-echip-sc"), CultureInfo.InvariantCulture);
+		EnemyRGBSpawnChance		= float.Parse(sObj.GetString("gl-ergb-sc"), CultureInfo.InvariantCulture);
+		FrameRateSpawnChance	= float.Parse(sObj.GetString("gl-fr-sc"), CultureInfo.InvariantCulture);
+		GridDestructionSpawnChance = float.Parse(sObj.GetString("gl-grid-sc"), CultureInfo.InvariantCulture);
+		PlayerChipsSpawnChance	= float.Parse(sObj.GetString("gl-pchip-sc"), CultureInfo.InvariantCulture);
+		PlayerRGBSpawnChance	= float.Parse(sObj.GetString("gl-prgb-sc"), CultureInfo.InvariantCulture);
+		PlayerTrailSpawnChance	= float.Parse(sObj.GetString("gl-ptrl-sc"), CultureInfo.InvariantCulture);
+		ScreenGrabSpawnChance	= float.Parse(sObj.GetString("gl-scgr-sc"), CultureInfo.InvariantCulture);
+		TapToDismissSpawnChance = float.Parse(sObj.GetString("gl-ttd-sc"), CultureInfo.InvariantCulture);
+		TimeWarpingSpawnChance	= float.Parse(sObj.GetString("gl-twarp-sc"), CultureInfo.InvariantCulture);
 
 		ScriptedEvents = new List<ScriptableGlitchEvent>();
 		// "gl-events" is optional; without it the level has no scripted events.

@@ -162,6 +162,14 @@ public class MissionManager : MonoBehaviour
         GameManager.OnMultiplierChanged -= OnMultiplierChanged;
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnPause -= OnPause;
+        GameManager.OnResume -= OnResume;
+        GameManager.OnBeginGame -= OnBeginGame;
+        GameManager.OnPause -= CompletePauseTutorial;
+    }
+
     #endregion
 
     #region Game Event Handlers
@@ -350,7 +358,9 @@ public class MissionManager : MonoBehaviour
         if (UIManager.Instance.InGame.pauseController.isActiveAndEnabled)
         {
             var missionRef = activeMissions.Where(x => x.Type == MissionType.Pause).FirstOrDefault();
-            missionRef.UpdateProgress();
+            // The pause mission may have been completed by other means or replaced already.
+            if (missionRef != null)
+                missionRef.UpdateProgress();
             GameManager.OnPause -= CompletePauseTutorial;
         }
     }

@@ -192,6 +192,10 @@ public class MultiplierMission : Mission {
 				bestAttempt = Mathf.Max(bestAttempt, timer.ElapsedMilliseconds / 1000f);
 			}
 		}
+		else if(timeLimit > 0)
+			bestAttempt += timer.ElapsedMilliseconds / 1000f;
+		// The streak ends with the game, so time between games is not counted.
+		timer.Reset();
 		
 		GameManager.OnPause -= OnPause;
 		GameManager.OnResume -= OnResume;

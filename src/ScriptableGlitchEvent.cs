@@ -11,7 +11,7 @@ public class ScriptableGlitchEvent {
 	public override string ToString () {
 		// The type is written as its integer value, so reordering GlitchEventType changes the
 		// meaning of saved levels.
-		return string.Format("{0}:{1}:{2}", (int)Type, SpawnAfter.ToString("0.0"), SpawnContinuously.ToString());
+		return string.Format("{0}:{1}:{2}", (int)Type, SpawnAfter.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture), SpawnContinuously.ToString());
 	}
 
 	// parses the 'Type:SpawnAfter:SpawnContinuously' format back into an event
@@ -29,7 +29,7 @@ public class ScriptableGlitchEvent {
 
 		result.Type = (GlitchEventType)int.Parse(parts[0]);
 		// SpawnAfter is written with one decimal, so 12.35 reads back as 12.4.
-		result.SpawnAfter = float.Parse(parts[1]);
+		result.SpawnAfter = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
 		result.SpawnContinuously = bool.Parse(parts[2]);
 		return result;
 	}

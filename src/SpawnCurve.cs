@@ -3,7 +3,7 @@ using Common;
 
 /// <summary>
 /// Spawn rate over time, read from one curve or sampled between a lower and an upper curve; needs
-/// at least two keys on both curves to count as set.
+/// at least two keys on each curve it reads to count as set.
 /// </summary>
 [System.Serializable]
 public class SpawnCurve
@@ -26,9 +26,8 @@ public class SpawnCurve
 	}
 
 	public bool HasValue {
-		// Both curves are checked even when IsBetweenTwoCurves is false, so a single-curve setup
-		// still needs two keys on MaximalBounds.
-		get { return MinimalBounds.keys.Length > 1 && MaximalBounds.keys.Length > 1; }
+		// MaximalBounds is checked only when IsBetweenTwoCurves is set, as only then is it read.
+		get { return MinimalBounds.keys.Length > 1 && (!IsBetweenTwoCurves || MaximalBounds.keys.Length > 1); }
 	}
 
 	public float Evaluate (float time)
@@ -94,11 +93,12 @@ public class SpawnCurve
 		spawnCurve.IsBasedOnCorruption = dataParts [0] == "1" ? true : false;
 		spawnCurve.MinimalBounds = Helpers.ConvertStringToAnimCurve (dataParts [1]);
 	
-		// A missing third part leaves IsBetweenTwoCurves at its default of true with an empty max
-		// curve, so HasValue is false.
+		// A missing third part means a single curve, as ToString writes it.
 		if (dataParts.Length > 2) {
 			spawnCurve.MaximalBounds = Helpers.ConvertStringToAnimCurve (dataParts [2]);
 			spawnCurve.IsBetweenTwoCurves = true;
+		} else {
+			spawnCurve.IsBetweenTwoCurves = false;
 		}
 
 		return spawnCurve;

@@ -208,7 +208,8 @@ public class SurviveMission : Mission {
 		if(secondsSurvived < secondsRequired)
 			hasFailed = true;
 		
-		// This freezes the attempt at the time reached when the fragment was collected.
-		bestAttempt = secondsSurvived;
+		// This freezes the attempt at the time reached when the fragment was collected, unless an
+		// earlier run lasted longer.
+		bestAttempt = Mathf.Max(bestAttempt, secondsSurvived);
 	}
 }

@@ -49,4 +49,17 @@ public class ExpTests {
 		ExpManager.Instance.GainExperience(1000000);
 		Assert.True(ExpManager.Instance.IsLevelCapped);
 	}
+
+	[Fact]
+	public void BoostBoughtJustAfterTheOldOneRanOutIsKept() {
+		Harness.Start();
+		ExpManager.Instance.SetExpMultiplier(2f, TimeSpan.FromHours(1));
+		Harness.Wait(1.5f);
+		ExpManager.ExpBoostExpiryTime = DateTime.Now.AddSeconds(-1);	// the boost has run out
+		Harness.Wait(1f);	// the check has seen it
+		ExpManager.Instance.SetExpMultiplier(3f, TimeSpan.FromHours(1));	// as an XP boost purchase does
+		Harness.Wait(2f);
+		Assert.Equal(3f, ExpManager.Instance.ExpMultiplier);
+		Assert.InRange((ExpManager.ExpBoostExpiryTime.Value - DateTime.Now).TotalMinutes, 59, 60);
+	}
 }

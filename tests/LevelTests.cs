@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -66,5 +67,29 @@ public class LevelTests {
 		Assert.Equal(score, back.BestScore);
 		Assert.Equal(1, back.Attempts);
 		Assert.Equal(0, new LevelProgress(level, "00:" + score).BestScore);	// too few parts: reset
+	}
+
+	[Fact]
+	public void LevelStringsReadTheSameOnAnyLocaleAndTheDesignerWritesThemBack() {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");	// a comma decimal point
+		try {
+			Harness.Start();
+			LevelInfo info = Core.Instance.SaveManager.Levels[5].Info;
+			Assert.Equal(40f, info.RoundTimeLimit);
+			Assert.Equal(0.1f, info.BlankScreenSpawnChance);
+			Assert.Equal(15f, info.ScriptedEvents[0].SpawnAfter);
+
+			LevelDesigner designer = new GameObject("Designer").AddComponent<LevelDesigner>();
+			designer.FromString(Resources.Load<TextAsset>("level-info").text.Split('\n')[5]);
+			designer.AddFragSpawnTime = new SpawnCurve(new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(1f, 4f)), new AnimationCurve()) { IsBetweenTwoCurves = false };	// one curve
+			LevelInfo back = new LevelInfo(designer.ToString());
+			Assert.Equal(6, back.UnlocksAt);
+			Assert.Equal(40f, back.RoundTimeLimit);
+			Assert.Equal(15f, back.ScriptedEvents[0].SpawnAfter);
+			Assert.Equal(3f, back.AddFragSpawnTime.EvaluateMidpoint(), 4);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

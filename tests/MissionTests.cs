@@ -63,4 +63,32 @@ public class MissionTests {
 		// the pause mission keeps no progress in its string
 		Assert.Equal(m.Type == MissionType.Pause ? 0f : after, Mission.LoadFromString(m.GetSaveData()).GetProgress(), 4);
 	}
+
+	[Fact]
+	public void PauseAfterThePauseMissionIsGoneAndAFragmentKeepsTheBestRun() {
+		Harness.Start();
+		MissionManager.Instance.ForceCompleteMission(0);	// the pause mission, bought done
+		MissionManager.Instance.RemoveCompletedMissions();
+		Mission survive = Mission.LoadFromString("m:4:0:1:0:20.00:0.00:15.00:-1.00:True");	// 20 s without fragments, best 15 s
+		MissionManager.Instance.ActiveMissions[0] = survive;
+		Harness.PlayInfinite();
+		FragManager.Instance.Spawn(FragmentType.Add, GameManager.Instance.Player.GridPosition);
+		Harness.Wait(0.7f);
+		Assert.Equal(1, GameManager.Instance.Metrics.FragmentsCollected);
+		Assert.Equal(0.75f, survive.GetProgress(), 4);
+		Harness.Click("PauseButton");
+		Assert.True(GameManager.Instance.IsPaused);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void MultiplierStreakEndsWithTheGame() {
+		Harness.Start();
+		Mission m = Mission.LoadFromString("m:2:1:2:0:2:0:20:-1:False");	// hold x2 for 20 s in all
+		m.UpdateProgress(2);
+		m.OnGameOver();	// the streak runs to the end of the game
+		System.Threading.Thread.Sleep(500);	// time in the menu
+		m.UpdateProgress(1);	// the next game starts at x1
+		Assert.InRange(m.GetProgress(), 0f, 0.01f);
+	}
 }
