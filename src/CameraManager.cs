@@ -94,9 +94,11 @@ public class CameraManager : MonoBehaviour
     {
         while(shakeIntensity > 0)
         {
+            // The offset is swapped on the current position, so a focused camera stays where it is.
+            Vector3 lastMovement = movement;
             movement = Random.insideUnitCircle * shakeIntensity * 100f;
 
-            _transform.position = mainCamStartPos + movement;
+            _transform.position += movement - lastMovement;
             if(includeUI) 
                 uiCam.transform.position = uiCamStartPos + (movement * 0.01f);
 
@@ -107,9 +109,9 @@ public class CameraManager : MonoBehaviour
 
         shakeIntensity = 0;
 
+        _transform.position -= movement;
         movement = Vector3.zero;
 
-        _transform.position = mainCamStartPos;
         uiCam.transform.position = uiCamStartPos;
 
         IsShaking = false;
@@ -157,6 +159,8 @@ public class CameraManager : MonoBehaviour
 
     public void Reset()
     {
+        // A running shake goes on from the start position.
+        movement = Vector3.zero;
         _transform.position = mainCamStartPos;
         uiCam.transform.position = uiCamStartPos;
     }

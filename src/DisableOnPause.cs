@@ -5,9 +5,9 @@ public class DisableOnPause : MonoBehaviour {
 	public MonoBehaviour behaviour;
 
 	void Awake(){
-		// With nothing assigned, this falls back to a MonoBehaviour found on the same object.
+		// With nothing assigned, this falls back to another MonoBehaviour found on the same object.
 		if(behaviour == null) {
-			behaviour = GetComponent<MonoBehaviour>();
+			behaviour = System.Array.Find(GetComponents<MonoBehaviour>(), b => b != this);
 			if(behaviour == null) {
 				enabled = false;
 			}

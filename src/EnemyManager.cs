@@ -269,9 +269,9 @@ public class EnemyManager : MonoBehaviour
 	private Point2D SmartGridPosition(EnemyType type)
 	{
 		List<Point2D> available = WorldManager.Instance.GetAvailableGridNodes();
-		// This throws when no grid node is available. The type argument plays no part in the
+		// Any node is taken when none is available. The type argument plays no part in the
 		// choice.
-		return available[UnityEngine.Random.Range(0, available.Count)];
+		return available.Count > 0 ? available[UnityEngine.Random.Range(0, available.Count)] : WorldManager.Instance.GetRandomGridIndex();
 	}
 
 	public List<Point2D> OccupiedGridNodes()

@@ -225,6 +225,9 @@ public class FragManager : MonoBehaviour
     private Point2D SmartGridPosition(FragmentType type)
     {
         var opens = WorldManager.Instance.GetAvailableGridNodes();
+        // With every node taken, any node is used.
+        if (opens.Count == 0)
+            return WorldManager.Instance.GetRandomGridIndex();
 
         switch (type)
         {
@@ -235,7 +238,7 @@ public class FragManager : MonoBehaviour
                 return FragDestroy.GetSpawnPosition(opens, EnemyManager.Instance.OccupiedGridNodes());
 
             default:
-                // Other types land on a random open node. An empty node list would throw here.
+                // Other types land on a random open node.
                 return opens[UnityEngine.Random.Range(0, opens.Count)];
         }
     }

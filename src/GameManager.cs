@@ -313,6 +313,7 @@ public class GameManager : MonoBehaviour
 		
 		RenderTexture.active = renderTex;
 		Screenshot.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
+		Screenshot.Apply();
 		
 		// The targets are restored so that rendering goes back to the screen on later frames.
 		Camera.main.targetTexture = null;

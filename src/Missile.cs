@@ -69,6 +69,7 @@ public class Missile : MonoBehaviour
 			_transform.rotation = Quaternion.Euler(0, 0, -90);
 		}
 		this.velocity = velocity;
+		_collider.enabled = true;
 		gameObject.SetActive(true);
 	}
 
@@ -93,8 +94,10 @@ public class Missile : MonoBehaviour
 	private IEnumerator CR_Despawn()
 	{
 		GetComponent<Animator>().SetTrigger("trigDestroy");
-		// Stopping the missile keeps it at the explosion while the destroy animation plays.
+		// Stopping the missile keeps it at the explosion while the destroy animation plays, and
+		// turning its collider off keeps anything touching it then from exploding it again.
 		velocity = Vector2.zero;
+		_collider.enabled = false;
 		yield return new WaitForSeconds(1.0f);
 		gameObject.SetActive(false);
 	}

@@ -26,7 +26,9 @@ public class OneSidedColliderHelper : MonoBehaviour {
 	// (hack for clipping bug)
 	void OnTriggerEnter( Collider other ) {
 		if (other.tag == "Player"){
-			// Turns off the target collider while the Player is inside this trigger.
+			// Turns off the target collider while the Player is inside this trigger, and cancels a
+			// re-enable still pending from an earlier exit.
+			StopAllCoroutines();
 			target.enabled = false;
 		}
 	}
@@ -34,8 +36,8 @@ public class OneSidedColliderHelper : MonoBehaviour {
 	// re-enable the other object shortly after the Player leaves
 	void OnTriggerExit ( Collider other ) {
 		if (other.tag == "Player"){
-			// Each exit starts its own delay, so the target turns back on 0.5 seconds after each
-			// exit, even if the Player has entered again.
+			// Each exit starts its own delay, so the target turns back on 0.5 seconds after the
+			// last exit, unless the Player has entered again.
 			StartCoroutine(CR_ReenableAfter(0.5f));
 		}
 	}

@@ -35,6 +35,21 @@ public class PlayerSafetyNet : MonoBehaviour
         objectsInRange.Clear();
     }
 
+    void OnDisable()
+    {
+        // Deactivation stops CR_CheckProximity, so a slowdown it was running is undone here.
+        if (objectsInRange.Count > 0)
+        {
+            Time.timeScale = 1.0f;
+            CameraManager.Instance.FocusOn(Vector3.zero, 1);
+        }
+    }
+
+    void OnDestroy()
+    {
+        Fragment.OnCollect -= OnFragmentCollect;
+    }
+
     void OnTriggerEnter(Collider other)
     {
         if (other.tag == "Program")

@@ -41,6 +41,13 @@ public class PlayerTrail : MonoBehaviour
         GameManager.OnGameExit += StopEmission;
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
+        GameManager.OnGameOver -= StopEmission;
+        GameManager.OnGameExit -= StopEmission;
+    }
+
     void Update()
     {
         // A locked position holds for one frame only, then the trail follows the player again.
@@ -88,6 +95,8 @@ public class PlayerTrail : MonoBehaviour
     public void StopEmission()
     {
         shouldEmit = false;
+        // A re-enable still pending from PlayerMoved would turn the trail back on.
+        StopAllCoroutines();
 
         // A zero lifetime removes the trail drawn so far, not just new points.
         _trail.TrailData.Lifetime = 0;
@@ -103,8 +112,7 @@ public class PlayerTrail : MonoBehaviour
         // short delay.
         _trail.TrailData.Lifetime = 0.0f;
 
-        // The original lifetime is passed, so a StopEmission during the delay is undone when it
-        // ends.
+        // The original lifetime is passed; a StopEmission during the delay cancels it.
         StartCoroutine(CR_Reenable(originalLifetime));   
     }
 

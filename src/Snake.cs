@@ -227,8 +227,12 @@ public class Snake : MonoBehaviour
             targetFrag = null;
             path = GetPath(GridPosition, TargetPosition);
         }
-        else
+        if (path.Count > 0)
             path.RemoveAt(0);
+
+        // With no way out a step is waited before searching again, so the restart below yields.
+        if (path.Count == 0)
+            yield return new WaitForSeconds(Mathf.Max(0.16f, moveDelay));
 
         // A new coroutine is started for the next leg instead of looping here.
         StartCoroutine(CR_Move());

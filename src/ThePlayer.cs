@@ -200,11 +200,13 @@ public class ThePlayer : MonoBehaviour {
 
 				// Animate the player
 				_animator.SetBool ("isBrokenConnection", true);
-				onBrokenConnection = true;
 				UIManager.Instance.InGame.Corruption.SetOnBrokenConnection (true);
-				// A new coroutine starts on each node visit that finds the path closed; each ends
-				// once onBrokenConnection clears.
-				StartCoroutine (CR_BrokenConnection ());
+				// The coroutine starts on the node visit that first finds the path closed; it runs on
+				// through later closed nodes and ends once onBrokenConnection clears.
+				if (!onBrokenConnection) {
+					onBrokenConnection = true;
+					StartCoroutine (CR_BrokenConnection ());
+				}
 			} else {
 				// Animate the background
 				BackgroundManager.Instance.AnimateBackground (BackgroundAnimation.GridDestructionTravel, false, false);
@@ -246,8 +248,11 @@ public class ThePlayer : MonoBehaviour {
 		_collider.enabled = true;
 		isHaltActive = false;
 		isOverclockActive = false;
+		overclockSpeed = 1f;
+		isGoingFast = false;
 		isHideActive = false;
 		isControlsInverted = false;
+		isProtected = false;
 
 		// Reset effects
 		haltEffectEnd.Stop ();

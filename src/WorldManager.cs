@@ -47,6 +47,14 @@ public class WorldManager : MonoBehaviour
         GameManager.OnResume += OnResume;
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
+        GameManager.OnGameExit -= OnGameExit;
+        GameManager.OnPause -= OnPause;
+        GameManager.OnResume -= OnResume;
+    }
+
     void Update()
     {
         for ( int i = 0; i < brokenConnections.Count; ++i )
@@ -215,7 +223,8 @@ public class WorldManager : MonoBehaviour
     {
         List<Point2D> openNodes = GetAvailableGridNodes();
         int random = Random.Range(0, openNodes.Count);
-        return openNodes[random];
+        //with every node taken, any node is given
+        return openNodes.Count > 0 ? openNodes[random] : GetRandomGridIndex();
     }
     public void NodeLightOn(Point2D index, Color colour)
     {
@@ -236,7 +245,11 @@ public class WorldManager : MonoBehaviour
         if ( IsValidGridIndex(index) )
         {            
             grid[index.x, index.y].LightOff(colour);
-            RemoveOccupiedNodes(index);
+            //the node stays occupied while another light remains on it
+            if ( !grid[index.x, index.y].IsLit )
+            {
+                RemoveOccupiedNodes(index);
+            }
         }
         else
         {
@@ -439,6 +452,7 @@ public class GridNode2D
     public Vector3 Position { get; private set; }
     public bool IsOpen { get; set; }
     public Point2D Index { get; private set; }
+    public bool IsLit { get { return colorStack.Count > 1; } }
 
     public Color CurrentColour()
     {

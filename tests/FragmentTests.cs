@@ -97,4 +97,17 @@ public class FragmentTests {
 		Assert.Equal(overclock, gm.Metrics.ProgramsDestroyed > 0);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void HideCollectedWhileAProgramSlowsTimeBringsTimeBack() {
+		GameManager gm = Round.Begin();
+		EnemyManager.Instance.Spawn(EnemyType.Block, new Vector2(0, 4));
+		Harness.Wait(1f);
+		gm.Player.transform.position = WorldManager.Instance.GridToPosition(1, 4);	// beside the program
+		Harness.Wait(0.1f);
+		Assert.True(Time.timeScale < 1f);
+		FragManager.Instance.Spawn(FragmentType.Hide, gm.Player.GridPosition);
+		Harness.WaitUntil(() => gm.Player.IsHideActive, 5f);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }

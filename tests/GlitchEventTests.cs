@@ -210,4 +210,36 @@ public class GlitchEventTests {
 		Assert.True(Score > 5000 && Unlocked("ACHIEVEMENT_ID_TRIFORCE"));
 		Assert.Equal(4, GameManager.Instance.Metrics.ProgramsDestroyed);
 	}
+
+	// Missile and Snake after their mends: a missile that exploded no longer harms, a boxed-in snake waits.
+
+	[Fact]
+	public void MissileExplodedOnAProgramNoLongerHarmsThePlayerWhileItDespawns() {
+		Event(GlitchEventType.Missile);
+		EnemyManager.Instance.Spawn(EnemyType.Block, new Vector2(0, 4));
+		EnemyManager.Instance.Spawn(EnemyType.Block, new Vector2(4, 4));
+		Harness.WaitUntil(() => GameManager.Instance.Metrics.ProgramsDestroyed > 0, 4f);
+		Player.transform.position = Engine.Find("Missile(Clone)").transform.position;
+		Harness.Wait(0.3f);
+		Assert.False(Player.IsDead);
+	}
+
+	[Fact]
+	public void SnakeWithNoCellToGoToWaitsUntilOneFrees() {
+		Event(GlitchEventType.Snake);
+		Player.transform.position = WorldManager.Instance.GridToPosition(2, 0);
+		// Every node taken but (2, 4), where the snake's head ends its first leg.
+		List<Point2D> taken = new List<Point2D>();
+		for (int x = 0; x < 5; x++)
+			for (int y = 0; y < 9; y++)
+				if (x != 2 || y != 4) taken.Add(new Point2D(x, y));
+		WorldManager.Instance.AddOccupiedNodes(taken.ToArray());
+		Transform head = Engine.Find("Snake(Clone)").transform;
+		Harness.Wait(4f);
+		Assert.Equal(new Point2D(2, 4), WorldManager.Instance.PositionToGrid(head.position));
+		WorldManager.Instance.RemoveOccupiedNodes(taken.ToArray());
+		Harness.Wait(2f);
+		Assert.NotEqual(new Point2D(2, 4), WorldManager.Instance.PositionToGrid(head.position));
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -81,4 +81,57 @@ public class RoundTests {
 		Assert.True(box.activeSelf);
 		Assert.Equal(Localization.Get("game_message_corruptionmid"), text.text);
 	}
+
+	[Fact]
+	public void NodeStaysTakenWhileALightIsOnItAndAFullGridStillGivesANode() {
+		Round.Begin();
+		WorldManager w = WorldManager.Instance;
+		Point2D node = new Point2D(0, 0);
+		// A program's warning and a fragment's warning on the same node; the first goes off.
+		w.NodeLightOn(node, EnemyManager.Instance.WarnColor);
+		w.NodeLightOn(node, Fragment.GetActionColour(FragmentType.Add));
+		w.NodeLightOff(node, EnemyManager.Instance.WarnColor);
+		Assert.DoesNotContain(node, w.GetAvailableGridNodes());
+		w.NodeLightOff(node, Fragment.GetActionColour(FragmentType.Add));
+		Assert.Contains(node, w.GetAvailableGridNodes());
+		for (int x = 0; x < w.GridWidth; x++)
+			for (int y = 0; y < w.GridHeight; y++)
+				w.AddOccupiedNodes(new Point2D(x, y));
+		Assert.True(w.IsValidGridIndex(w.GetAvailableGridIndex()));
+	}
+
+	[Fact]
+	public void CorruptionBuildsAtOneRateAlongARowOfBrokenConnections() {
+		GameManager gm = Round.Begin();
+		WorldManager w = WorldManager.Instance;
+		for (int x = 0; x < w.GridWidth; x++)
+			w.CloseConnection(w.GetNode(x, 4), w.GetNode((x + 1) % w.GridWidth, 4), 60f);
+		Harness.Key(KeyCode.LeftArrow);
+		Harness.Wait(0.1f);
+		gm.CanSpawn = false;	// nothing spawns to touch the corruption
+		// The player crawls left through two more closed nodes.
+		Harness.WaitUntil(() => gm.Player.Position.x < w.GridToPosition(0, 4).x, 5f);
+		float before = gm.Corruption;
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Assert.Equal(10 * 0.0008f, gm.Corruption - before, 4);
+	}
+
+	[Fact]
+	public void RoundLeftWhileProtectedAndOverclockedStartsTheNextWithNeither() {
+		GameManager gm = Round.Begin();
+		gm.Player.ActivateMushroom();
+		Harness.Wait(2f);
+		gm.Player.ActivateOverclock();
+		Harness.Wait(1f);
+		Assert.True(gm.Player.IsInvulnerable);
+		Harness.Click("PauseButton");
+		Harness.Click("ExitButton");
+		Harness.Wait(1f);
+		Harness.PlayInfinite();
+		Assert.False(gm.Player.IsInvulnerable);
+		Harness.Key(KeyCode.LeftArrow);
+		Harness.Wait(0.2f);
+		// At base speed the player covers about 110 units here.
+		Assert.True(gm.Player.Position.x > -160f);
+	}
 }
