@@ -20,6 +20,7 @@ public class CorruptionWidget : MonoBehaviour
     private TweenScale _ts;
     private Color currentColor;
     private bool isOnBrokenConnection;
+    private Coroutine brokenConnectionFlash;
 
     void Awake()
     {
@@ -39,6 +40,8 @@ public class CorruptionWidget : MonoBehaviour
     void OnDisable()
     {
         GameManager.OnCorruptionChanged -= OnCorruptionChanged;
+        // Deactivating stops the flash loop, so the next true call must start it again.
+        isOnBrokenConnection = false;
     }
 
     private void OnCorruptionChanged(float corruption)
@@ -70,12 +73,14 @@ public class CorruptionWidget : MonoBehaviour
 
     public void SetOnBrokenConnection(bool isOn)
     {
-        // Only a false-to-true change starts the flash loop, so repeated true calls never stack
-        // coroutines; setting false ends the running loop.
+        // Only a false-to-true change starts the flash loop, and it stops a loop that has not yet
+        // seen the false, so coroutines never stack; setting false ends the running loop.
         if(isOn && !isOnBrokenConnection)
         {
             isOnBrokenConnection = true;
-            StartCoroutine(CR_OnBrokenConnection());
+            if(brokenConnectionFlash != null)
+                StopCoroutine(brokenConnectionFlash);
+            brokenConnectionFlash = StartCoroutine(CR_OnBrokenConnection());
         }
         else
         {

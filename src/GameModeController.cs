@@ -84,6 +84,8 @@ public class GameModeController : MonoBehaviour
 		
 		selectedGameMode = selection;
 		
+		// A fade still running for the previous mode is stopped, so only the new one writes the panels.
+		StopAllCoroutines ();
 		StartCoroutine (CR_Fade (0.5f));
 	}
 

@@ -42,6 +42,12 @@ public class LevelNode : MonoBehaviour
         isLocked = true;
     }
 
+    void OnDestroy()
+    {
+        LevelContainer.OnUnlock -= OnLevelUnlocked;
+        OnSelect -= OnLevelSelected;
+    }
+
     void Start()
     {
         EventDelegate.Add(_toggle.onChange, Click);

@@ -36,9 +36,14 @@ public class LifeCounterWidget : MonoBehaviour
         this.BASE_COLOR = this.livesText.color;
         this.moreIn.text = string.Empty;
 
-        // Subscribed in Awake and never removed, so disabled instances still track the count and
-        // only set the text directly.
+        // Subscribed in Awake and removed in OnDestroy, so disabled instances still track the count
+        // and only set the text directly.
         LifeManager.OnLivesChanged += OnLivesChanged;
+    }
+
+    private void OnDestroy()
+    {
+        LifeManager.OnLivesChanged -= OnLivesChanged;
     }
 
     private void OnEnable()
@@ -52,6 +57,8 @@ public class LifeCounterWidget : MonoBehaviour
     {
         LifeManager.OnLivesTimerTick -= OnLivesTimerTick;
         StopAllCoroutines();
+        isTweening = false;
+        gameObject.transform.localScale = Vector3.one;
     }
 
     private void OnLivesChanged(int _livesRemaining)

@@ -43,6 +43,12 @@ public class MessageBox : MonoBehaviour
 		_tp.Sample(_tp.tweenFactor, false);
 	}
 
+	private void OnDestroy()
+	{
+		GameManager.OnBeginGame -= OnBeginGame;
+		GameManager.OnGameOver -= OnGameOver;
+	}
+
 	private void OnBeginGame()
 	{
 		gameObject.SetActive(false);

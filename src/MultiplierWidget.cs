@@ -76,8 +76,9 @@ public class MultiplierWidget : MonoBehaviour
     public void Reset()
     {
         text.text = "1X";
-        // Reset uses colour index 1, not the index 0 that OnMultiplierChanged gives for 1X.
-        text.color = backgroundSprite.color = borderSprite.color = progressSprite.color = MULTIPLIER_COLORS[1];
+        // The colours OnMultiplierChanged gives for 1X.
+        text.color = borderSprite.color = progressSprite.color = MULTIPLIER_COLORS[0];
+        backgroundSprite.color = MULTIPLIER_COLORS[0] - new Color(0f, 0f, 0f, 0.4f);
         UpdateTimer(0f);
     }
 }

@@ -22,9 +22,14 @@ public class ScoreWidget : MonoBehaviour
         // after multiplier tints.
         BASE_COLOR = new Color(scoreText.color.r, scoreText.color.g, scoreText.color.b);
         Reset();
-        // Subscribed in Awake and never removed, so target scores keep updating while the widget
-        // is disabled.
+        // Subscribed in Awake and removed in OnDestroy, so target scores keep updating while the
+        // widget is disabled.
         GameManager.OnBeginGame += OnBeginGame;
+    }
+
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
     }
 
     void OnEnable()
@@ -142,9 +147,9 @@ public class ScoreWidget : MonoBehaviour
 
     public void Reset()
     {
+        // Cleared before OnScoreChanged(0), so the reset score shows no corrupted letters.
+        corruptedCharacters = 0;
         OnScoreChanged(0);
         ChangeColor(BASE_COLOR);
-        // Cleared after OnScoreChanged(0), so the reset score may still show corrupted letters.
-        corruptedCharacters = 0;
     }
 }

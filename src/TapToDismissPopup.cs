@@ -28,6 +28,11 @@ public class TapToDismissPopup : MonoBehaviour
         GameManager.OnBeginGame += OnBeginGame;
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
+    }
+
     void OnBeginGame()
     {
         gameObject.SetActive(false);
@@ -35,6 +40,8 @@ public class TapToDismissPopup : MonoBehaviour
 
     public void Show(Vector3 position)
     {
+        // A hide still waiting for its clip is cancelled, so it cannot deactivate the popup shown now.
+        StopAllCoroutines();
         // The incoming position is scaled by 0.01 before use as world space.
         transform.position = position * 0.01f;
         gameObject.SetActive(true);

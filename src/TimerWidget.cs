@@ -27,6 +27,13 @@ public class TimerWidget : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        GameManager.OnBeginGame -= OnBeginGame;
+        GameManager.OnPause -= OnPause;
+        GameManager.OnResume -= OnResume;
+    }
+
     void Update()
     {
         float timePassed = GameManager.Instance.Metrics.RoundTime;

@@ -69,6 +69,12 @@ public class UIXButton : MonoBehaviour
         _widget.alpha = background.alpha = 0f;
     }
 
+    void OnDestroy()
+    {
+        ScrollManager.OnCenter -= OnScrollCenter;
+        ScrollManager.OnScrollEnded -= OnScrollCenter;
+    }
+
     public void Enable()
     {
         gameObject.SetActive(true);

@@ -133,4 +133,22 @@ public class GlitchTests {
 		Harness.Wait(1f);
 		Assert.False(On("TapToDismissPopup") || On("TapToDismiss"));
 	}
+
+	[Fact]
+	public void PopupShownAgainWhileHidingStaysAndADestroyedOneLetsGoOfBeginGame() {
+		Harness.Start();
+		TapToDismissPopup popup = Harness.Get<TapToDismissPopup>("TapToDismissPopup");
+		popup.showAnim.length = popup.hideAnim.length = 0.5f;
+		popup.Show(Vector3.zero);
+		Harness.Wait(1f);
+		popup.Hide();
+		Harness.Wait(0.2f);
+		popup.Show(Vector3.zero);	// the hide clip has not ended yet
+		Harness.Wait(1f);
+		Assert.True(On("TapToDismissPopup"));
+
+		Object.Destroy(popup.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(GameManager), "OnBeginGame", popup));
+	}
 }

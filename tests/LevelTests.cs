@@ -67,4 +67,19 @@ public class LevelTests {
 		Assert.Equal(1, back.Attempts);
 		Assert.Equal(0, new LevelProgress(level, "00:" + score).BestScore);	// too few parts: reset
 	}
+
+	[Fact]
+	public void DestroyedLevelNodeLetsGoOfUnlockAndSelect() {
+		Harness.Start();
+		ExpManager.Instance.GainExperience(500);
+		Harness.Click("GameModesButton");
+		Harness.Wait(1);
+		Harness.Click("IterationNode");
+		Harness.Wait(1);
+		LevelNode node = Harness.Get<LevelNode>("LevelNode1");	// still locked
+		UnityEngine.Object.Destroy(node.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(LevelContainer), "OnUnlock", node));
+		Assert.False(Harness.Subscribed(typeof(LevelNode), "OnSelect", node));
+	}
 }

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>J10: a round uses a life; at four or fewer a refill is timed, counted down and given; with no lives Play shows the out-of-lives dialog.</summary>
 public class LifeTests {
@@ -47,5 +48,29 @@ public class LifeTests {
 		Harness.Wait(1.5f);
 		Assert.Equal(lives, LifeManager.Instance.Lives);
 		Assert.Equal(lives == 3, LifeManager.LivesRefillTime.HasValue);
+	}
+
+	[Fact]
+	public void CounterClosedMidPulsePulsesAgainAndLetsGoWhenDestroyed() {
+		Harness.Start();
+		ModalDialog bugList = UIManager.Instance.BugListModal;
+		LifeCounterWidget counter = Harness.Get<LifeCounterWidget>("LifeCounter");
+		Harness.Wait(1f);	// past the sign-in dialog
+		bugList.Show();
+		Harness.Wait(1f);
+		Harness.Click("ForceLivesUpButton");
+		Harness.Wait(0.1f);
+		bugList.Hide();	// closed while the pulse still runs
+		bugList.Show();
+		Harness.Wait(1f);
+		Harness.Click("ForceLivesUpButton");
+		Harness.Wait(0.1f);
+		Assert.True(counter.transform.localScale.x > 1.01f);	// pulsing again
+		Harness.Wait(1.5f);
+		Assert.InRange(counter.transform.localScale.x, 1f, 1.01f);	// the pulse ran its course
+
+		Object.Destroy(counter.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(LifeManager), "OnLivesChanged", counter));
 	}
 }

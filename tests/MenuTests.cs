@@ -21,4 +21,14 @@ public class MenuTests {
 		Assert.True(Harness.Get<ScrollManager>("ScrollManager").IsMenuCentered);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ButtonDestroyedBeforeItShowedLetsGoOfTheScrollEvents() {
+		Harness.Start();
+		UIXButton back = Harness.Get<UIXButton>("SettingsBackButton");	// off screen: not yet shown
+		Object.Destroy(back.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(ScrollManager), "OnCenter", back));
+		Assert.False(Harness.Subscribed(typeof(ScrollManager), "OnScrollEnded", back));
+	}
 }

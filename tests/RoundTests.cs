@@ -81,4 +81,17 @@ public class RoundTests {
 		Assert.True(box.activeSelf);
 		Assert.Equal(Localization.Get("game_message_corruptionmid"), text.text);
 	}
+
+	[Fact]
+	public void DestroyedScoreAndTimerLetGoOfTheGameEvents() {
+		Round.Begin();
+		ScoreWidget score = Harness.Get<ScoreWidget>("Score");
+		TimerWidget timer = Harness.Get<TimerWidget>("Timer");
+		Object.Destroy(score.gameObject);
+		Object.Destroy(timer.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(GameManager), "OnBeginGame", score));
+		foreach (string e in new[] { "OnBeginGame", "OnPause", "OnResume" })
+			Assert.False(Harness.Subscribed(typeof(GameManager), e, timer), e);
+	}
 }
