@@ -165,4 +165,17 @@ public class RoundTests {
 		// At base speed the player covers about 110 units here.
 		Assert.True(gm.Player.Position.x > -160f);
 	}
+
+	[Fact]
+	public void DestroyedScoreAndTimerLetGoOfTheGameEvents() {
+		Round.Begin();
+		ScoreWidget score = Harness.Get<ScoreWidget>("Score");
+		TimerWidget timer = Harness.Get<TimerWidget>("Timer");
+		Object.Destroy(score.gameObject);
+		Object.Destroy(timer.gameObject);
+		Engine.Step();
+		Assert.False(Harness.Subscribed(typeof(GameManager), "OnBeginGame", score));
+		foreach (string e in new[] { "OnBeginGame", "OnPause", "OnResume" })
+			Assert.False(Harness.Subscribed(typeof(GameManager), e, timer), e);
+	}
 }
