@@ -268,10 +268,9 @@ public class EnemyManager : MonoBehaviour
 	
 	private Point2D SmartGridPosition(EnemyType type)
 	{
-		List<Point2D> available = WorldManager.Instance.GetAvailableGridNodes();
-		// Any node is taken when none is available. The type argument plays no part in the
-		// choice.
-		return available.Count > 0 ? available[UnityEngine.Random.Range(0, available.Count)] : WorldManager.Instance.GetRandomGridIndex();
+		// A random free node, or any node when none is available. The type argument plays no part
+		// in the choice.
+		return WorldManager.Instance.GetAvailableGridIndex();
 	}
 
 	public List<Point2D> OccupiedGridNodes()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Places two linked portals apart on free grid nodes for duration seconds.
@@ -44,13 +45,14 @@ public class PortalsEvent : GlitchEvent
 
 			firstPosition = WorldManager.Instance.GetAvailableGridIndex();
 			secondPosition = firstPosition;
+			List<Point2D> openNodes = WorldManager.Instance.GetAvailableGridNodes();
 			// Steps diagonally with wraparound until a free node's squared grid distance exceeds 13.
 			// If none is found in max(width, height) steps, the last candidate is used.
 			for(int i = 0; i < Mathf.Max(WorldManager.Instance.GridWidth, WorldManager.Instance.GridHeight); i++)
 			{
 				secondPosition.x = (secondPosition.x + 1) % WorldManager.Instance.GridWidth;
 				secondPosition.y = (secondPosition.y + 1) % WorldManager.Instance.GridHeight;
-				if((firstPosition - secondPosition).sqrMagnitude > 13 && WorldManager.Instance.GetAvailableGridNodes().Contains(secondPosition))
+				if((firstPosition - secondPosition).sqrMagnitude > 13 && openNodes.Contains(secondPosition))
 				{
 					break;
 				}
