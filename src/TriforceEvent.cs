@@ -35,8 +35,7 @@ public class TriforceEvent : GlitchEvent
             // just respawn after delayBetweenSpawns.
             if (piecesCollected == 3) 
             {
-                GameObject obj = (GameObject)Instantiate(triforceAssembledPrefab);
-                triforceAssembled = obj;
+                triforceAssembled = Instantiate(triforceAssembledPrefab);
                 
                 StartCoroutine(CR_Explode());
                 GPGManager.UnlockAchievement("ACHIEVEMENT_ID_TRIFORCE");
