@@ -54,9 +54,9 @@ public class Snake : MonoBehaviour
 
         // Starts three columns to the left of column 0 on row 4, so the snake slides in from
         // off-grid along the first three path points.
-        Vector3 horizontalShift = WorldManager.Instance.GridToPosition(0, 4);
-        horizontalShift.x -= WorldManager.Instance.GridToPosition(3, 4).x;
-        _transform.position = horizontalShift;
+        Vector3 startPosition = WorldManager.Instance.GridToPosition(0, 4);
+        startPosition.x -= WorldManager.Instance.GridToPosition(3, 4).x;
+        _transform.position = startPosition;
 
         path.Add(new Point2D(0, 4));
         path.Add(new Point2D(1, 4));
