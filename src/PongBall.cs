@@ -76,18 +76,18 @@ public class PongBall : MonoBehaviour
 	private void Deflect(Collider other)
 	{
 		currentSpeed += SPEED_INCREASE_ON_BOUNCE;
-		float xVal = other.transform.position.x - _transform.position.x;
+		float hitOffset = other.transform.position.x - _transform.position.x;
 		// A near-centre hit gets a random offset, so the ball avoids a straight vertical rally.
-		if(Mathf.Abs(xVal) < 5)
+		if(Mathf.Abs(hitOffset) < 5)
 		{
-			xVal = Random.Range(-100.0f, 100.0f);
+			hitOffset = Random.Range(-100.0f, 100.0f);
 		}
 
 		// Maps the hit offset to about -1..1 across the paddle's half-width. For example, 50 units
 		// off on a 200-wide paddle gives 0.5, or 15 degrees. A random offset can exceed 1 and give
 		// a steeper angle.
-		xVal = xVal / (other.bounds.size.x / 2.0f);
-		float bounceAngle = xVal * MAX_BOUNCE_ANGLE;
+		hitOffset = hitOffset / (other.bounds.size.x / 2.0f);
+		float bounceAngle = hitOffset * MAX_BOUNCE_ANGLE;
 		// Flips the vertical direction. The horizontal sign is the opposite of the hit side.
 		velocity = new Vector3(currentSpeed * -Mathf.Sin(bounceAngle), -Mathf.Sign(velocity.y) * currentSpeed * Mathf.Cos(bounceAngle), 0.0f);
 	}
