@@ -63,19 +63,19 @@ public class BlackHoleGlitch : Glitch
 			Point2D gridPos = WorldManager.Instance.GetAvailableGridIndex();
 			_transform.localPosition = WorldManager.Instance.GridToPosition(gridPos) + new Vector3(0.0f, 0.0f, 30.0f);
 			
-			Point2D gridPos2 = gridPos;
+			Point2D targetGridPos = gridPos;
 			// Steps diagonally and wraps at the grid edges. It stops at the first cell more than
 			// about 3.3 cells away, or after max(width, height) steps.
 			for (int i = 0; i < Mathf.Max(WorldManager.Instance.GridWidth, WorldManager.Instance.GridHeight); i++)
 			{
-				gridPos2.x = (gridPos2.x + 1) % WorldManager.Instance.GridWidth;
-				gridPos2.y = (gridPos2.y + 1) % WorldManager.Instance.GridHeight;
+				targetGridPos.x = (targetGridPos.x + 1) % WorldManager.Instance.GridWidth;
+				targetGridPos.y = (targetGridPos.y + 1) % WorldManager.Instance.GridHeight;
 				
-				if ((gridPos - gridPos2).sqrMagnitude > 11f)
+				if ((gridPos - targetGridPos).sqrMagnitude > 11f)
 					break;
 			}
 			
-			StartCoroutine(CR_Tween(WorldManager.Instance.GridToPosition(gridPos2) + new Vector3(0.0f, 0.0f, 30.0f)));
+			StartCoroutine(CR_Tween(WorldManager.Instance.GridToPosition(targetGridPos) + new Vector3(0.0f, 0.0f, 30.0f)));
 			
 			XAudioEngine.Instance.FXSkip(0.5f);
 			XAudioEngine.Instance.Play("sfx/world/world_glitch_divideByZero_spawn");
