@@ -43,7 +43,7 @@ public class TapToDismissPopup : MonoBehaviour
         // A hide still waiting for its clip is cancelled, so it cannot deactivate the popup shown now.
         StopAllCoroutines();
         // The incoming position is scaled by 0.01 before use as world space.
-        transform.position = position * 0.01f;
+        transform.position = position * UIManager.UI_TO_WORLD_SCALE;
         gameObject.SetActive(true);
         _animation.Play("show");
     }
