@@ -50,8 +50,8 @@ namespace Common.Advertising
             None, Interstitial, V4VC
         }
 
-        public Dictionary<string, Zone> Zones { get { return zoneIds; } }
-        private Dictionary<string, Zone> zoneIds = new Dictionary<string, Zone>();
+        public Dictionary<string, Zone> Zones { get { return zones; } }
+        private Dictionary<string, Zone> zones = new Dictionary<string, Zone>();
         public string LastZonePlayed { get; private set; }
 
         private bool IsAdAvailable(string key)
@@ -86,15 +86,15 @@ namespace Common.Advertising
                 return;
             }
 
-            zoneIds.Add(key, new Zone(id, type));
-            AdManager.AddZone(key, zoneIds.Last().Value);
+            zones.Add(key, new Zone(id, type));
+            AdManager.AddZone(key, zones.Last().Value);
         }
 
         public Zone GetZoneByKey(string key)
         {
             key = key.ToLower();
             if (ContainsZoneKey(key))
-                return zoneIds[key];
+                return zones[key];
 
             return null;
         }
@@ -103,16 +103,16 @@ namespace Common.Advertising
         {
             key = key.ToLower();
             if (ContainsZoneKey(key))
-                return zoneIds[key].ID;
+                return zones[key].ID;
 
             return string.Empty;
         }
 
         private string[] GetZoneIds()
         {
-            string[] zoneIds = new string[this.zoneIds.Count];
+            string[] zoneIds = new string[this.zones.Count];
             int i = 0;
-            foreach (KeyValuePair<string, Zone> entry in this.zoneIds)
+            foreach (KeyValuePair<string, Zone> entry in this.zones)
             {
                 zoneIds[i] = entry.Value.ID;
                 i++;
@@ -124,7 +124,7 @@ namespace Common.Advertising
         public bool ContainsZoneKey(string key)
         {
             key = key.ToLower();
-            return zoneIds.ContainsKey(key);
+            return zones.ContainsKey(key);
         }
 
         /// <summary>
