@@ -149,13 +149,13 @@ namespace Common.Advertising
 
         public bool ShowAd(string zoneKey, bool offerV4VCBeforePlay = false, bool showPopupAfter = false)
         {
-            Zone z = GetZoneByKey(zoneKey);
+            Zone zone = GetZoneByKey(zoneKey);
             if (IsAdAvailable(zoneKey))
             {
-                switch (z.Type)
+                switch (zone.Type)
                 {
                     case ZoneType.Interstitial:
-                        if (AdColony.ShowVideoAd(z.ID))
+                        if (AdColony.ShowVideoAd(zone.ID))
                         {
                             LastZonePlayed = zoneKey;
                             return true;
@@ -166,13 +166,13 @@ namespace Common.Advertising
                     case ZoneType.V4VC:
                         if (offerV4VCBeforePlay)
                         {
-                            AdColony.OfferV4VC(showPopupAfter, z.ID);
+                            AdColony.OfferV4VC(showPopupAfter, zone.ID);
                             LastZonePlayed = zoneKey;
                             return true;
                         }
                         else
                         {
-                            if (AdColony.ShowV4VC(showPopupAfter, z.ID))
+                            if (AdColony.ShowV4VC(showPopupAfter, zone.ID))
                             {
                                 LastZonePlayed = zoneKey;
                                 return true;
@@ -188,7 +188,7 @@ namespace Common.Advertising
             }
             else
             {
-                Debug.LogWarning("[AdColonyHelper]::Zone <" + (z != null ? z.ID : zoneKey) + "> was requested, but is NOT ready");
+                Debug.LogWarning("[AdColonyHelper]::Zone <" + (zone != null ? zone.ID : zoneKey) + "> was requested, but is NOT ready");
                 return false;
             }
         }
