@@ -12,7 +12,7 @@ namespace Common.Advertising {
 	public class UnityAdsHelper {
 	
 		private ShowOptions showOptions;
-		private Dictionary<string, Zone> zoneIds = new Dictionary<string, Zone>();
+		private Dictionary<string, Zone> zones = new Dictionary<string, Zone>();
 
 		/// <summary>
 		/// These are static, so each ShowAd replaces the callbacks of the previous call, even one
@@ -91,10 +91,10 @@ namespace Common.Advertising {
 				
 				// A duplicate key keeps the first zone. A new one is also registered with
 				// AdManager under the same lowercase key.
-				zoneIds.Add(key, new Zone(id, type));
+				zones.Add(key, new Zone(id, type));
 
 				// Add this to our main AdManager dictionary
-				AdManager.AddZone(key, zoneIds.Last().Value);
+				AdManager.AddZone(key, zones.Last().Value);
 
 			}
 
@@ -111,7 +111,7 @@ namespace Common.Advertising {
 
 			// Make sure we have the specified zone key
 			if (ContainsZoneKey(key)) {
-				return zoneIds[key];
+				return zones[key];
 			}
 
 			return null;
@@ -122,7 +122,7 @@ namespace Common.Advertising {
 
 			key = key.ToLower();
 
-			return zoneIds.ContainsKey(key);
+			return zones.ContainsKey(key);
 		}
 
 		public bool IsZoneReady(string zoneId) {
