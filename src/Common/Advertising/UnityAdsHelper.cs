@@ -173,9 +173,9 @@ namespace Common.Advertising {
 		}
 
 		// Determines what should happen after a completed video ad
-		private void HandleShowResult(ShowResult sr) {
+		private void HandleShowResult(ShowResult result) {
 			
-			switch (sr) {
+			switch (result) {
 
 			case ShowResult.Finished:
 
