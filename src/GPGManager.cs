@@ -593,21 +593,21 @@ public class GPGManager : MonoBehaviour
 
     private static GPScore GetPlayerGPScore(GameMode gm, RankType rankType, RankTimeSpan timespan)
     {
-		string LeaderboardId = null;
+		string leaderboardId = null;
         switch (gm)
         {
 			case GameMode.Iteration:
-				LeaderboardId = "<ITERATION_LEADERBOARD_ID>";
+				leaderboardId = "<ITERATION_LEADERBOARD_ID>";
 				break;
 			case GameMode.Recursion:
-				LeaderboardId = "<RECURSION_LEADERBOARD_ID>";
+				leaderboardId = "<RECURSION_LEADERBOARD_ID>";
 				break;
             default:
-				LeaderboardId = "<INFINITE_LEADERBOARD_ID>";
+				leaderboardId = "<INFINITE_LEADERBOARD_ID>";
                 break;
         }
 
-        return SA_Singleton<GooglePlayManager>.instance.GetLeaderBoard(LeaderboardId).GetCurrentPlayerScore(
+        return SA_Singleton<GooglePlayManager>.instance.GetLeaderBoard(leaderboardId).GetCurrentPlayerScore(
             MapRankTimeSpan(timespan),
             MapRankType(rankType));
     }
