@@ -50,8 +50,8 @@ namespace Common.Advertising
             None, Interstitial, V4VC
         }
 
-        public Dictionary<string, Zone> Zones { get { return zoneIds; } }
-        private Dictionary<string, Zone> zoneIds = new Dictionary<string, Zone>();
+        public Dictionary<string, Zone> Zones { get { return zones; } }
+        private Dictionary<string, Zone> zones = new Dictionary<string, Zone>();
         public string LastZonePlayed { get; private set; }
 
         private bool IsAdAvailable(string key)
@@ -86,15 +86,15 @@ namespace Common.Advertising
                 return;
             }
 
-            zoneIds.Add(key, new Zone(id, type));
-            AdManager.AddZone(key, zoneIds.Last().Value);
+            zones.Add(key, new Zone(id, type));
+            AdManager.AddZone(key, zones.Last().Value);
         }
 
         public Zone GetZoneByKey(string key)
         {
             key = key.ToLower();
             if (ContainsZoneKey(key))
-                return zoneIds[key];
+                return zones[key];
 
             return null;
         }
@@ -103,16 +103,16 @@ namespace Common.Advertising
         {
             key = key.ToLower();
             if (ContainsZoneKey(key))
-                return zoneIds[key].ID;
+                return zones[key].ID;
 
             return string.Empty;
         }
 
         private string[] GetZoneIds()
         {
-            string[] zoneIds = new string[this.zoneIds.Count];
+            string[] zoneIds = new string[this.zones.Count];
             int i = 0;
-            foreach (KeyValuePair<string, Zone> entry in this.zoneIds)
+            foreach (KeyValuePair<string, Zone> entry in this.zones)
             {
                 zoneIds[i] = entry.Value.ID;
                 i++;
@@ -124,7 +124,7 @@ namespace Common.Advertising
         public bool ContainsZoneKey(string key)
         {
             key = key.ToLower();
-            return zoneIds.ContainsKey(key);
+            return zones.ContainsKey(key);
         }
 
         /// <summary>
@@ -149,13 +149,13 @@ namespace Common.Advertising
 
         public bool ShowAd(string zoneKey, bool offerV4VCBeforePlay = false, bool showPopupAfter = false)
         {
-            Zone z = GetZoneByKey(zoneKey);
+            Zone zone = GetZoneByKey(zoneKey);
             if (IsAdAvailable(zoneKey))
             {
-                switch (z.Type)
+                switch (zone.Type)
                 {
                     case ZoneType.Interstitial:
-                        if (AdColony.ShowVideoAd(z.ID))
+                        if (AdColony.ShowVideoAd(zone.ID))
                         {
                             LastZonePlayed = zoneKey;
                             return true;
@@ -166,13 +166,13 @@ namespace Common.Advertising
                     case ZoneType.V4VC:
                         if (offerV4VCBeforePlay)
                         {
-                            AdColony.OfferV4VC(showPopupAfter, z.ID);
+                            AdColony.OfferV4VC(showPopupAfter, zone.ID);
                             LastZonePlayed = zoneKey;
                             return true;
                         }
                         else
                         {
-                            if (AdColony.ShowV4VC(showPopupAfter, z.ID))
+                            if (AdColony.ShowV4VC(showPopupAfter, zone.ID))
                             {
                                 LastZonePlayed = zoneKey;
                                 return true;
@@ -188,7 +188,7 @@ namespace Common.Advertising
             }
             else
             {
-                Debug.LogWarning("[AdColonyHelper]::Zone <" + (z != null ? z.ID : zoneKey) + "> was requested, but is NOT ready");
+                Debug.LogWarning("[AdColonyHelper]::Zone <" + (zone != null ? zone.ID : zoneKey) + "> was requested, but is NOT ready");
                 return false;
             }
         }
