@@ -18,8 +18,8 @@ public class PanelReadjuster : MonoBehaviour
 
 	private void Start()
 	{
-	    // Divides world x by 0.01, which assumes a 0.01 world-to-UI scale.
-	    float maxXWidth = transform.position.x / 0.01f;
+	    // Divides world x by the UI-to-world scale to get the position in UI units.
+	    float maxXWidth = transform.position.x / UIManager.UI_TO_WORLD_SCALE;
 	    // Offset is the screen width times that position in 1080-unit steps, e.g. x of 21.6 gives
 	    // 2160 / 1080 = 2 screen widths.
 	    float magnitude = Mathf.FloorToInt(UIManager.Instance.ScreenSize.x) 
