@@ -19,11 +19,11 @@ public class PanelReadjuster : MonoBehaviour
 	private void Start()
 	{
 	    // Divides world x by the UI-to-world scale to get the position in UI units.
-	    float maxXWidth = transform.position.x / UIManager.UI_TO_WORLD_SCALE;
+	    float uiPositionX = transform.position.x / UIManager.UI_TO_WORLD_SCALE;
 	    // Offset is the screen width times that position in 1080-unit steps, e.g. x of 21.6 gives
 	    // 2160 / 1080 = 2 screen widths.
 	    float magnitude = Mathf.FloorToInt(UIManager.Instance.ScreenSize.x) 
-	                      * Mathf.RoundToInt(maxXWidth / 1080f);
+	                      * Mathf.RoundToInt(uiPositionX / 1080f);
 
 		if (direction == DirectionFromCenter.Left)
 		{
