@@ -121,7 +121,7 @@ public class LanguageToggle : UIXToggle
     public override void Toggle()
     {
         // Cycles through seven languages, so the last one wraps back to 0.
-        Core.Instance.SaveManager.CurrentLanguage = (LanguageID)(((int)Core.Instance.SaveManager.CurrentLanguage + 1) % 7);
+        Core.Instance.SaveManager.CurrentLanguage = (LanguageID)(((int)Core.Instance.SaveManager.CurrentLanguage + 1) % UIManager.SUPPORTED_LANGUAGES);
         Localization.language = Helpers.LanguageIdToString(Core.Instance.SaveManager.CurrentLanguage);
         // Sends OnLocalize to this object and its children so their labels are refreshed.
         BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
