@@ -113,7 +113,7 @@ public class SectorModule : MonoBehaviour
         progressBar.value = ExpManager.Instance.GetProgressForExp(currentExp);
 
         //hide the progress bar on max level
-        if(currentLevel == 64)
+        if(currentLevel == ExpManager.LEVEL_CAP)
         {
             progressBar.gameObject.SetActive(false);
         }
