@@ -40,8 +40,8 @@ public class SettingsController : MonoBehaviour {
     }
 
     private void OnRefreshValues() {
-		// The total of 32 levels is fixed here, not read from the save data.
-		levelsCompleted.text = Core.Instance.SaveManager.GetLevelsCompleted() + " / " + 32;
+		// The total is the fixed count of 32 levels, not read from the save data.
+		levelsCompleted.text = Core.Instance.SaveManager.GetLevelsCompleted() + " / " + GameManager.ITERATION_LEVELS;
 		timePlayed.text = Helpers.SecondsToTimeString(Core.Instance.SaveManager.TotalTimePlayed, "hh:mm:ss");
         fragmentsCollected.text = Core.Instance.SaveManager.FragmentsCollected.ToString();
         programsDestroyed.text = Core.Instance.SaveManager.ProgramsDestroyed.ToString();
