@@ -38,7 +38,7 @@ public class BugListModal : ModalDialog
         
         livesToBeAwarded = 0;
         // Reads exactly three missions; ActiveMissions must hold at least three.
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < MissionManager.MAX_MISSIONS; ++i)
             if (MissionManager.Instance.ActiveMissions[i].IsComplete)
                 livesToBeAwarded += MissionManager.Instance.ActiveMissions[i].LivesRewarded;
         if (livesToBeAwarded != 0)

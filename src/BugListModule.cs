@@ -7,7 +7,7 @@ public class BugListModule : MonoBehaviour
     [SerializeField]
     private UIGrid bugListGrid = null;
     [SerializeField]
-    private List<BugListNode> missions = new List<BugListNode>(3);
+    private List<BugListNode> missions = new List<BugListNode>(MissionManager.MAX_MISSIONS);
     private bool isNodeAnimating;
 
     private void Awake()
@@ -30,7 +30,7 @@ public class BugListModule : MonoBehaviour
 
     private void OnRefreshValues()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionManager.MAX_MISSIONS; i++)
         {
             Mission mission = MissionManager.Instance.ActiveMissions[i];
             missions[i].UpdateValues(
@@ -69,7 +69,7 @@ public class BugListModule : MonoBehaviour
 
         yield return new WaitForSeconds(0.25f);
 
-        for (int i = 2; i >= 0; i--)
+        for (int i = MissionManager.MAX_MISSIONS - 1; i >= 0; i--)
         {
             if (MissionManager.Instance.ActiveMissions[i].IsComplete)
             {
@@ -85,7 +85,7 @@ public class BugListModule : MonoBehaviour
         MissionManager.Instance.RemoveCompletedMissions();
         bugListGrid.repositionNow = true;
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionManager.MAX_MISSIONS; i++)
         {
             if (!missions[i].IsActive)
             {
