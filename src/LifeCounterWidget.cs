@@ -134,7 +134,7 @@ public class LifeCounterWidget : MonoBehaviour
             livesText.color = BASE_COLOR = background.color = icon.color = moreIn.color = UIManager.Instance.UI_COLORS[3];
             moreIn.gameObject.SetActive(true);
         }
-        else if (currentLives <= 4)
+        else if (currentLives <= LifeManager.LIVES_REFILL_THRESHOLD)
         {
             livesText.color = BASE_COLOR = background.color = icon.color = moreIn.color = UIManager.Instance.UI_COLORS[5];
             moreIn.gameObject.SetActive(true);
@@ -177,7 +177,7 @@ public class LifeCounterWidget : MonoBehaviour
     public void ShowLivesModal()
     {
         // Matches the 4-life threshold in Recolor where the countdown appears.
-        if (lives <= 4)
+        if (lives <= LifeManager.LIVES_REFILL_THRESHOLD)
             UIManager.Instance.OutOfLivesModal.Show(Localization.Get("game_low-on-lives"), string.Empty);
     }
 }
