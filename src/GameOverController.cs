@@ -105,7 +105,7 @@ public class GameOverController : MonoBehaviour
 		{
 			// Caps Iteration experience at 15 times the level's time limit, e.g. a 20 s limit
 			// allows at most 300.
-			uint maxExp = (uint)(Core.Instance.SaveManager.Levels[GameManager.Instance.CurrentRound.LevelNumber].Info.RoundTimeLimit * 15f);
+			uint maxExp = (uint)(Core.Instance.SaveManager.Levels[GameManager.Instance.CurrentRound.LevelNumber].Info.RoundTimeLimit * ExpManager.MAX_EXP_PER_SECOND);
 			metrics.Experience = (uint)Mathf.Min(metrics.Experience, maxExp);
 		}
 
