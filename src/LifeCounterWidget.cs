@@ -131,7 +131,7 @@ public class LifeCounterWidget : MonoBehaviour
         {
             // BASE_COLOR is rewritten here so tweens fade back to the new warning colour, not the
             // colour read in Awake.
-            livesText.color = BASE_COLOR = background.color = icon.color = moreIn.color = UIManager.Instance.UI_COLORS[3];
+            livesText.color = BASE_COLOR = background.color = icon.color = moreIn.color = UIManager.Instance.UI_COLORS[UIManager.UIColor.RED];
             moreIn.gameObject.SetActive(true);
         }
         else if (currentLives <= LifeManager.LIVES_REFILL_THRESHOLD)

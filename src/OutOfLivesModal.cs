@@ -73,7 +73,7 @@ public class OutOfLivesModal : ModalDialog
 		base.Show(string.Empty, string.Empty);
 
 		titleLabel.text = string.IsNullOrEmpty(title) ? Localization.Get("game_out-of-lives") : title;
-		titleLabel.color = UIManager.Instance.UI_COLORS[3];
+		titleLabel.color = UIManager.Instance.UI_COLORS[UIManager.UIColor.RED];
         videoLivesRewarded.text = LifeManager.Instance.LivesAwardedForAd.ToString("D2");
         waitLivesRewarded.text = LifeManager.Instance.LivesAwardedForWait.ToString("D2");
         

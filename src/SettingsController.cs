@@ -26,10 +26,10 @@ public class SettingsController : MonoBehaviour {
     }
 	private void Start() {
 		if (soundToggle.value) {
-			// Colour index 1 marks on/connected states and 3 marks off states.
+			// Colour index 1 marks on/connected states and UIColor.RED marks off states.
 			title.UpdateInfo(0, Localization.Get("settings_sound") + "::ON", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 		title.UpdateInfo(1, "GRAPHICS::ON", UIManager.Instance.UI_COLORS[1]);
 		title.UpdateInfo(2, Localization.Get("settings_language") + "::" + Localization.language.ToUpper(), UIManager.Instance.UI_COLORS[1]);
@@ -57,7 +57,7 @@ public class SettingsController : MonoBehaviour {
 		if (value) {
 			title.UpdateInfo(0, Localization.Get("settings_sound") + "::ON", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 	}
     public static void ToggleLanguage() {
@@ -67,7 +67,7 @@ public class SettingsController : MonoBehaviour {
 		if (value) {
 			title.UpdateInfo(3, "GOOGLE_PLAY::CONNECTED", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(3, "GOOGLE_PLAY::NOT_CONNECTED", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(3, "GOOGLE_PLAY::NOT_CONNECTED", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 	}
 }

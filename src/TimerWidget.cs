@@ -17,7 +17,7 @@ public class TimerWidget : MonoBehaviour
     {
         baseColor = timerText.color;
         warningColor = UIManager.Instance.UI_COLORS[4];
-        criticalColor = UIManager.Instance.UI_COLORS[3];
+        criticalColor = UIManager.Instance.UI_COLORS[UIManager.UIColor.RED];
 
         // Subscribed in Awake before deactivating, so OnBeginGame can re-enable the object.
         GameManager.OnBeginGame += OnBeginGame;

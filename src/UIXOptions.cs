@@ -13,7 +13,7 @@ public class GooglePlayToggle : UIXToggle
     {
         // Starts shown as disconnected. The sign-in and sign-out events update it later.
         value = false;
-        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[3]);
+        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 
         GPGManager.OnSignIn += OnSignIn;
         GPGManager.OnSignOut += OnSignOut;
@@ -52,7 +52,7 @@ public class GooglePlayToggle : UIXToggle
         value = false;
 
         text = Localization.Get("settings_gplay_out");
-        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[3]);
+        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 
         SettingsController.ToggleGooglePlay(false);
         XAudioEngine.Instance.Play("sfx/ui/ui_toggleOff");
@@ -171,7 +171,7 @@ public class SoundToggle : UIXToggle
         }
         else
         {
-            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[3]);
+            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
         }
     }
 }

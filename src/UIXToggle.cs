@@ -80,7 +80,7 @@ public class UIXToggle : MonoBehaviour
         }
         else
         {
-            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[3]);
+            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
         }
     }
 
