@@ -191,8 +191,8 @@ public class InGameController : MonoBehaviour {
             // Clip offset and position are zeroed before deactivating so the next round starts
             // unscrolled.
             gameObject.GetComponent<UIScrollView>().DisableSpring();
-            gameObject.GetComponent<UIScrollView>().panel.clipOffset = new Vector2(0f, 0f);
-            gameObject.transform.position = new Vector3(0f, 0f, 0f);
+            gameObject.GetComponent<UIScrollView>().panel.clipOffset = Vector2.zero;
+            gameObject.transform.position = Vector3.zero;
             gameObject.SetActive(false);
             UIManager.Instance.ReturnToMain();
 
