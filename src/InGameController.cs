@@ -204,8 +204,7 @@ public class InGameController : MonoBehaviour {
         // Scale grows with the value, e.g. 3600 gives 0.9 + 0.1 = 1.0.
         float scale = 0.9f + value / 36000f;
         if (value == 0) {
-            string str = "0x" + ((int)Time.deltaTime).ToString("X");
-            ShowCollectText(str, position, scale, 8);
+            ShowCollectText("0x" + ((int)Time.deltaTime).ToString("X"), position, scale, 8);
             scoreWidget.CorruptScoreText();
         } else {
             // Multiplier 1 maps to colour index 0.
