@@ -112,10 +112,10 @@ public class ChatLog : MonoBehaviour
     public void CorruptText()
     {
         var plainTextBytes = Encoding.Unicode.GetBytes(label.text.Substring(0, Mathf.Min(label.text.Length, 550)));
-        string base64String = System.BitConverter.ToString(plainTextBytes);
+        string hexString = System.BitConverter.ToString(plainTextBytes);
 
-        for (int i = 0; i < base64String.Length; i += 64)
-            Log(base64String.Substring(i, Mathf.Min(64, base64String.Length - i)));
+        for (int i = 0; i < hexString.Length; i += 64)
+            Log(hexString.Substring(i, Mathf.Min(64, hexString.Length - i)));
     }
 
     IEnumerator CR_CorruptText(string corruptedText, int maxChunkSize)
