@@ -49,19 +49,19 @@ public class StoreModal : ModalDialog
     protected override void Start()
 	{
         // Groups store items by category; each group becomes a subheading followed by its items.
-        Dictionary<StoreItem.ItemCategory, List<StoreItem>> storeItems = 
+        Dictionary<StoreItem.ItemCategory, List<StoreItem>> itemsByCategory = 
 			StoreManager.Items.GroupBy(storeItem => storeItem.Category, (storeItem) => storeItem)
 			.Select(item => item).ToDictionary(x => x.Key, x => x.ToList());
 		
-		for (int i = 0; i < storeItems.Keys.Count; ++i)
+		for (int i = 0; i < itemsByCategory.Keys.Count; ++i)
 		{
 			GameObject subheading = NGUITools.AddChild(grid.gameObject, subheadingPrefab);
 			// Subheadings are the upper-cased category enum name with a "::" prefix.
-			subheading.GetComponentInChildren<UILabel>().text = "::" + storeItems.Keys.ElementAt(i).ToString().ToUpper();
+			subheading.GetComponentInChildren<UILabel>().text = "::" + itemsByCategory.Keys.ElementAt(i).ToString().ToUpper();
 			
-			for (int j = 0; j < storeItems[storeItems.Keys.ElementAt(i)].Count; ++j)
+			for (int j = 0; j < itemsByCategory[itemsByCategory.Keys.ElementAt(i)].Count; ++j)
 			{
-				StoreItem item = storeItems[storeItems.Keys.ElementAt(i)][j];
+				StoreItem item = itemsByCategory[itemsByCategory.Keys.ElementAt(i)][j];
 
 				GameObject itemGameObject = NGUITools.AddChild(grid.gameObject, storeItemPrefab);
 				// Lets dragging an item scroll the list.
