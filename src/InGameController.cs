@@ -191,8 +191,8 @@ public class InGameController : MonoBehaviour {
             // Clip offset and position are zeroed before deactivating so the next round starts
             // unscrolled.
             gameObject.GetComponent<UIScrollView>().DisableSpring();
-            gameObject.GetComponent<UIScrollView>().panel.clipOffset = new Vector2(0f, 0f);
-            gameObject.transform.position = new Vector3(0f, 0f, 0f);
+            gameObject.GetComponent<UIScrollView>().panel.clipOffset = Vector2.zero;
+            gameObject.transform.position = Vector3.zero;
             gameObject.SetActive(false);
             UIManager.Instance.ReturnToMain();
 
@@ -204,8 +204,7 @@ public class InGameController : MonoBehaviour {
         // Scale grows with the value, e.g. 3600 gives 0.9 + 0.1 = 1.0.
         float scale = 0.9f + value / 36000f;
         if (value == 0) {
-            string str = "0x" + ((int)Time.deltaTime).ToString("X");
-            ShowCollectText(str, position, scale, 8);
+            ShowCollectText("0x" + ((int)Time.deltaTime).ToString("X"), position, scale, 8);
             scoreWidget.CorruptScoreText();
         } else {
             // Multiplier 1 maps to colour index 0.

@@ -26,10 +26,10 @@ public class SettingsController : MonoBehaviour {
     }
 	private void Start() {
 		if (soundToggle.value) {
-			// Colour index 1 marks on/connected states and 3 marks off states.
+			// Colour index 1 marks on/connected states and UIColor.RED marks off states.
 			title.UpdateInfo(0, Localization.Get("settings_sound") + "::ON", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 		title.UpdateInfo(1, "GRAPHICS::ON", UIManager.Instance.UI_COLORS[1]);
 		title.UpdateInfo(2, Localization.Get("settings_language") + "::" + Localization.language.ToUpper(), UIManager.Instance.UI_COLORS[1]);
@@ -40,8 +40,8 @@ public class SettingsController : MonoBehaviour {
     }
 
     private void OnRefreshValues() {
-		// The total of 32 levels is fixed here, not read from the save data.
-		levelsCompleted.text = Core.Instance.SaveManager.GetLevelsCompleted() + " / " + 32;
+		// The total is the fixed count of 32 levels, not read from the save data.
+		levelsCompleted.text = Core.Instance.SaveManager.GetLevelsCompleted() + " / " + GameManager.ITERATION_LEVELS;
 		timePlayed.text = Helpers.SecondsToTimeString(Core.Instance.SaveManager.TotalTimePlayed, "hh:mm:ss");
         fragmentsCollected.text = Core.Instance.SaveManager.FragmentsCollected.ToString();
         programsDestroyed.text = Core.Instance.SaveManager.ProgramsDestroyed.ToString();
@@ -57,7 +57,7 @@ public class SettingsController : MonoBehaviour {
 		if (value) {
 			title.UpdateInfo(0, Localization.Get("settings_sound") + "::ON", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(0, Localization.Get("settings_sound") + "::OFF", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 	}
     public static void ToggleLanguage() {
@@ -67,7 +67,7 @@ public class SettingsController : MonoBehaviour {
 		if (value) {
 			title.UpdateInfo(3, "GOOGLE_PLAY::CONNECTED", UIManager.Instance.UI_COLORS[1]);
 		} else {
-			title.UpdateInfo(3, "GOOGLE_PLAY::NOT_CONNECTED", UIManager.Instance.UI_COLORS[3]);
+			title.UpdateInfo(3, "GOOGLE_PLAY::NOT_CONNECTED", UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 		}
 	}
 }

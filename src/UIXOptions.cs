@@ -13,7 +13,7 @@ public class GooglePlayToggle : UIXToggle
     {
         // Starts shown as disconnected. The sign-in and sign-out events update it later.
         value = false;
-        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[3]);
+        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 
         GPGManager.OnSignIn += OnSignIn;
         GPGManager.OnSignOut += OnSignOut;
@@ -52,7 +52,7 @@ public class GooglePlayToggle : UIXToggle
         value = false;
 
         text = Localization.Get("settings_gplay_out");
-        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[3]);
+        ChangeSubtext(Localization.Get("settings_gplay_disconnected"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
 
         SettingsController.ToggleGooglePlay(false);
         XAudioEngine.Instance.Play("sfx/ui/ui_toggleOff");
@@ -121,7 +121,7 @@ public class LanguageToggle : UIXToggle
     public override void Toggle()
     {
         // Cycles through seven languages, so the last one wraps back to 0.
-        Core.Instance.SaveManager.CurrentLanguage = (LanguageID)(((int)Core.Instance.SaveManager.CurrentLanguage + 1) % 7);
+        Core.Instance.SaveManager.CurrentLanguage = (LanguageID)(((int)Core.Instance.SaveManager.CurrentLanguage + 1) % UIManager.SUPPORTED_LANGUAGES);
         Localization.language = Helpers.LanguageIdToString(Core.Instance.SaveManager.CurrentLanguage);
         // Sends OnLocalize to this object and its children so their labels are refreshed.
         BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
@@ -171,7 +171,7 @@ public class SoundToggle : UIXToggle
         }
         else
         {
-            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[3]);
+            ChangeSubtext(Localization.Get("settings_disabled"), UIManager.Instance.UI_COLORS[UIManager.UIColor.RED]);
         }
     }
 }
