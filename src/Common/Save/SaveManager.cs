@@ -884,13 +884,13 @@ namespace Common.Save {
 		/// </summary>
 		/// <returns>The number of completed levels.</returns>
 		public int GetLevelsCompleted() {
-			int levelsCleared = 0;
+			int levelsCompleted = 0;
 			for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
 				if (iterationLevels[i].Progress.IsComplete) {
-					levelsCleared++;
+					levelsCompleted++;
 				}
 			}
-			return levelsCleared;
+			return levelsCompleted;
 		}
 
 		/// <summary>
