@@ -59,8 +59,8 @@ namespace Common.Save {
 
 			// The array sizes set the starting slot counts, but loading replaces them with
 			// whatever Split returns, so the lengths can change after a load.
-			this.activeMissions = new string[3];
-			this.previousMissions = new string[20];
+			this.activeMissions = new string[MissionManager.MAX_MISSIONS];
+			this.previousMissions = new string[MissionManager.PREV_MISSIONS];
 
 			// This wipes stored prefs after the defaults are set, so when Reset is on the next
 			// Load finds no local save.
