@@ -667,7 +667,7 @@ namespace Common.Save {
 			this.timeOfLivesRefill = new DateTime((long) data.GetNumber("lives-refill"));
 			
 			// Make sure to check the time if a refill waiting period is active
-			if (this.lives <= 4) {
+			if (this.lives <= LifeManager.LIVES_REFILL_THRESHOLD) {
 				LifeManager.LivesRefillTime = this.timeOfLivesRefill;
 			}
 			
