@@ -40,10 +40,10 @@ namespace Common.Save {
 			// load round-trip unchanged.
 			this.timeOfLivesRefill = DateTime.Now;
 
-			// The array always holds SCORE_HISTORY_LENGTH slots, because every per-level loop
+			// The array always holds GameManager.ITERATION_LEVELS slots, because every per-level loop
 			// indexes 0 to 31 without checking the length. InitLevels replaces these placeholders
 			// before base.Load runs.
-			this.iterationLevels = new LevelContainer[SCORE_HISTORY_LENGTH];
+			this.iterationLevels = new LevelContainer[GameManager.ITERATION_LEVELS];
 			for (int i = 0; i < this.iterationLevels.Length; i++) {
 				this.iterationLevels[i] = new LevelContainer();
 			}
@@ -608,7 +608,7 @@ namespace Common.Save {
 				this.totalMissionsCompleted = other.totalMissionsCompleted;
 
 				// Copy level data
-				for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+				for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 					// Level progress is merged slot by slot instead of being overwritten, unlike
 					// the global stats above. Both arrays must have 32 entries.
 					this.iterationLevels[i].Progress.MergeWith(other.iterationLevels[i].Progress);
@@ -698,7 +698,7 @@ namespace Common.Save {
 			this.previousMissions = data.GetString("ms-previous").Split(new char[] { ';' });
 			this.totalMissionsCompleted = (int) data.GetNumber("ms-total");
 			
-			for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+			for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 				// Keys use two-digit indices, "lvl-00" through "lvl-31". Changing this format
 				// breaks existing saves.
 				this.iterationLevels[i].Progress = new LevelProgress(this.iterationLevels[i], data.GetString("lvl-" + i.ToString("D2")));
@@ -750,7 +750,7 @@ namespace Common.Save {
 			data.Add("ms-previous", string.Join(";", this.previousMissions));
 			data.Add("ms-total", this.totalMissionsCompleted);
 			
-			for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+			for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 				data.Add("lvl-" + i.ToString("D2"), this.iterationLevels[i].Progress.ToString());
 			}
 			
@@ -774,7 +774,7 @@ namespace Common.Save {
 				// levels.
 				case GameMode.Iteration:
 					int sum = 0;
-					for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+					for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 						sum += this.iterationLevels[i].Progress.BestScore;
 					}
 					return sum;
@@ -835,7 +835,7 @@ namespace Common.Save {
 			// Each line of the file describes one level, in order. Levels beyond the file's line
 			// count fall back to DEFAULT_LEVEL_INFO.
 			string[] levelInfo = (levelInfoContents != null) ? levelInfoContents.text.Split('\n') : new string[0];
-			for (int i = 0; i < SCORE_HISTORY_LENGTH; i++) {
+			for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 				
 				// If we have a replacement, use it...
 				if (Core.Instance.iterationLevelPrefabs[i] != null) {
@@ -871,7 +871,7 @@ namespace Common.Save {
 		/// <returns>The number of cleared levels.</returns>
 		public int GetLevelsCleared() {
 			int levelsCleared = 0;
-			for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+			for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 				if (iterationLevels[i].Progress.IsCleared) {
 					levelsCleared++;
 				}
@@ -885,7 +885,7 @@ namespace Common.Save {
 		/// <returns>The number of completed levels.</returns>
 		public int GetLevelsCompleted() {
 			int levelsCompleted = 0;
-			for (int i = 0; i < SaveManager.SCORE_HISTORY_LENGTH; i++) {
+			for (int i = 0; i < GameManager.ITERATION_LEVELS; i++) {
 				if (iterationLevels[i].Progress.IsComplete) {
 					levelsCompleted++;
 				}
