@@ -154,7 +154,7 @@ public class CollectMission : Mission
         {
             if (fragmentType != null)
             {
-                if (frag.Type == fragmentType.GetValueOrDefault() && fragmentType != null)
+                if (frag.Type == fragmentType)
                 {
                     fragmentsCollected++;
                     collectionTimes.Add(Time.time);
@@ -194,7 +194,7 @@ public class CollectMission : Mission
         {
             if (fragmentType != null)
             {
-                if (frag.Type == fragmentType.GetValueOrDefault() && fragmentType != null)
+                if (frag.Type == fragmentType)
                 {
                     fragmentsCollected++;
                 }

@@ -106,7 +106,7 @@ public class DestroyMission : Mission
 
         if (enemyType != null)
         {
-            if (enemy.Type == enemyType.GetValueOrDefault() && enemyType != null)
+            if (enemy.Type == enemyType)
             {
                 enemiesDestroyed++;
             }
