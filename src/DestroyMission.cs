@@ -91,8 +91,8 @@ public class DestroyMission : Mission
         mission.enemiesDestroyed = int.Parse(splitString[6]);
         mission.bestAttempt = int.Parse(splitString[7]);
 
-        int enemyType = int.Parse(splitString[8]);
-        mission.enemyType = enemyType < 0 ? null : (EnemyType?)enemyType;
+        int type = int.Parse(splitString[8]);
+        mission.enemyType = type < 0 ? null : (EnemyType?)type;
 
         return mission;
     }
