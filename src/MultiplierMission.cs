@@ -122,7 +122,7 @@ public class MultiplierMission : Mission {
 		else if(hasToFinishWith)
 			return bestAttempt;
 		else
-			return (float)bestAttempt / timeLimit;
+			return bestAttempt / timeLimit;
 	}
 
 	public override string GetDescription() {
