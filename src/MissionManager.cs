@@ -178,8 +178,8 @@ public class MissionManager : MonoBehaviour
     {
         GameMode mode = GameManager.Instance.CurrentRound.GameMode;
 
-        // Missions track only the default game mode; other modes turn this component off.
-        if (mode == default(GameMode))
+        // Missions track only Infinite mode; other modes turn this component off.
+        if (mode == GameMode.Infinite)
         {
             enabled = true;
         }
