@@ -338,7 +338,7 @@ public class MissionManager : MonoBehaviour
     private void SaveMissionData()
     {
         Core.Instance.SaveManager.ActiveMissions = activeMissions.Select((mission) => mission.GetSaveData()).ToArray();
-        Core.Instance.SaveManager.PreviousMissions = previousMissions.Select((missions) => missions.GetSaveData()).ToArray();
+        Core.Instance.SaveManager.PreviousMissions = previousMissions.Select((mission) => mission.GetSaveData()).ToArray();
     }
 
     private List<KeyValuePair<T, int>> GetSortedOccurences<T>(List<T> list) where T : struct
