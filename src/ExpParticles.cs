@@ -60,7 +60,7 @@ public class ExpParticles : MonoBehaviour {
 		Destroy(gameObject);
 	}
 
-	public void Emit(int particles) {
-		pSystem.Emit(particles);
+	public void Emit(int count) {
+		pSystem.Emit(count);
 	}
 }
