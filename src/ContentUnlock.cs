@@ -18,10 +18,10 @@ public class ContentUnlock
 	public string SpriteName;
 	public int LevelNumber;
 	
-	public ContentUnlock(string glitchName, string spriteName, bool isEvent)
+	public ContentUnlock(string unlockName, string spriteName, bool isEvent)
 	{
 		Type = isEvent ? UnlockType.Event : UnlockType.Glitch;
-		UnlockName = glitchName;
+		UnlockName = unlockName;
 		SpriteName = spriteName;
 	}
 	
