@@ -178,8 +178,8 @@ public class MissionManager : MonoBehaviour
     {
         GameMode mode = GameManager.Instance.CurrentRound.GameMode;
 
-        // Missions track only the default game mode; other modes turn this component off.
-        if (mode == default(GameMode))
+        // Missions track only Infinite mode; other modes turn this component off.
+        if (mode == GameMode.Infinite)
         {
             enabled = true;
         }
@@ -338,7 +338,7 @@ public class MissionManager : MonoBehaviour
     private void SaveMissionData()
     {
         Core.Instance.SaveManager.ActiveMissions = activeMissions.Select((mission) => mission.GetSaveData()).ToArray();
-        Core.Instance.SaveManager.PreviousMissions = previousMissions.Select((missions) => missions.GetSaveData()).ToArray();
+        Core.Instance.SaveManager.PreviousMissions = previousMissions.Select((mission) => mission.GetSaveData()).ToArray();
     }
 
     private List<KeyValuePair<T, int>> GetSortedOccurences<T>(List<T> list) where T : struct
