@@ -91,6 +91,6 @@ public class BackgroundManager : MonoBehaviour
 
         // The animator gets the highest enum value among active states, or 0 when none are active;
         // with states valued 1 and 3 on, it receives 3.
-        bgAnimator.SetFloat("ActiveEffectFloat", idleStates.Any() ? (float)(BackgroundState)idleStates.Max() : 0);
+        bgAnimator.SetFloat("ActiveEffectFloat", idleStates.Any() ? (float)idleStates.Max() : 0);
     }
 }
