@@ -159,28 +159,28 @@ public class GameManager : MonoBehaviour
 		// Each warning level fires once as corruption rises past it, and it re-arms only after
 		// corruption falls back below it. A value exactly at a threshold leaves the flags
 		// unchanged.
-		if (!isCorruptionCritical && c > 0.8f)
+		if (!isCorruptionCritical && c > DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptioncritical"), MessageBoxType.Error);
 			isCorruptionCritical = true;
 		}
-		else if (c < 0.8f)
+		else if (c < DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			isCorruptionCritical = false;
-			if (!isCorruptionHigh && c > 0.6f)
+			if (!isCorruptionHigh && c > DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionhigh"), MessageBoxType.Warning);
 				isCorruptionHigh = true;
 			}
-			else if (c < 0.6f)
+			else if (c < DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				isCorruptionHigh = false;
-				if (!isCorruptionMid && c > 0.4f)
+				if (!isCorruptionMid && c > DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionmid"), MessageBoxType.Alert);
 					isCorruptionMid = true;
 				}
-				else if (c < 0.4f)
+				else if (c < DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					isCorruptionMid = false;
 				}
