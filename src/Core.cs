@@ -18,7 +18,7 @@ public class Core : MonoBehaviour
 	/// <summary>
 	/// Designed levels that replace the level info file's entries; null slots keep the file's.
 	/// </summary>
-	public LevelDesigner[] iterationLevelPrefabs = new LevelDesigner[32];
+	public LevelDesigner[] iterationLevelPrefabs = new LevelDesigner[GameManager.ITERATION_LEVELS];
 
 	public SaveManager SaveManager { get; private set; }
 
