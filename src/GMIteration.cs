@@ -48,7 +48,7 @@ public class GMIteration : MonoBehaviour
 		OnLevelSelected((int)SelectedLevel);
 
 		completionText.text = Core.Instance.SaveManager.GetLevelsCompleted().ToString("D2") + "/" + 
-						32.ToString();
+						GameManager.ITERATION_LEVELS.ToString();
 	}
 
 	void Start() 
