@@ -243,7 +243,7 @@ public class ThePlayer : MonoBehaviour {
 		nextVelocity = Vector3.zero;
 		// Starting speed grows with total play time, capped at one unit: 600 played gives
 		// BASE_SPEED + 0.5, and 1200 or more gives BASE_SPEED + 1.
-		speed = BASE_SPEED + Mathf.Clamp (((float)Core.Instance.SaveManager.TotalTimePlayed / 1200f), 0f, 1f);
+		speed = BASE_SPEED + Mathf.Clamp ((Core.Instance.SaveManager.TotalTimePlayed / 1200f), 0f, 1f);
 		onBrokenConnection = false;
 		_collider.enabled = true;
 		isHaltActive = false;
