@@ -232,7 +232,7 @@ public class EnemySearcher : Enemy
 		}
 	}
 
-	private Vector2 GetMove(Vector2 newPosition)
+	private Vector2 GetMove(Vector2 fromPosition)
 	{
 		List<Vector2> directions = new List<Vector2>()
 		{
@@ -248,7 +248,7 @@ public class EnemySearcher : Enemy
 
 		for (int i = 0; i < directions.Count; i++)
 		{
-			Vector2 target = newPosition + directions[i];
+			Vector2 target = fromPosition + directions[i];
 			if (!Helpers.IsInsideGrid(target, WorldManager.Instance.GridWidth, WorldManager.Instance.GridHeight))
 			{
 				directions.RemoveAt(i);
@@ -260,31 +260,31 @@ public class EnemySearcher : Enemy
 		int index = UnityEngine.Random.Range(0, directions.Count);
 		// Range with integer arguments excludes the upper bound, so the distance is 1 to 3.
 		int distance = UnityEngine.Random.Range(MIN_MOVE_DISTANCE, MAX_MOVE_DISTANCE);
-		Vector2 target2 = directions[index] * distance;
+		Vector2 move = directions[index] * distance;
 
 		// Check new position is on the grid, else set to the edge
-		if (newPosition.x + target2.x < 0)
+		if (fromPosition.x + move.x < 0)
 		{
-			target2.x = -newPosition.x;
+			move.x = -fromPosition.x;
 		}
-		else if (newPosition.x + target2.x >= WorldManager.Instance.GridWidth)
+		else if (fromPosition.x + move.x >= WorldManager.Instance.GridWidth)
 		{
-			target2.x = WorldManager.Instance.GridWidth - 1 - newPosition.x;
+			move.x = WorldManager.Instance.GridWidth - 1 - fromPosition.x;
 		}
-		else if (newPosition.y + target2.y < 0)
+		else if (fromPosition.y + move.y < 0)
 		{
-			target2.y = -newPosition.y;
+			move.y = -fromPosition.y;
 		}
-		else if (newPosition.y + target2.y >= WorldManager.Instance.GridHeight)
+		else if (fromPosition.y + move.y >= WorldManager.Instance.GridHeight)
 		{
-			target2.y = WorldManager.Instance.GridHeight - 1 - newPosition.y;
+			move.y = WorldManager.Instance.GridHeight - 1 - fromPosition.y;
 		}
 
 		// Stores the unit direction actually used, so the next step can exclude it.
-		lastDirection = target2;
+		lastDirection = move;
 		lastDirection.Normalize();
 
-		return newPosition + target2;
+		return fromPosition + move;
 	}
 
 	#region Controls
