@@ -35,13 +35,13 @@ public class PlayerInput : MonoBehaviour
         touchList = new List<Vector2>();
 
         // Screen diagonal in inches, from pixels and dots per inch.
-        float d = Mathf.Sqrt(Mathf.Pow(Screen.width, 2) + Mathf.Pow(Screen.height, 2)) / Screen.dpi;
+        float diagonal = Mathf.Sqrt(Mathf.Pow(Screen.width, 2) + Mathf.Pow(Screen.height, 2)) / Screen.dpi;
         // Scales the swipe threshold against a 5.2 inch diagonal; on a 10.4 inch screen it halves,
         // for example 100 becomes 50. Screen.dpi is 0 when unknown, and the threshold is then left
         // unscaled.
         if (Screen.dpi > 0f)
         {
-            MIN_SWIPE_DIST = MIN_SWIPE_DIST * (5.2f / d);
+            MIN_SWIPE_DIST = MIN_SWIPE_DIST * (5.2f / diagonal);
         }
         GameManager.OnPause += OnPause;
         GameManager.OnResume += OnResume;
