@@ -77,10 +77,10 @@ public static class Helpers
 		AnimationCurve curve = new AnimationCurve();
 		foreach (string key in data.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 		{
-			string[] v = key.Split(':');
-			if (v.Length == 4)
+			string[] values = key.Split(':');
+			if (values.Length == 4)
 			{
-				curve.AddKey(new Keyframe(ParseFloat(v[0]), ParseFloat(v[1]), ParseFloat(v[2]), ParseFloat(v[3])));
+				curve.AddKey(new Keyframe(ParseFloat(values[0]), ParseFloat(values[1]), ParseFloat(values[2]), ParseFloat(values[3])));
 			}
 		}
 		return curve;
