@@ -321,11 +321,11 @@ public class WorldManager : MonoBehaviour
     }
     public void CloseRandomConnection(float duration)
     {
-        int conn = Random.Range(0, connections.Count);
-        connections[conn].CloseForDuration(duration);
-        if ( !brokenConnections.Contains( conn ) )
+        int index = Random.Range(0, connections.Count);
+        connections[index].CloseForDuration(duration);
+        if ( !brokenConnections.Contains( index ) )
         {
-            brokenConnections.Add(conn);
+            brokenConnections.Add(index);
         }
     }
     public void OpenAllConnections()
