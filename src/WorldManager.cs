@@ -189,7 +189,7 @@ public class WorldManager : MonoBehaviour
     }
     public GridNode2D GetNode(int x, int y)
     {
-        return IsValidGridIndex((Point2D)new Vector2(x, y)) ? grid[x, y] : null;
+        return IsValidGridIndex(new Point2D(x, y)) ? grid[x, y] : null;
     }
     public GridNode2D GetNode(Point2D index)
     {
