@@ -432,7 +432,7 @@ public class GridNode2D
 {
     private List<Color> colorStack;
     private SpriteRenderer _renderer;
-    private TweenScale _ts;
+    private TweenScale _tweenScale;
 
     public GridNode2D(Vector3 position, Point2D index, GameObject node)
     {
@@ -441,7 +441,7 @@ public class GridNode2D
         IsOpen = true;
         Node = node;
 
-        _ts = Node.GetComponent<TweenScale>();
+        _tweenScale = Node.GetComponent<TweenScale>();
         _renderer = Node.GetComponent<SpriteRenderer>();
 
         colorStack = new List<Color>();
@@ -470,15 +470,15 @@ public class GridNode2D
         colorStack.Add(WorldManager.Instance.NodeBaseColor);
 
         _renderer.color = colorStack[0];
-        _ts.PlayForward();
+        _tweenScale.PlayForward();
     }
 
     public void LightOn(Color colour)
     {
         colorStack.Add(colour);
         _renderer.color = colour;
-        _ts.ResetToBeginning();
-        _ts.PlayForward();
+        _tweenScale.ResetToBeginning();
+        _tweenScale.PlayForward();
     }
     public void LightOff(Color colour)
     {        
@@ -487,7 +487,7 @@ public class GridNode2D
         if ( restore )
         {            
             _renderer.color = colorStack[colorStack.Count-1];
-            _ts.PlayForward();
+            _tweenScale.PlayForward();
         }
     }
 }
