@@ -154,33 +154,33 @@ public class GameManager : MonoBehaviour
 		numMissions++;
 	}
 
-	private void CorruptionChanged(float c)
+	private void CorruptionChanged(float newCorruption)
 	{
 		// Each warning level fires once as corruption rises past it, and it re-arms only after
 		// corruption falls back below it. A value exactly at a threshold leaves the flags
 		// unchanged.
-		if (!isCorruptionCritical && c > DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
+		if (!isCorruptionCritical && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptioncritical"), MessageBoxType.Error);
 			isCorruptionCritical = true;
 		}
-		else if (c < DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
+		else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			isCorruptionCritical = false;
-			if (!isCorruptionHigh && c > DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
+			if (!isCorruptionHigh && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionhigh"), MessageBoxType.Warning);
 				isCorruptionHigh = true;
 			}
-			else if (c < DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
+			else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				isCorruptionHigh = false;
-				if (!isCorruptionMid && c > DifficultyManager.CORRUPTION_THRESHOLD_MID)
+				if (!isCorruptionMid && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionmid"), MessageBoxType.Alert);
 					isCorruptionMid = true;
 				}
-				else if (c < DifficultyManager.CORRUPTION_THRESHOLD_MID)
+				else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					isCorruptionMid = false;
 				}
