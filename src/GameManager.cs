@@ -154,33 +154,33 @@ public class GameManager : MonoBehaviour
 		numMissions++;
 	}
 
-	private void CorruptionChanged(float c)
+	private void CorruptionChanged(float newCorruption)
 	{
 		// Each warning level fires once as corruption rises past it, and it re-arms only after
 		// corruption falls back below it. A value exactly at a threshold leaves the flags
 		// unchanged.
-		if (!isCorruptionCritical && c > 0.8f)
+		if (!isCorruptionCritical && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptioncritical"), MessageBoxType.Error);
 			isCorruptionCritical = true;
 		}
-		else if (c < 0.8f)
+		else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_CRITICAL)
 		{
 			isCorruptionCritical = false;
-			if (!isCorruptionHigh && c > 0.6f)
+			if (!isCorruptionHigh && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionhigh"), MessageBoxType.Warning);
 				isCorruptionHigh = true;
 			}
-			else if (c < 0.6f)
+			else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_HIGH)
 			{
 				isCorruptionHigh = false;
-				if (!isCorruptionMid && c > 0.4f)
+				if (!isCorruptionMid && newCorruption > DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					UIManager.Instance.InGame.MessageBox.Show(Localization.Get("game_message_corruptionmid"), MessageBoxType.Alert);
 					isCorruptionMid = true;
 				}
-				else if (c < 0.4f)
+				else if (newCorruption < DifficultyManager.CORRUPTION_THRESHOLD_MID)
 				{
 					isCorruptionMid = false;
 				}

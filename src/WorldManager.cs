@@ -189,7 +189,7 @@ public class WorldManager : MonoBehaviour
     }
     public GridNode2D GetNode(int x, int y)
     {
-        return IsValidGridIndex((Point2D)new Vector2(x, y)) ? grid[x, y] : null;
+        return IsValidGridIndex(new Point2D(x, y)) ? grid[x, y] : null;
     }
     public GridNode2D GetNode(Point2D index)
     {
@@ -321,11 +321,11 @@ public class WorldManager : MonoBehaviour
     }
     public void CloseRandomConnection(float duration)
     {
-        int conn = Random.Range(0, connections.Count);
-        connections[conn].CloseForDuration(duration);
-        if ( !brokenConnections.Contains( conn ) )
+        int index = Random.Range(0, connections.Count);
+        connections[index].CloseForDuration(duration);
+        if ( !brokenConnections.Contains( index ) )
         {
-            brokenConnections.Add(conn);
+            brokenConnections.Add(index);
         }
     }
     public void OpenAllConnections()
@@ -432,7 +432,7 @@ public class GridNode2D
 {
     private List<Color> colorStack;
     private SpriteRenderer _renderer;
-    private TweenScale _ts;
+    private TweenScale _tweenScale;
 
     public GridNode2D(Vector3 position, Point2D index, GameObject node)
     {
@@ -441,7 +441,7 @@ public class GridNode2D
         IsOpen = true;
         Node = node;
 
-        _ts = Node.GetComponent<TweenScale>();
+        _tweenScale = Node.GetComponent<TweenScale>();
         _renderer = Node.GetComponent<SpriteRenderer>();
 
         colorStack = new List<Color>();
@@ -470,15 +470,15 @@ public class GridNode2D
         colorStack.Add(WorldManager.Instance.NodeBaseColor);
 
         _renderer.color = colorStack[0];
-        _ts.PlayForward();
+        _tweenScale.PlayForward();
     }
 
     public void LightOn(Color colour)
     {
         colorStack.Add(colour);
         _renderer.color = colour;
-        _ts.ResetToBeginning();
-        _ts.PlayForward();
+        _tweenScale.ResetToBeginning();
+        _tweenScale.PlayForward();
     }
     public void LightOff(Color colour)
     {        
@@ -487,7 +487,7 @@ public class GridNode2D
         if ( restore )
         {            
             _renderer.color = colorStack[colorStack.Count-1];
-            _ts.PlayForward();
+            _tweenScale.PlayForward();
         }
     }
 }
