@@ -38,9 +38,9 @@ public class CollectText : MonoBehaviour
         // Colour index is clamped to the last palette entry, so any index past the end reuses the
         // final colour; background needs at least two child sprites.
         label.color = background[1].color = background[0].color = MultiplierWidget.MULTIPLIER_COLORS[Mathf.Min(colorIndex, MultiplierWidget.MULTIPLIER_COLORS.Length - 1)];
-        // Incoming position is scaled by 0.01 to world units; the per-frame scroll below uses the
+        // Incoming position is scaled to world units; the per-frame scroll below uses the
         // same factor.
-        _transform.position = position * 0.01f;
+        _transform.position = position * UIManager.UI_TO_WORLD_SCALE;
         _transform.localScale = Vector3.one * scale;
         gameObject.SetActive(true);
     }
@@ -56,7 +56,7 @@ public class CollectText : MonoBehaviour
             // Alpha follows (1-t)^0.2, so it stays near opaque for most of the fade and drops
             // sharply at the end, e.g. t=0.5 gives about 0.87.
             label.color = new Color(label.color.r, label.color.g, label.color.b, Mathf.Pow(alpha, 0.2f));
-            _transform.Translate(new Vector3(0f, scrollSpeed, 0f) * 0.01f);
+            _transform.Translate(new Vector3(0f, scrollSpeed, 0f) * UIManager.UI_TO_WORLD_SCALE);
 
             if (t > 0.7f)
             {
