@@ -109,7 +109,7 @@ public class LevelNode : MonoBehaviour
         }
 
         isLocked = !ExpManager.Instance.IsLevelUnlocked(level);
-        Color color = isLocked ? UIManager.Instance.UI_COLORS[3] : UIManager.Instance.UI_COLORS[0];
+        Color color = isLocked ? UIManager.Instance.UI_COLORS[UIManager.UIColor.RED] : UIManager.Instance.UI_COLORS[0];
         unlocksAt.color = levelNumber.color = border.color = background.color = color;
         // Border uses the same colour with alpha lowered by 0.5.
         border.color -= new Color(0f, 0f, 0f, 0.5f);

@@ -69,7 +69,7 @@ public class StoreItemNode : MonoBehaviour
             {
                 collider.enabled = false;
 
-                itemName.color = description.color = price.color = UIManager.Instance.UI_COLORS[3];
+                itemName.color = description.color = price.color = UIManager.Instance.UI_COLORS[UIManager.UIColor.RED];
                 description.gameObject.SetActive(true);
                 description.text = "ITEM LOCKED";
                 description.transform.localScale = Vector3.one;
@@ -77,7 +77,7 @@ public class StoreItemNode : MonoBehaviour
 
                 for (int i = 0; i < colouredSprites.Length; i++)
                 {
-                    colouredSprites[i].color = UIManager.Instance.UI_COLORS[3];
+                    colouredSprites[i].color = UIManager.Instance.UI_COLORS[UIManager.UIColor.RED];
                 }
             }
             else
