@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-/// <summary>J13: each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar), through AdColony, else Unity Ads; with no video the no-ads dialog shows.</summary>
+/// <summary>Each ad zone grants its own reward (lives from the out-of-lives dialog, the last round's XP from the sector bar), through AdColony, else Unity Ads; with no video the no-ads dialog shows.</summary>
 public class AdTests {
 	[Fact]
 	public void LivesRefillAdFromOutOfLivesDialogAddsLivesAndNoVideoShowsNoAdsDialog() {

@@ -3,7 +3,7 @@ using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19: GAManager's design, business, resource and error events reach the analytics stand-in with their names and values.</summary>
+/// <summary>GAManager's design, business, resource and error events reach the analytics stand-in with their names and values.</summary>
 public class AnalyticsTests {
 	[Fact]
 	public void EachKindOfEventArrivesWithItsValues() {

@@ -2,7 +2,7 @@ using FMOD.Studio;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J20: music and effects play on the audio stand-in; corruption drives the distortion, pause the low-pass, collecting the pitch; mute silences the buses.</summary>
+/// <summary>Music and effects play on the audio stand-in; corruption drives the distortion, pause the low-pass, collecting the pitch; mute silences the buses.</summary>
 public class AudioTests {
 	static Bus BusAt(string path) { return FMOD_StudioSystem.instance.System.Buses[path]; }
 

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-/// <summary>J25: ChatLog.Log adds lines in the colour of their type, Clear empties the list, CorruptText logs the text as hex chunks (nothing in the game calls them).</summary>
+/// <summary>ChatLog.Log adds lines in the colour of their type, Clear empties the list, CorruptText logs the text as hex chunks (nothing in the game calls them).</summary>
 public class ChatLogTests {
 	[Fact]
 	public void LogColoursLinesAndClearEmpties() {

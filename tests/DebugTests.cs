@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J24: the debug buttons force lives up, down and to none, the level up and down, remove the XP boost and reset a level's progress.</summary>
+/// <summary>The debug buttons force lives up, down and to none, the level up and down, remove the XP boost and reset a level's progress.</summary>
 public class DebugTests {
 	[Fact]
 	public void DebugButtonsForceTheirValues() {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J11: round XP (boosted while a boost runs) fills the sector bar; levels follow the formula; a level-up shows what it unlocks.</summary>
+/// <summary>Round XP (boosted while a boost runs) fills the sector bar; levels follow the formula; a level-up shows what it unlocks.</summary>
 public class ExpTests {
 	[Fact]
 	public void BoostedRoundXpFillsTheSectorAndTheLevelUpShowsItsUnlocks() {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J4: each of the seven fragments does its own effect when the player collects it.</summary>
+/// <summary>Each of the seven fragments does its own effect when the player collects it.</summary>
 public class FragmentTests {
 	/// <summary>Spawns a fragment (after its node warning) on the node the player waits on, which collects it.</summary>
 	static void Collect(FragmentType type) {

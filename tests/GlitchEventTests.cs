@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7: glitch events brought on by GlitchManager.TriggerEvent, and their two starts: every N Infinite rounds and an Iteration level's script.</summary>
+/// <summary>Glitch events brought on by GlitchManager.TriggerEvent, and their two starts: every N Infinite rounds and an Iteration level's script.</summary>
 public class GlitchEventTests {
 	static ThePlayer Player => GameManager.Instance.Player;
 	static int Score => GameManager.Instance.Metrics.Score;

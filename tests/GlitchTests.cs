@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: glitches brought on by GlitchManager.TriggerGlitch in an Infinite round, and the dead-pixels overlay.</summary>
+/// <summary>Glitches brought on by GlitchManager.TriggerGlitch in an Infinite round, and the dead-pixels overlay.</summary>
 public class GlitchTests {
 	/// <summary>A fresh game at that player level (what it unlocks unlocked) in a still Infinite round.</summary>
 	internal static void Round(int level) {

@@ -16,7 +16,7 @@ static class ServicesRound {
 	}
 }
 
-/// <summary>J15: sign-in at start, scores submitted and ranked, achievements from play, the cloud save written and a newer one merged.</summary>
+/// <summary>Sign-in at start, scores submitted and ranked, achievements from play, the cloud save written and a newer one merged.</summary>
 public class GooglePlayTests {
 	const string Board = "<INFINITE_LEADERBOARD_ID>";
 	static GooglePlayManager Games { get { return SA_Singleton<GooglePlayManager>.instance; } }

@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8: Iteration levels unlock with the player's level, play to their time limit, give medals at their targets and keep the progress.</summary>
+/// <summary>Iteration levels unlock with the player's level, play to their time limit, give medals at their targets and keep the progress.</summary>
 public class LevelTests {
 	[Fact]
 	public void LevelPlaysToItsTimeLimitAndSavesItsMedals() {

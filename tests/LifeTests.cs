@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>J10: a round uses a life; at four or fewer a refill is timed, counted down and given; with no lives Play shows the out-of-lives dialog.</summary>
+/// <summary>A round uses a life; at four or fewer a refill is timed, counted down and given; with no lives Play shows the out-of-lives dialog.</summary>
 public class LifeTests {
 	[Fact]
 	public void RoundUsesALifeLowLivesRefillAndNoLivesShowsTheDialog() {

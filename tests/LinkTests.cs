@@ -1,7 +1,7 @@
 using Xunit;
 using UnityEngine;
 
-/// <summary>J18: each about-screen and menu link button opens its address through Application.OpenURL.</summary>
+/// <summary>Each about-screen and menu link button opens its address through Application.OpenURL.</summary>
 public class LinkTests {
 	[Fact]
 	public void EachLinkButtonOpensItsAddress() {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23: dragging the menu moves between its screens, centres on one and reveals its buttons; the back key recentres.</summary>
+/// <summary>Dragging the menu moves between its screens, centres on one and reveals its buttons; the back key recentres.</summary>
 public class MenuTests {
 	[Fact]
 	public void DragCentresAScreenRevealsItsButtonsAndBackKeyRecentres() {

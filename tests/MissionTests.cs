@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9: three active missions gain progress from play; a completed one gives its lives, shows in the bug list and is replaced; all are saved.</summary>
+/// <summary>Three active missions gain progress from play; a completed one gives its lives, shows in the bug list and is replaced; all are saved.</summary>
 public class MissionTests {
 	[Fact]
 	public void CompletedMissionGivesLivesIsReplacedAndMissionsAreSaved() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16: the pause button, back key and two-finger tap pause the round; resume goes on; exit and dragging down return to the menu.</summary>
+/// <summary>The pause button, back key and two-finger tap pause the round; resume goes on; exit and dragging down return to the menu.</summary>
 public class PauseTests {
 	static int Live(string tag) { return Engine.SceneObjects.Count(go => go.tag == tag && go.activeInHierarchy); }
 

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5: Block, Search and Hunt programs spawn after a warning, move by their rules, despawn, and count when killed.</summary>
+/// <summary>Block, Search and Hunt programs spawn after a warning, move by their rules, despawn, and count when killed.</summary>
 public class ProgramTests {
 	/// <summary>Spawns a program and waits out its node warning.</summary>
 	static Enemy Spawn(EnemyType type, int x, int y) {

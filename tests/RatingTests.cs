@@ -2,7 +2,7 @@ using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17: every fourth level the level-up dialog offers the rating widget; yes/yes opens the store page and saves the rating, no/yes opens the feedback form.</summary>
+/// <summary>Every fourth level the level-up dialog offers the rating widget; yes/yes opens the store page and saves the rating, no/yes opens the feedback form.</summary>
 public class RatingTests {
 	const string StorePage = "https://play.google.com/store/apps/details?id=com.examplestudio.gltch";
 	const string FeedbackForm = "https://examplestudio.typeform.com/to/FORM_ID";

@@ -22,7 +22,7 @@ static class ExtrasRound {
 	}
 }
 
-/// <summary>J21: a replay is recorded from the first swipe to game over with its metadata, its thumbnail reaches the game-over screen, and the share buttons hand on the score text.</summary>
+/// <summary>A replay is recorded from the first swipe to game over with its metadata, its thumbnail reaches the game-over screen, and the share buttons hand on the score text.</summary>
 public class RecordingTests {
 	[Fact]
 	public void RoundIsRecordedThumbnailShownAndScoreShared() {

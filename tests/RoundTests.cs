@@ -10,7 +10,7 @@ static class Round {
 	}
 }
 
-/// <summary>J3: an Infinite round plays to game over and saves; the multiplier's decay and the corruption warnings it rests on.</summary>
+/// <summary>An Infinite round plays to game over and saves; the multiplier's decay and the corruption warnings it rests on.</summary>
 public class RoundTests {
 	[Fact]
 	public void InfiniteRoundPlaysToGameOverSavesAndExits() {

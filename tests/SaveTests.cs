@@ -2,7 +2,7 @@ using Common.Save;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J2: progress written through PlayerPrefs is read back by a new run.</summary>
+/// <summary>Progress written through PlayerPrefs is read back by a new run.</summary>
 public class SaveTests {
 	const string SaveKey = "ctg-gltch-v10";
 

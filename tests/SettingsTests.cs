@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14: the sound, language and Google Play toggles apply and are saved; the stats block shows the saved totals.</summary>
+/// <summary>The sound, language and Google Play toggles apply and are saved; the stats block shows the saved totals.</summary>
 public class SettingsTests {
 	internal static bool Muted { get { return FMOD_StudioSystem.instance.System.Buses["bus:/Global"].muted; } }
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1: the scene loads in the order its scripts need and the home menu shows.</summary>
+/// <summary>The scene loads in the order its scripts need and the home menu shows.</summary>
 public class StartTests {
 	[Fact]
 	public void StartShowsHomeMenuWithMusicAndRefreshedValues() {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12: the store lists its items; an unpaid purchase fails in the dialog and grants nothing; a paid one grants and is consumed.</summary>
+/// <summary>The store lists its items; an unpaid purchase fails in the dialog and grants nothing; a paid one grants and is consumed.</summary>
 public class StoreTests {
 	static AndroidInAppPurchaseManager Billing { get { return SA_Singleton<AndroidInAppPurchaseManager>.instance; } }
 

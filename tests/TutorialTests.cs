@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22: the tutorial overlay's panels show one after another, and a tap hides the overlay once it has faded in.</summary>
+/// <summary>The tutorial overlay's panels show one after another, and a tap hides the overlay once it has faded in.</summary>
 public class TutorialTests {
 	[Fact]
 	public void PanelsShowInTurnAndATapHidesThem() {
