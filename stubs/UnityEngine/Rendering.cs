@@ -29,7 +29,7 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		public Color color = new Color(1f, 1f, 1f, 1f);
+		public Color color = Color.white;
 	}
 
 	public class Material : Object
@@ -49,7 +49,7 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { properties["float:" + name] = value; }
 		public float GetFloat(string name) { return Get("float:" + name) is float f ? f : 0f; }
 		public void SetTextureOffset(string name, Vector2 value) { properties["offset:" + name] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get("offset:" + name) is Vector2 v ? v : new Vector2(0f, 0f); }
+		public Vector2 GetTextureOffset(string name) { return Get("offset:" + name) is Vector2 v ? v : Vector2.zero; }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
