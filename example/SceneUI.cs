@@ -785,7 +785,7 @@ public static partial class Scene {
 		grid.arrangement = UIGrid.Arrangement.Vertical;
 		grid.cellHeight = 150f;
 		List<BugListNode> nodes = new List<BugListNode>();
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < MissionManager.MAX_MISSIONS; i++) {
 			GameObject n = Node(name + "Mission" + i, grid.transform);
 			n.AddComponent<Animation>().AddClip(new AnimationClip(), "ui_bug-list-node_complete");
 			BugListNode node = n.AddComponent<BugListNode>();
