@@ -15,34 +15,34 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        [SerializeField] List<Keyframe> k = new List<Keyframe>();
+        [SerializeField] List<Keyframe> keyframes = new List<Keyframe>();
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         /// A copy of the keys, sorted by time; setting replaces them all.
         public Keyframe[] keys
         {
-            get => k.ToArray();
-            set { k.Clear(); if (value != null) k.AddRange(value); k.Sort((a, b) => a.time.CompareTo(b.time)); }
+            get => keyframes.ToArray();
+            set { keyframes.Clear(); if (value != null) keyframes.AddRange(value); keyframes.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
 
         public int AddKey(Keyframe key)
         {
-            if (k.Exists(e => e.time == key.time)) return -1;
-            int i = k.FindIndex(e => e.time > key.time);
-            if (i < 0) i = k.Count;
-            k.Insert(i, key);
+            if (keyframes.Exists(e => e.time == key.time)) return -1;
+            int i = keyframes.FindIndex(e => e.time > key.time);
+            if (i < 0) i = keyframes.Count;
+            keyframes.Insert(i, key);
             return i;
         }
 
         /// Cubic Hermite between neighbouring keys (left key's outTangent, right key's inTangent); clamped outside the keys.
         public float Evaluate(float time)
         {
-            if (k.Count == 0) return 0f;
-            if (time <= k[0].time) return k[0].value;
-            if (time >= k[k.Count - 1].time) return k[k.Count - 1].value;
+            if (keyframes.Count == 0) return 0f;
+            if (time <= keyframes[0].time) return keyframes[0].value;
+            if (time >= keyframes[keyframes.Count - 1].time) return keyframes[keyframes.Count - 1].value;
             int i = 1;
-            while (k[i].time < time) i++;
-            Keyframe a = k[i - 1], b = k[i];
+            while (keyframes[i].time < time) i++;
+            Keyframe a = keyframes[i - 1], b = keyframes[i];
             float dt = b.time - a.time, s = (time - a.time) / dt, m0 = a.outTangent * dt, m1 = b.inTangent * dt;
             if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value;
             float s2 = s * s, s3 = s2 * s;
