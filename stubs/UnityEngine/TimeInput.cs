@@ -31,7 +31,7 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	public static partial class Input
+	public static class Input
 	{
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		static Touch[] current = new Touch[0];
